@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ZENTANIX.Requests
+{
+	/// <summary>
+	/// Gets an text of element.
+	/// </summary>
+	public class GetElementText : JobRequest
+	{
+		public GetElementText(ZENTANIX.SimpleJSON.JSONClass json) : base(json)
+		{
+		}
+
+		public string Id
+		{
+			get
+			{
+				return (string)Data["elementId"];
+			}
+		}
+
+		public override JobResponse Process()
+		{
+			Component hit = GetElementById(Id);
+
+			Text text = hit.GetComponent<Text>();
+			InputField input = hit.GetComponent<InputField>();
+			string temp = string.Empty;
+			
+			if(text != null)
+			{
+				temp = text.text;
+			}
+			else
+			{
+				temp = input.text;
+			}
+
+			return new ZENTANIX.Responses.StringResponse(temp);
+		}
+	}
+}
