@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Data;
 using DataBuilder;
-using PriveLio.Context;
+using static PriveLio.Context;
 
 using Holoville.HOTween;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Data;
 
 public class BubbleGrid : MonoBehaviour
 {

@@ -120,7 +120,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 		} else if (state == BubbleState.Wood) {
 			WoodCrashHandler wood = BMPool.GetItem<WoodCrashHandler> ("WoodCrash", parent.transform);
 			wood.transform.position = this.transform.position + Vector3.back * 5;
-			wood.Play ();
+			wood.Play (false);
 		}
 	}
 

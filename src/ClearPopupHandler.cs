@@ -5,7 +5,8 @@ using UnityEngine;
 using Data;
 using TMPro;
 using Holoville.HOTween;
-using PriveLio.Context;
+using Holoville.HOTween.Plugins;
+using static PriveLio.Context;
 
 using Tween = Holoville.HOTween.HOTween;
 

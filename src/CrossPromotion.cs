@@ -5,7 +5,7 @@
  * which lets a frame impress the ad again.
  */
 using PriveLio;
-using PriveLio.Context;
+using static PriveLio.Context;
 using PriveLio.Diagnostics;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using JetBrains.Annotations;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,6 +5,7 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using JsonFx.Json;
 using UnityEngine;
+using PriveLio;
 
 //주의: MonoBehaviour 상속받도록
 public class DailyCell : MonoBehaviour

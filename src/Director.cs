@@ -4,7 +4,7 @@ using UnityEngine;
 
 
 using PriveLio;
-using PriveLio.Context;
+using static PriveLio.Context;
 using PriveLio.Diagnostics;
 using PriveLio.External;
 using PriveLio.Resources;
@@ -14,7 +14,6 @@ using Data;
 using SeltaVex;
 
 
-using PlayfabSDK;
 
 
 public class Director : SingletonMonoBehaviour<Director> 

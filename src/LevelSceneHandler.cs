@@ -1,12 +1,11 @@
 using UnityEngine;
 using System.Collections;
 using PriveLio;
-using MiniJSON;
 using System;
 using Holoville.HOTween;
 using System.Collections.Generic;
+using Holoville.HOTween.Plugins;
 using System.Linq;
-using CrossPromotion;
 
 public class LevelSceneHandler : MonoBehaviour, IGameScene
 {

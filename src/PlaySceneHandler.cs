@@ -767,7 +767,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
                 // the quality log both see the new value.
                 puzzleCtrl.tryCount++;
 
-                if (popupResult == ContinuePopupHandler.CONTINUEPOPUP_RESULT.CONTINUE){
+                if (popupResult == ContinuePopupHandler.CONTINUEPOPUP_RESULT.ADDFIVEMOVE){
                     Continue(5);
                 } else {
                     Continue(10);

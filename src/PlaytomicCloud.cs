@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using PriveLio.Context;
+using static PriveLio.Context;
 using PriveLio.Diagnostics;
 
 using JsonSerializer = JsonFx.Json.JsonWriter;

@@ -446,7 +446,7 @@ public class PuzzleCtrl : MonoBehaviour
 		grid.Init();
 		for (int i = 0; i < currentLevel.bubbles.Length; i++)
 		{
-			grid.Create(currentLevel.bubbles[i], currentLevel.boardCondition.color, isMove: false);
+			grid.Create(currentLevel.bubbles[i], currentLevel.boardCondition.color, isEvent: false);
 		}
 	}
 
@@ -1310,7 +1310,7 @@ public class PuzzleCtrl : MonoBehaviour
 		int x = moveShooter.bubbleInfo.x;
 		int y = moveShooter.bubbleInfo.y;
 		grid.Destroy(new Point(x, y));
-		StartCoroutine(moveShooter.CoAnimationMatch((BubbleType)moveShooter.bubbleInfo.t, 0f, new Point(x, y), 1, isMove: false, delegate(BubbleHandler handler, int _score)
+		StartCoroutine(moveShooter.CoAnimationMatch((BubbleType)moveShooter.bubbleInfo.t, 0f, new Point(x, y), 1, isScore: false, delegate(BubbleHandler handler, int _score)
 		{
 			Debugger.Assert(handler != null, "CoSpikeBubble handler == null");
 			if (handler != null)
@@ -1462,7 +1462,7 @@ public class PuzzleCtrl : MonoBehaviour
 				}
 				if (flag)
 				{
-					StartCoroutine(prevBubbles[j].CoAnimationDuoMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), count2, isEffect: true, moveShooter.bubbleInfo.c, delegate(BubbleHandler handler, int _score)
+					StartCoroutine(prevBubbles[j].CoAnimationDuoMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), count2, isScore: true, moveShooter.bubbleInfo.c, delegate(BubbleHandler handler, int _score)
 					{
 						scoreInfo.score += _score;
 						scoreText.text = ((scoreInfo.score != 0) ? $"{scoreInfo.score:#,###}" : "0");
@@ -1471,7 +1471,7 @@ public class PuzzleCtrl : MonoBehaviour
 				}
 				else
 				{
-					StartCoroutine(prevBubbles[j].CoAnimationMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), count2, isEffect: true, delegate(BubbleHandler handler, int _score)
+					StartCoroutine(prevBubbles[j].CoAnimationMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), count2, isScore: true, delegate(BubbleHandler handler, int _score)
 					{
 						if (handler.bubbleInfo.t == 1000 || handler.bubbleInfo.t == 1100 || handler.bubbleInfo.t == 1200)
 						{
@@ -1750,7 +1750,7 @@ public class PuzzleCtrl : MonoBehaviour
 			// Places bubbles of color 99 created by the wolf.
 			bubble.c = 99;
 			emptyPoints.RemoveAt(index);
-			grid.Create(bubble, currentLevel.boardCondition.color, isMove: false);
+			grid.Create(bubble, currentLevel.boardCondition.color, isEvent: false);
 		}
 		Sequence sequence = new Sequence(new SequenceParms().OnComplete(delegate
 		{

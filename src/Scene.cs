@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PriveLio.Context;
 using UnityEngine;
 using PriveLio.Diagnostics;
 using PriveLio.Store;

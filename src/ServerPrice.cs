@@ -1,7 +1,7 @@
 using System;
 
 using PriveLio;
-using PriveLio.Context;
+using static PriveLio.Context;
 
 public static class ServerPrice {
 	public static string GetItemPrice( string itemName )

@@ -8,7 +8,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using PriveLio;
-using PriveLio.Context;
+using static PriveLio.Context;
 
 public class SettingOverlayHandler : MonoBehaviour, IUIOverlay, IHandlerBase
 {
@@ -672,7 +672,7 @@ public class SettingOverlayHandler : MonoBehaviour, IUIOverlay, IHandlerBase
                     {
                         if (isLogIn == true)
                         {
-                            DWATTHelper.logEvent("FB.Login", FB.AccessToken.CurrentAccessToken.UserId, "");
+                            DWATTHelper.logEvent("FB.Login", AccessToken.CurrentAccessToken.UserId, "");
 
                             // 데이터 싱크 확인
                             StartCoroutine(CoSync(

@@ -68,7 +68,7 @@ namespace ZENTANIX.Requests
                     var vid = Video.Create(Network, Key1, new string[] { "none" });
                     break;
                 default:
-                    Diagnostics.Debugger.LogError("Unknown adType: " + AdType);
+                    PriveLio.Diagnostics.Debugger.LogError("Unknown adType: " + AdType);
                     break;
             }            
             return new StringResponse();

@@ -1,0 +1,6 @@
+/*
+ * Marks a component made from its own prefab by Widget.Create.
+ */
+public interface IWidget
+{
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Firebase Unity SDK core (Firebase.FirebaseApp, DependencyStatus).
+// No Google services here: the dependency check answers Available at once, so the analytics
+// stand-ins (which only log) can be used.
+using System;
+using System.Threading.Tasks;
+
+namespace Firebase
+{
+    public enum DependencyStatus { Available, UnavailableOther }
+
+    public sealed class FirebaseApp : IDisposable
+    {
+        static FirebaseApp defaultInstance;
+        public static FirebaseApp DefaultInstance => defaultInstance ??= new FirebaseApp();
+
+        public static Task<DependencyStatus> CheckAndFixDependenciesAsync() => Task.FromResult(DependencyStatus.Available);
+
+        public void Dispose()
+        {
+            UnityEngine.Debug.Log("FirebaseApp.Dispose (stand-in)");
+            if (defaultInstance == this) defaultInstance = null;
+        }
+    }
+}

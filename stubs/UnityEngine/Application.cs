@@ -1,0 +1,135 @@
+// Stand-in for the Unity engine's Application, SystemInfo, PlayerPrefs and Debug. Paths come from the
+// settings GAME_DATA_PATH / GAME_PERSISTENT_PATH; PlayerPrefs live in <persistentDataPath>/PlayerPrefs.json.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+	public enum SystemLanguage
+	{
+		Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7, Danish = 8, Dutch = 9,
+		English = 10, Estonian = 11, Faroese = 12, Finnish = 13, French = 14, German = 15, Greek = 16, Hebrew = 17, Icelandic = 19,
+		Indonesian = 20, Italian = 21, Japanese = 22, Korean = 23, Latvian = 24, Lithuanian = 25, Norwegian = 26, Polish = 27,
+		Portuguese = 28, Romanian = 29, Russian = 30, SerboCroatian = 31, Slovak = 32, Slovenian = 33, Spanish = 34, Swedish = 35,
+		Thai = 36, Turkish = 37, Ukrainian = 38, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42, Hungarian = 18
+	}
+	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+	public static class Application
+	{
+		static string Setting(string name, string def) { var v = Environment.GetEnvironmentVariable(name); return string.IsNullOrEmpty(v) ? def : v; }
+		public static string dataPath => Path.GetFullPath(Setting("GAME_DATA_PATH", Path.Combine(Directory.GetCurrentDirectory(), "Assets")));
+		public static string persistentDataPath
+		{
+			get { var p = Path.GetFullPath(Setting("GAME_PERSISTENT_PATH", Path.Combine(Directory.GetCurrentDirectory(), "PersistentData"))); Directory.CreateDirectory(p); return p; }
+		}
+		public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "Cache"); Directory.CreateDirectory(p); return p; } }
+		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+		// An Android device: the code takes its device paths (Escape handling, logs) on Android.
+		public static RuntimePlatform platform => RuntimePlatform.Android;
+		public static bool isEditor => false;
+		public static bool isPlaying => true;
+		public static bool isMobilePlatform => true;
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static SystemLanguage systemLanguage => Enum.TryParse(Setting("GAME_LANGUAGE", "English"), true, out SystemLanguage l) ? l : SystemLanguage.English;
+		public static string version => "1.0.0";
+		public static string unityVersion => "5.6.0f3";
+		public static string identifier => "com.example.bubbleshooter";
+		public static string bundleIdentifier => identifier;
+		public static string companyName => "DefaultCompany";
+		public static string productName => "BubbleShooter";
+		public static void Quit() { EngineHost.QuitRequested = true; }
+		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+		public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
+		public static AsyncOperation LoadLevelAsync(string name) => SceneManagement.SceneManager.LoadSceneAsync(name);
+		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
+		public static int loadedLevel => SceneManagement.SceneManager.GetActiveScene().buildIndex;
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		public static event LogCallback logMessageReceived;
+		internal static void RaiseLog(string msg, LogType type) => logMessageReceived?.Invoke(msg, "", type);
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
+		public static string deviceModel => "Headless Device";
+		public static string deviceName => "headless";
+		public static string operatingSystem => "Android OS 8.0.0 / API-26";
+		public static string graphicsDeviceName => "Null Device";
+		public static int systemMemorySize => 4096;
+		public static int graphicsMemorySize => 1024;
+		public static int processorCount => 4;
+	}
+
+	public static class PlayerPrefs
+	{
+		class Store { public Dictionary<string, int> ints = new Dictionary<string, int>(); public Dictionary<string, float> floats = new Dictionary<string, float>(); public Dictionary<string, string> strings = new Dictionary<string, string>(); }
+		static Store s_store;
+		static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+		static Store S
+		{
+			get
+			{
+				if (s_store != null) return s_store;
+				try { s_store = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) : null; }
+				catch (Exception e) { Debug.LogWarning("PlayerPrefs: unreadable file: " + e.Message); }
+				return s_store ??= new Store();
+			}
+		}
+		internal static void Reload() { s_store = null; }
+		static void Clear(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
+		public static void SetInt(string key, int value) { Clear(key); S.ints[key] = value; }
+		public static void SetFloat(string key, float value) { Clear(key); S.floats[key] = value; }
+		public static void SetString(string key, string value) { Clear(key); S.strings[key] = value ?? ""; }
+		public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
+		public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
+		public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
+		public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
+		public static void DeleteKey(string key) => Clear(key);
+		public static void DeleteAll() { S.ints.Clear(); S.floats.Clear(); S.strings.Clear(); }
+		public static void Save()
+		{
+			if (s_store == null) return;
+			var tmp = FilePath + ".tmp";
+			File.WriteAllText(tmp, JsonConvert.SerializeObject(s_store, Formatting.Indented));
+			File.Move(tmp, FilePath, true);
+		}
+	}
+
+	public static class Debug
+	{
+		public static bool isDebugBuild => true;
+		static void Write(string level, object message, LogType type)
+		{
+			var s = message?.ToString() ?? "Null";
+			Console.Error.WriteLine("[Unity" + level + "] " + s);
+			Application.RaiseLog(s, type);
+		}
+		public static void Log(object message) => Write("", message, LogType.Log);
+		public static void Log(object message, Object context) => Write("", message, LogType.Log);
+		public static void LogWarning(object message) => Write(" warning", message, LogType.Warning);
+		public static void LogWarning(object message, Object context) => Write(" warning", message, LogType.Warning);
+		public static void LogError(object message) => Write(" error", message, LogType.Error);
+		public static void LogError(object message, Object context) => Write(" error", message, LogType.Error);
+		public static void LogException(Exception exception) => LogException(exception, null);
+		public static void LogException(Exception exception, Object context)
+		{
+			if (EngineHost.Exceptions.Count < 1000) EngineHost.Exceptions.Add(exception);
+			Write(" exception", exception, LogType.Exception);
+		}
+		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
+		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+		public static void Assert(bool condition) { if (!condition) Write(" assert", "Assertion failed", LogType.Assert); }
+		public static void Assert(bool condition, object message) { if (!condition) Write(" assert", message, LogType.Assert); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
+		public static void Break() { }
+	}
+}

@@ -1,0 +1,50 @@
+// Stand-in for Unity's Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy) and
+// Handheld with AndroidActivityIndicatorStyle. There is no device and no Java VM: each call is
+// logged, nothing is run, calls returning a value give default(T), and nothing throws.
+namespace UnityEngine
+{
+	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+
+	public static class Handheld
+	{
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { Debug.Log("Handheld.SetActivityIndicatorStyle(" + style + ")"); }
+		public static void StartActivityIndicator() { Debug.Log("Handheld.StartActivityIndicator()"); }
+		public static void StopActivityIndicator() { Debug.Log("Handheld.StopActivityIndicator()"); }
+	}
+
+	public class AndroidJavaObject : System.IDisposable
+	{
+		protected readonly string className;
+
+		public AndroidJavaObject(string className, params object[] args)
+		{
+			this.className = className;
+			if (!(this is AndroidJavaClass)) Log("new", args);
+		}
+
+		protected void Log(string what, object[] args)
+		{
+			Debug.Log(string.Format("AndroidJava {0}.{1}({2}) : no Java VM, ignored", className, what, args == null ? "" : string.Join(", ", args)));
+		}
+
+		public void Call(string methodName, params object[] args) { Log(methodName, args); }
+		public T Call<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
+		public void CallStatic(string methodName, params object[] args) { Log(methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
+		public T GetStatic<T>(string fieldName) { Log("get " + fieldName, null); return default(T); }
+		public void SetStatic<T>(string fieldName, T val) { Log("set " + fieldName, new object[] { val }); }
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+
+	/// <summary>A C# object standing for a Java interface; with no Java VM it is never called back.</summary>
+	public class AndroidJavaProxy
+	{
+		public readonly string javaInterface;
+		public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+	}
+}
