@@ -49,6 +49,10 @@ TutorialPopup: Form/full/btn/ok/text";
 MainScene: Form/btn/Play/Button=OnClickPlay Form/btn/GetCoin=OnGetCoin
 ReadyPopup: Form/BtnPlay=OnClickPlay
 SettingOverlay: menu=OpenAnimation bigclose=OpenAnimation Form/side/facebook=RightSideOpenAnimation Form/side/gamecenter=RightSideOpenAnimation bigRightSideClose=RightSideBtnCloseAnimation
+DailyPopup: Form/btn/ok=OnClosePopup
+FacebookResultPopup: Form/btn/ok=OnClosePopup
+UpdatePopup: Form/btn/Close=Close
+TutorialPopup: Form/full/btn/ok=Close2 Form/small/smallBtn=Close
 DailyRewardPopup: -OnClickItem
 StorePopup: -OnClickCoin";
 
@@ -296,6 +300,9 @@ StorePopup: -OnClickCoin";
 				anim.Cam = e.cam.GetComponent<Camera>();
 				anim.Target = t.Find("Form").gameObject;
 				tutorial.popupAnimation = anim;
+				tutorial.full = t.Find("Form/full").gameObject;
+				tutorial.small = t.Find("Form/small").gameObject;
+				tutorial.smallBtnBoxCollider = t.Find("Form/small/smallBtn").GetComponent<BoxCollider>();
 				break;
 			case StorePopupHandler store:
 				var contents = Path(t, "Form/ScrollAreaYAxis/Contents").transform;

@@ -31,12 +31,14 @@ public static class SceneKit
 		["MatchAnimationHandler.colorBubbles"] = "n=7", ["ConsentWorld.buttonSprites"] = "n=2", ["ConsentEU.buttonSprites"] = "n=2",
 		["ConsentKR.buttonSprites"] = "n=2",
 		["BubbleHandler.iceShine"] = "skip",
+		["FlurryHelper.API_KEY"] = "val=FLURRY_API_KEY", ["FlurryHelper.API_KEY_tablet"] = "val=FLURRY_API_KEY_TABLET",
+		["AppsFlyerManager.AppKey"] = "val=APPSFLYER_DEV_KEY", ["AppsFlyerManager.AppID"] = "val=com.privelio.bubble",
 		["BubbleHandler.babyAnimator"] = "prefab", ["BubbleHandler.wolfAnimator"] = "prefab", ["BubbleHandler.lightningSpineAnimator"] = "prefab",
 		["BubbleHandler.rainbowSpineAnimator"] = "prefab", ["BubbleHandler.firecrackerSpineAnimator"] = "prefab", ["BubbleHandler.fireAnimator"] = "prefab",
 		["BubbleHandler.tailParticle"] = "prefab", ["BubbleHandler.smokeParticle"] = "prefab", ["BubbleHandler.ghostParticle"] = "prefab",
 		["BubbleHandler.cloudDeathParticle"] = "prefab",
-		["CrossPromotionManagerV2.cpMain_prefab"] = "prefab=CrossPromotion", ["CrossPromotionManagerV2.cpBtn_lineup_prefab"] = "prefab=CrossPromotionButton",
-		["CrossPromotionManagerV2.frame_lineup_prefab"] = "prefab=CP_FrameLineup", ["CrossPromotionManagerV2.cpBtn_main_object"] = "with=CP_BtnMain",
+		["CrossPromotionManagerV2.cpMain_prefab"] = "prefab=CrossPromotion", ["CrossPromotionManagerV2.cpBtn_lineup_prefab"] = "prefab=CP_BtnLineup+BoxCollider",
+		["CrossPromotionManagerV2.frame_lineup_prefab"] = "prefab=CP_FrameLineup", ["CrossPromotionManagerV2.cpBtn_main_object"] = "with=CP_BtnMain+BoxCollider",
 		["CrossPromotionManagerV2.frame_main_object"] = "with=CP_FrameMain",
 	};
 
@@ -80,6 +82,9 @@ public static class SceneKit
 		var have = go.GetComponent(t);
 		if (have != null) return have;
 		if (t == typeof(tk2dCamera) && go.GetComponent<Camera>() == null) go.AddComponent<Camera>();
+		// Sprites and text meshes draw through a MeshRenderer (their bounds are read by the code).
+		if ((typeof(tk2dBaseSprite).IsAssignableFrom(t) || t == typeof(TMPro.TextMeshPro) || t == typeof(tk2dTextMesh) || t == typeof(TextMesh))
+			&& go.GetComponent<Renderer>() == null) go.AddComponent<MeshRenderer>();
 		return go.AddComponent(t);
 	}
 
@@ -110,6 +115,7 @@ public static class SceneKit
 		{
 			Spec.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var spec);
 			if (spec == "skip") continue;
+			if (spec != null && spec.StartsWith("val=")) { if (string.IsNullOrEmpty(f.GetValue(c) as string)) f.SetValue(c, spec.Substring(4)); continue; }
 			bool hidden = f.IsDefined(typeof(HideInInspector), true);
 			var ft = f.FieldType;
 			var cur = f.GetValue(c);
@@ -160,15 +166,16 @@ public static class SceneKit
 		if (entry != null && t == typeof(GameObject) && name == "curtain") return entry.curtain;
 		if (spec != null && spec.StartsWith("prefab"))
 		{
-			var ct = spec.StartsWith("prefab=") ? FindType(spec.Substring(7)) : t;
 			var p = EngineHost.MakePrefab(name);
-			if (ct != typeof(GameObject)) Fill(Add(p, ct), null, depth + 1);
+			foreach (var ct in spec.StartsWith("prefab=") ? spec.Substring(7).Split('+').Select(FindType) : new[] { t })
+				if (ct != typeof(GameObject)) Fill(Add(p, ct), null, depth + 1);
 			return t == typeof(GameObject) ? (object)p : p.GetComponent(t);
 		}
 		if (t == typeof(GameObject))
 		{
 			var go = Child(parent, name);
-			if (spec != null && spec.StartsWith("with=")) Fill(Add(go, FindType(spec.Substring(5))), entry, depth + 1);
+			if (spec != null && spec.StartsWith("with="))
+				foreach (var ct in spec.Substring(5).Split('+').Select(FindType)) Fill(Add(go, ct), entry, depth + 1);
 			return go;
 		}
 		if (t == typeof(Transform)) return Child(parent, name).transform;

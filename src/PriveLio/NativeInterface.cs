@@ -18,7 +18,7 @@ namespace PriveLio
 		}
 
 		public static string StaticAdvertiserIdentifier() { return Profile.ADID; }
-		public static string GetBundleIdentifier() { return "com." + Context.BMPlatform.pubID + "." + Context.BMPlatform.appID; }
+		public static string GetBundleIdentifier() { return Application.identifier; }
 		public static string GetBundleVersion() { return Application.version; }
 		public static bool IsTablet() { return false; }
 		public static int GetUsedMemoryByMegabytes() { return (int)(GC.GetTotalMemory(false) / (1024 * 1024)); }

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity: FB, AccessToken, result interfaces, delegates).
-// No Facebook app or server here: Init succeeds at once, login answers cancelled (never logged in),
-// Graph API calls answer with an error. Only the members the game's scripts call.
+// No Facebook app or server here: Init succeeds at once, login answers cancelled (nobody is logged in
+// unless the host sets AccessToken.CurrentAccessToken), Graph API calls answer with an error. Only the members the game's scripts call.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,9 +24,9 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        /// <summary>The token of the logged-in user; null while nobody is logged in (always, here).</summary>
-        public static AccessToken CurrentAccessToken { get; private set; }
-        public string UserId { get; private set; }
+        /// <summary>The token of the logged-in user; null while nobody is logged in (set only by the host).</summary>
+        public static AccessToken CurrentAccessToken { get; set; }
+        public string UserId { get; set; }
     }
 
     class Result : ILoginResult, IGraphResult

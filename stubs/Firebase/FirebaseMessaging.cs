@@ -1,6 +1,6 @@
 // Stand-in for Firebase Cloud Messaging (Firebase.Messaging: FirebaseMessaging, FirebaseMessage and
-// the event argument classes). No push service here: no token and no message ever arrives; topic
-// subscriptions are logged.
+// the event argument classes). No push service here: a message arrives only when the host hands one
+// to Deliver (as the service would); topic subscriptions are logged.
 using System;
 using System.Collections.Generic;
 
@@ -30,5 +30,6 @@ namespace Firebase.Messaging
 
         public static void Subscribe(string topic) => UnityEngine.Debug.Log("FirebaseMessaging.Subscribe " + topic);
         public static void Unsubscribe(string topic) => UnityEngine.Debug.Log("FirebaseMessaging.Unsubscribe " + topic);
+        public static void Deliver(FirebaseMessage msg) => MessageReceived?.Invoke(null, new MessageReceivedEventArgs(msg));
     }
 }

@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using PriveLio;
+using PriveLio.MultiPlayer;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
+using Xunit;
+
+public class ServicesTests : IDisposable
+{
+	static string FindRepo()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	static Data.Root Root => DataContainer<Data.Root>.Data;
+	readonly string persistent = Directory.CreateTempSubdirectory().FullName;
+	HttpListener server;
+	readonly List<string> hits = new List<string>();
+
+	public ServicesTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(FindRepo(), "Assets"));
+		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", persistent);
+		Reset();
+	}
+
+	static void Reset()
+	{
+		EngineHost.Reset();
+		Context.BMPlatform = null;
+		Platform.Init();
+		DataContainer<Data.Root>.SetPostfix("MASTER");
+		DataContainer<Data.Root>.Reload();
+	}
+
+	// A loopback server that GAME_HTTP_BASE points at: records each path and query, answers from bodies by path.
+	void Serve(Dictionary<string, string> bodies)
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		server = new HttpListener();
+		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		server.Start();
+		Environment.SetEnvironmentVariable("GAME_HTTP_BASE", "http://127.0.0.1:" + port);
+		server.BeginGetContext(Answer, bodies);
+	}
+
+	void Answer(IAsyncResult ar)
+	{
+		HttpListenerContext ctx;
+		try { ctx = server.EndGetContext(ar); server.BeginGetContext(Answer, ar.AsyncState); } catch (Exception) { return; }
+		lock (hits) hits.Add(ctx.Request.Url.PathAndQuery);
+		((Dictionary<string, string>)ar.AsyncState).TryGetValue(ctx.Request.Url.AbsolutePath, out var body);
+		var bytes = System.Text.Encoding.UTF8.GetBytes(body ?? "x");
+		ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+		ctx.Response.Close();
+	}
+
+	int Hits(string part) { lock (hits) return hits.FindAll(h => h.Contains(part)).Count; }
+
+	public void Dispose()
+	{
+		server?.Close();
+		Wallet.current = null; // game statics outlive the test
+		Environment.SetEnvironmentVariable("GAME_HTTP_BASE", null);
+	}
+
+	static void Press(string name) => GameObject.Find(name).GetComponent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+
+	static string Scene() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+	[Fact]
+	public void ConsentAgreedOnceIsNotAskedAgainAndOptOutIsSaved()
+	{
+		GameStart.RegisterAll();
+		GameStart.Boot();
+		EngineHost.RunFrames(2);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<ConsentWorld>());
+		GameObject.Find("termsOfServiceToggle").GetComponent<Toggle>().isOn = true;
+		Press("StartPlayingButton");
+		Assert.True(EngineHost.RunUntil(() => Scene() == "Play", 60));
+
+		Reset();
+		GameStart.Boot();
+		Assert.True(EngineHost.RunUntil(() => Scene() == "Play", 60));
+		Assert.Null(UnityEngine.Object.FindObjectOfType<ConsentWorld>());
+		global::Scene.ShowPopup("MenuPopup");
+		EngineHost.RunFrames(30);
+		GameObject.Find("MenuPopup").SendMessage("OnClickChangeConsentStatus");
+		GameObject.Find("targetingAdsToggle").GetComponent<Toggle>().isOn = true;
+		Press("SaveButton");
+		Reset();
+		Assert.True(Platform.IsTargetingAdsAgreed);
+	}
+
+	[Fact]
+	public void DWATTLightEventReachesTheServer()
+	{
+		Serve(new Dictionary<string, string>());
+		DWATTLight.logEvent("BootTime", "1.5");
+		Assert.True(SpinUntil(() => Hits("e=BootTime&v1=1.5") == 1));
+		Assert.StartsWith("/log.xlg?a=bubble", hits[0]);
+	}
+
+	static bool SpinUntil(Func<bool> cond) => System.Threading.SpinWait.SpinUntil(cond, 5000);
+
+	// Frames at real pace, for waits on HTTP.
+	static bool RunUntil(Func<bool> cond)
+	{
+		for (int i = 0; i < 500 && !cond(); i++) { EngineHost.Frame(); System.Threading.Thread.Sleep(5); }
+		return cond();
+	}
+
+	[Fact]
+	public void CrossPromotionListIsFetchedOnceADay()
+	{
+		Serve(new Dictionary<string, string> { ["/api/v1/data"] = "{\"video\":[{\"repo_id\":\"r1\",\"asset_url\":\"http://cdn.example/cp/main1.mp4\",\"store_url\":\"market://details?id=com.a.one&hl=en\",\"cpi\":0.5,\"desc\":\"One\"}]," +
+			"\"banner\":[{\"repo_id\":\"r2\",\"asset_url\":\"http://cdn.example/cp/icon2.unity3d\",\"store_url\":\"market://details?id=com.a.two\",\"cpi\":0.25}]}" });
+		GameStart.RegisterAll();
+		for (int run = 0; run < 2; run++)
+		{
+			Reset();
+			EngineHost.LoadScene("Play");
+			var cp = CrossPromotionManagerV2.Instance; // the scene's canvas and content rects (the start gives them plain transforms)
+			cp.canvas = new GameObject("canvas", typeof(RectTransform));
+			cp.content = new GameObject("content", typeof(RectTransform));
+			cp.frame_lineup_prefab = new GameObject("CP_FrameLineup", typeof(RectTransform), typeof(CP_FrameLineup));
+			if (cp.cpMain_prefab.GetComponent<UnityEngine.Video.VideoPlayer>() == null) cp.cpMain_prefab.AddComponent<UnityEngine.Video.VideoPlayer>();
+			Assert.True(RunUntil(() => cp.IsInitialized));
+		}
+		Assert.Equal(new[] { 1, 1, 1 }, new[] { Hits("/api/v1/data?appid=com.privelio.go.bubble"), Hits("/cp/main1.mp4"), Hits("/cp/icon2.unity3d") });
+		CrossPromotionManagerV2.Instance.Show("MainScene", CP_Mode.MAIN);
+		Assert.True(RunUntil(() => Hits("com.a.one?&idfa=") == 1));
+		CrossPromotionManagerV2.Instance.StartOnClickCo(UnityEngine.Object.FindObjectOfType<CP_BtnMain>().CurCP);
+		Assert.True(RunUntil(() => Hits("com.a.one?&af_siteid=") == 1));
+	}
+
+	[Fact]
+	public void CloudSaveThenLoadGivesBackTheContext()
+	{
+		Facebook.Unity.AccessToken.CurrentAccessToken = new Facebook.Unity.AccessToken { UserId = "fb1" };
+		Playtomic.Initialize("bubble", "bubble_private", ""); // its object went with the last engine reset
+		try
+		{
+			bool? saved = null, loaded = null;
+			Root.packages[0].levels[2].record.starCount = 3;
+			Root.packages[0].levels[2].SaveContext();
+			PlaytomicCloud.SaveUserDataToCloud(ok => saved = ok);
+			Assert.True(RunUntil(() => saved != null) && saved.Value);
+			Root.packages[0].levels[2].record.starCount = 1;
+			Root.packages[0].levels[2].SaveContext();
+			PlaytomicCloud.LoadUserDataFromCloud(ok => loaded = ok);
+			Assert.True(RunUntil(() => loaded != null) && loaded.Value);
+			DataContainer<Data.Root>.Reload();
+			Assert.Equal(3, Root.packages[0].levels[2].record.starCount);
+		}
+		finally { Facebook.Unity.AccessToken.CurrentAccessToken = null; }
+	}
+
+	class Reports : ISocialPlatform
+	{
+		public readonly List<string> ids = new List<string>();
+		public ILocalUser localUser { get; } = SignedIn();
+		static ILocalUser SignedIn() { var u = new Local().localUser; u.Authenticate(null); return u; }
+		public void ReportProgress(string id, double progress, Action<bool> callback) { ids.Add(id); callback(true); }
+		public void ReportScore(long score, string board, Action<bool> callback) => callback(true);
+		public void LoadAchievements(Action<IAchievement[]> callback) { }
+		public void ShowAchievementsUI() { }
+		public void ShowLeaderboardUI() { }
+	}
+
+	[Fact]
+	public void MetAchievementIsReportedOnce()
+	{
+		var reports = new Reports();
+		Social.Active = reports;
+		try
+		{
+			Root.userdata.record.useItemRainbowCount = 10;
+			AchievementReporter.SyncSocial();
+			DataContainer<Data.Root>.Reload();
+			AchievementReporter.SyncSocial();
+			Assert.Single(reports.ids, "use_rainbow");
+		}
+		finally { Social.Active = null; }
+	}
+
+	[Fact]
+	public void PushMessageWithAnItemAddsItToTheWallet()
+	{
+		SeltaVex.Push.AddMessageHandler(SeltaVex.Push.ProcessGainItem);
+		try
+		{
+			int before = Wallet.GetItemCount("rainbow");
+			Firebase.Messaging.FirebaseMessaging.Deliver(new Firebase.Messaging.FirebaseMessage { Data = new Dictionary<string, string> { ["title"] = "Gift", ["desc"] = "For you", ["item"] = "rainbow", ["amount"] = "3" } });
+			Assert.Equal(before + 3, Wallet.GetItemCount("rainbow"));
+		}
+		finally { SeltaVex.Push.RemoveMessageHandler(SeltaVex.Push.ProcessGainItem); }
+	}
+
+	[Fact]
+	public void MatchOverTheEditorReachesPlayAndFinishes()
+	{
+		var got = new List<object>();
+		Action<object> recv = got.Add, fin = got.Add;
+		Match.OnRecv += recv;
+		Match.OnFin += fin;
+		try
+		{
+			Match.SetActive(new PriveLio.MultiPlayer.Editor.MatchEditor101());
+			bool? opened = null, rematch = null;
+			Match.Open(0, ok => opened = ok);
+			Assert.True(EngineHost.RunUntil(() => opened == true, 120));
+			Match.Ready("me", "hello", (user, msg) => got.Add(msg));
+			Assert.True(EngineHost.RunUntil(() => MatchImplBase.State == MatchImplBase.STATE.PLAY && got.Count == 1, 120));
+			Match.Send(7);
+			Assert.True(EngineHost.RunUntil(() => got.Count == 2, 120));
+			Match.Fin("done");
+			Assert.Equal(MatchImplBase.STATE.FIN, MatchImplBase.State);
+			Match.ReMatch(true, ok => rematch = ok);
+			Assert.True(EngineHost.RunUntil(() => rematch == true, 120));
+			Match.Close(false);
+			Assert.Equal(new object[] { "hello", 7, "done" }, got.ToArray());
+			Assert.False(Match.IsOpen);
+		}
+		finally { Match.OnRecv -= recv; Match.OnFin -= fin; }
+	}
+}
