@@ -19,7 +19,8 @@ public class EditCtrl : MonoBehaviour
 
 	void Update()
 	{
-        // Mouse buttons pick the action, but the position always comes from the first touch.
+        // Mouse buttons pick the action; painting takes the position from the first touch, erasing
+        // (a right button, which gives no touch) from the mouse.
         if (Input.GetKey(KeyCode.Mouse0))
 		{
 			Vector3 mousePos = Vector3.zero;
@@ -34,7 +35,7 @@ public class EditCtrl : MonoBehaviour
         {
 			Vector3 mousePos = Vector3.zero;
 
-            mousePos = (Vector3)Input.GetTouch(0).position;
+            mousePos = Input.mousePosition;
 
 			OnMouseRightDrag(mousePos);
 		}
@@ -275,14 +276,12 @@ public class EditCtrl : MonoBehaviour
 		Vector3 worldPosition = viewCamera.ScreenToWorldPoint(mousePosition);
 		Vector3 localPosition = board.transform.InverseTransformPoint(worldPosition);
 
-		Point point = Coordinate.WorldToPuzzle(localPosition);
+		Point point = Coordinate.WorldToPuzzle(localPosition); System.Console.Error.WriteLine("DBG " + point.x + "," + point.y + " " + localPosition);
 		if (point.x < 0 || point.x > (Coordinate.width - 1))
 			return;
-		// Unlike the left-drag handler, there is no upper row bound here. A point with y of 100 or
-		// more indexes past the grid's 100 rows.
 		if (point.y % 2 == 1 && point.x > (Coordinate.width - 2))
 			return;
-		if (point.y < 0)
+		if (point.y < 0 || point.y >= 100)
 			return;
 
 		// Type-1101 covers cannot be erased alone. Erasing their type-1100 centre removes them

@@ -137,6 +137,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 {
                         return;
                 }
+                conditions.levelIndex = level.num + 1;
 
                 Debug.Log("Loaded " + level.num + "-index file");
 
@@ -700,10 +701,10 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
                         if (saveLevel.bubbles[i].t == (int) BubbleType.None && saveLevel.bubbles[i].c != (int) BubbleColor.Random)
                         {
-                                // A colour value above 9 is read by its tens digit and a value of
-                                // 9 or less by its units digit, so 23 counts as colour 2 and 4
-                                // counts as colour 4. Only plain bubbles (type None) with a
-                                // non-random colour add to this set.
+                                // A colour value above 9 is two colours, its tens and units
+                                // digits, so 23 counts as colours 2 and 3 and 4 counts as colour 4.
+                                // Only plain bubbles (type None) with a non-random colour add to
+                                // this set.
                                 if (saveLevel.bubbles[i].c > 9)
                                 {
                                         if (!colors.Contains(saveLevel.bubbles[i].c / 10))
@@ -711,7 +712,6 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                                                 colors.Add(saveLevel.bubbles[i].c / 10);
                                         }
                                 }
-                                else
                                 {
                                         if (!colors.Contains(saveLevel.bubbles[i].c % 10))
                                         {

@@ -24,6 +24,7 @@ public static class LevelFileManager
     {
         string level_str = JsonWriter.Serialize(level);
         string filepath = string.Format("{0}{1}/{2}.txt", GetSplitRootFilepath(), packageName, index);
+        Directory.CreateDirectory(Path.GetDirectoryName(filepath));
 
         // Insert shifts from the last index down to index so each file is copied up before its own
         // slot is overwritten; with 5 levels and index 2 it copies 4→5, 3→4, 2→3, then writes 2.
@@ -166,6 +167,7 @@ public static class LevelFileManager
     public static int GetLevelLength(string packageName)
     {
         string foldername = GetSplitRootFilepath() + packageName;
+        if (!Directory.Exists(foldername)) return 0;
         string[] files = Directory.GetFiles(foldername, "*.txt");
 
         return files.Length;

@@ -63,7 +63,7 @@ public static class PlaytomicCloud
 			postdata.Add("playerid", "admin");
 		} else {
 			Debugger.Assert(FB.IsLoggedIn, "Non anonymous playtomic api is call without FB userID");
-			postdata.Add("playerid", PlayerPrefs.GetString("MyFacebookId"));
+			postdata.Add("playerid", PlayerPrefs.GetString("DATASYNC_FB_USERID"));
 		}
 		return postdata;
 	}

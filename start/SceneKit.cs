@@ -31,6 +31,7 @@ public static class SceneKit
 		["MatchAnimationHandler.colorBubbles"] = "n=7", ["ConsentWorld.buttonSprites"] = "n=2", ["ConsentEU.buttonSprites"] = "n=2",
 		["ConsentKR.buttonSprites"] = "n=2",
 		["BubbleHandler.iceShine"] = "skip",
+		["MessageBlock.message"] = "with=TextMesh", ["MessageBlock.plane"] = "with=MeshRenderer", ["MessageBlock.circle"] = "with=MeshRenderer",
 		["FlurryHelper.API_KEY"] = "val=FLURRY_API_KEY", ["FlurryHelper.API_KEY_tablet"] = "val=FLURRY_API_KEY_TABLET",
 		["AppsFlyerManager.AppKey"] = "val=APPSFLYER_DEV_KEY", ["AppsFlyerManager.AppID"] = "val=com.privelio.bubble",
 		["BubbleHandler.babyAnimator"] = "prefab", ["BubbleHandler.wolfAnimator"] = "prefab", ["BubbleHandler.lightningSpineAnimator"] = "prefab",

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy) and
 // Handheld with AndroidActivityIndicatorStyle. There is no device and no Java VM: each call is
-// logged, nothing is run, calls returning a value give default(T), and nothing throws.
+// logged, nothing is run, calls returning a value give default(T) (an inert
+// AndroidJavaObject where a Java object is asked for), and nothing throws.
 namespace UnityEngine
 {
 	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
@@ -28,10 +29,13 @@ namespace UnityEngine
 		}
 
 		public void Call(string methodName, params object[] args) { Log(methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
+		public T Call<T>(string methodName, params object[] args) { Log(methodName, args); return Inert<T>(methodName); }
 		public void CallStatic(string methodName, params object[] args) { Log(methodName, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
-		public T GetStatic<T>(string fieldName) { Log("get " + fieldName, null); return default(T); }
+		public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return Inert<T>(methodName); }
+		public T GetStatic<T>(string fieldName) { Log("get " + fieldName, null); return Inert<T>(fieldName); }
+
+		// A Java object asked for is an inert one of its own, so that calls on it are logged too.
+		T Inert<T>(string name) { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + name) : default(T); }
 		public void SetStatic<T>(string fieldName, T val) { Log("set " + fieldName, new object[] { val }); }
 		public void Dispose() { }
 	}

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using JsonFx.Json;
+using UnityEngine;
+using Xunit;
+
+// The level editor on a copy of the data (working directory and GAME_DATA_PATH in a temp folder).
+public class EditorTests : IDisposable
+{
+	static string FindRepo()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	static readonly string Repo = FindRepo();
+	readonly string cwd = Directory.GetCurrentDirectory();
+	readonly List<string> logs = new List<string>();
+	EditSceneHandler editor;
+
+	public EditorTests()
+	{
+		string tmp = Directory.CreateTempSubdirectory().FullName;
+		foreach (string f in Directory.GetFiles(Path.Combine(Repo, "Assets"), "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(tmp, Path.GetRelativePath(Repo, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		Directory.SetCurrentDirectory(tmp);
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(tmp, "Assets"));
+		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", Directory.CreateTempSubdirectory().FullName);
+		EngineHost.Reset();
+		DataContainer<Data.Root>.SetPostfix("MASTER");
+		DataContainer<Data.Root>.Reload();
+		Application.logMessageReceived += OnLog;
+	}
+
+	void OnLog(string msg, string trace, LogType type) => logs.Add(msg);
+
+	public void Dispose()
+	{
+		Application.logMessageReceived -= OnLog;
+		Directory.SetCurrentDirectory(cwd);
+	}
+
+	// The EditScene entry as the start builds it, entered on a package and a 1-based level.
+	EditLevelConditions Open(string package, int level)
+	{
+		GameStart.RegisterAll();
+		editor = GameStart.BuildEntry(new GameObject("GameScene"), "EditScene", 0f, 1).GetComponent<EditSceneHandler>();
+		editor.conditions.packageName = package;
+		editor.conditions.levelIndex = level;
+		editor.OnEnterScene(null);
+		return editor.conditions;
+	}
+
+	Vector2 Cell(int x, int y) => editor.editCtrl.viewCamera.WorldToScreenPoint(editor.editCtrl.board.transform.TransformPoint(Coordinate.PuzzleToWorld(x, y)));
+
+	void Paint(string brush, int x, int y)
+	{
+		editor.SendMessage(brush);
+		EngineHost.Click(Cell(x, y));
+		EngineHost.RunFrames(2);
+	}
+
+	static string Bubbles(Data.Level level) => JsonWriter.Serialize(level.bubbles);
+	static Data.Level Level(string package, int i) => LevelFileManager.Load(package, i);
+	int BoardCount() => editor.editCtrl.board.GetComponentsInChildren<BubbleHandler>().Length;
+
+	[Fact]
+	public void OpensPackageFromSplitFilesAndDrawsTheLevel()
+	{
+		LevelFileManager.SplitPackage2Level("episode2");
+		var conditions = Open("episode2", 3);
+		Data.Level level = Level("episode2", 2);
+		Assert.Equal(20, conditions.levelLength);
+		Assert.Equal("DataSet : MASTER", editor.dataSet.text);
+		Assert.Equal(level.bubbles.Length, BoardCount());
+		Assert.Equal(level.clearCondition.moveCount, conditions.move);
+	}
+
+	[Fact]
+	public void PaintStackAndWolfOnANewPackageThenSaveLoadsBack()
+	{
+		var conditions = Open("episode9", 1);
+		Paint("OnClickGreen", 5, 0);
+		Paint("OnClickRed", 5, 0);
+		Paint("OnClickWolf", 5, 3);
+		conditions.SaveLevel(0);
+		Data.Level saved = Level("episode9", 0);
+		Assert.Equal(1, conditions.levelLength);
+		Assert.Equal(10, saved.bubbles.Single(b => b.x == 5 && b.y == 0).c);
+		Assert.Equal(1100, saved.bubbles.Single(b => b.x == 5 && b.y == 3).t);
+		Assert.Equal(6, saved.bubbles.Count(b => b.t == 1101));
+		Assert.Equal(Bubbles(saved), JsonWriter.Serialize(editor.editCtrl.GetBubbles()));
+	}
+
+	[Fact]
+	public void RightButtonErasesWolfWithRingAndScrollsPastTheLastRow()
+	{
+		Open("episode9", 1);
+		editor.SendMessage("OnClickClear");
+		Paint("OnClickWolf", 5, 3);
+		EngineHost.KeyDown(KeyCode.Mouse1);
+		EngineHost.Move(Cell(5, 3));
+		Console.Error.WriteLine("A"); EngineHost.RunFrames(2);
+		Console.Error.WriteLine("B"); Assert.Equal(0, BoardCount());
+		EngineHost.KeyDown(KeyCode.DownArrow);
+		for (int i = 0; i < 70; i++) { Console.Error.WriteLine("f" + i + " " + editor.editCtrl.board.transform.localPosition); EngineHost.Frame(); }
+		Assert.True(editor.editCtrl.board.transform.localPosition.y > 60f);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void InsertShiftsTheFollowingFiles()
+	{
+		LevelFileManager.SplitPackage2Level("episode1");
+		string old2 = Bubbles(Level("episode1", 2)), old9 = Bubbles(Level("episode1", 9));
+		var conditions = Open("episode1", 1);
+		conditions.Add(2);
+		Assert.Equal(11, conditions.levelLength);
+		Assert.Empty(Level("episode1", 2).bubbles);
+		Assert.Equal((old2, 3), (Bubbles(Level("episode1", 3)), Level("episode1", 3).num));
+		Assert.Equal(old9, Bubbles(Level("episode1", 10)));
+		Assert.Equal(3, conditions.levelIndex);
+	}
+
+	[Fact]
+	public void DeleteClosesTheGap()
+	{
+		LevelFileManager.SplitPackage2Level("episode1");
+		string old3 = Bubbles(Level("episode1", 3));
+		var conditions = Open("episode1", 1);
+		conditions.DeleteLevel(2);
+		Assert.Equal(9, conditions.levelLength);
+		Assert.Equal((old3, 2), (Bubbles(Level("episode1", 2)), Level("episode1", 2).num));
+		Assert.False(File.Exists("Assets/Data/text/MASTER/split/episode1/9.txt"));
+	}
+
+	[Fact]
+	public void SwapExchangesTwoLevels()
+	{
+		LevelFileManager.SplitPackage2Level("episode1");
+		string old1 = Bubbles(Level("episode1", 1)), old4 = Bubbles(Level("episode1", 4));
+		var conditions = Open("episode1", 1);
+		conditions.ChangeLevel(1, 4);
+		Assert.Equal((old4, 1), (Bubbles(Level("episode1", 1)), Level("episode1", 1).num));
+		Assert.Equal((old1, 4), (Bubbles(Level("episode1", 4)), Level("episode1", 4).num));
+	}
+
+	[Fact]
+	public void SplitThenMergeGivesBackThePackages()
+	{
+		string path = "Assets/Data/text/MASTER/episode2_package.txt";
+		string before = JsonWriter.Serialize(JsonReader.Deserialize<Data.Level[]>(File.ReadAllText(path)));
+		LevelFileManager.SplitPackage2Level(null);
+		File.WriteAllText(path, "[]");
+		LevelFileManager.MergeLevel2Package(null);
+		Assert.Equal(before, JsonWriter.Serialize(JsonReader.Deserialize<Data.Level[]>(File.ReadAllText(path))));
+		Assert.Equal(20, Directory.GetFiles("Assets/Data/text/MASTER/split/episode2").Length);
+	}
+
+	[Fact]
+	public void SaveRefusesAStackWhoseLowerColourIsNotConfigured()
+	{
+		LevelFileManager.SplitPackage2Level("episode1");
+		string file = File.ReadAllText("Assets/Data/text/MASTER/split/episode1/0.txt");
+		var conditions = Open("episode1", 1);
+		editor.SendMessage("OnClickClear");
+		conditions.color = new[] { BubbleColor.Blue, BubbleColor.Green };
+		Paint("OnClickBlue", 5, 0);
+		Paint("OnClickRed", 5, 0);
+		conditions.SaveLevel(0);
+		Assert.Contains(logs, l => l.Contains("Platform.SystemAlert [존재하지 않음] 보드에 Red 컬러가 존재."));
+		Assert.Equal(file, File.ReadAllText("Assets/Data/text/MASTER/split/episode1/0.txt"));
+	}
+}
