@@ -67,6 +67,15 @@ namespace UnityEngine
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					if (req != null && GetComponent(req) == null) AddComponent(req);
+			if (type == typeof(RectTransform) && !(m_transform is RectTransform))
+			{
+				// As in Unity, a RectTransform replaces the plain Transform, keeping place and hierarchy.
+				var old = m_transform; var rt = new RectTransform { m_go = this, m_LocalPosition = old.m_LocalPosition, m_LocalRotation = old.m_LocalRotation, m_LocalScale = old.m_LocalScale, m_parent = old.m_parent, m_children = old.m_children };
+				foreach (var ch in rt.m_children) ch.m_parent = rt;
+				if (old.m_parent != null) old.m_parent.m_children[old.m_parent.m_children.IndexOf(old)] = rt;
+				m_comps[m_comps.IndexOf(old)] = rt; m_transform = rt;
+				return rt;
+			}
 			if (typeof(Transform).IsAssignableFrom(type)) return GetComponent(type);
 			var c = (Component)World.NewInstance(type);
 			c.m_go = this;

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+public class AutomationTests
+{
+	// Sends one request line to the running server while the main thread keeps running frames.
+	static string Ask(int port, string json)
+	{
+		var answer = Task.Run(() =>
+		{
+			using var client = new TcpClient("127.0.0.1", port);
+			using var stream = client.GetStream();
+			var writer = new StreamWriter(stream) { AutoFlush = true };
+			writer.WriteLine(json);
+			return new StreamReader(stream).ReadLine();
+		});
+		Assert.True(EngineHost.RunUntil(() => answer.IsCompleted, 600), "no answer to " + json);
+		return answer.Result;
+	}
+
+	[Fact]
+	public void RequestsOverALoopbackSocketDriveTheGame()
+	{
+		Environment.SetEnvironmentVariable("GAME_AUTOMATION_PORT", "0");
+		TestGame.BootToMain();
+		int port = GameStart.CreateServer().GetComponent<ZENTANIX.Server>().port;
+
+		string graph = Ask(port, "{\"action\":\"GetSceneGraph\"}");
+		Assert.Contains("\"status\":\"ok\"", graph);
+		Assert.Contains("MainScene", graph);
+
+		// A new player's Play goes straight to level 1.
+		Assert.Contains("\"ok\"", Ask(port, "{\"action\":\"ClickElement\",\"elementId\":\"MainScene/Form/btn/Play/Button:tk2dUIItem\",\"x\":0,\"y\":0}"));
+		TestGame.Until(() => TestGame.Active("PlayScene"), "PlayScene not entered");
+		Assert.Same(DataContainer<Data.Root>.Data.packages[0].levels[0], DataContainer<Data.Root>.Data.currentLevel);
+
+		Assert.Contains("\"ok\"", Ask(port, "{\"action\":\"ChangeScene\",\"scene\":\"LevelScene\"}"));
+		TestGame.Until(() => TestGame.Active("LevelScene") && !TestGame.Active("PlayScene"), "LevelScene not entered");
+		Assert.Contains("\"error\"", Ask(port, "{\"action\":\"NoSuchRequest\"}"));
+	}
+}

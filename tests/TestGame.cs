@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A fresh game world for a test: a new persistent-data folder, the engine reset, the game's static
+/// callbacks dropped (their receivers died with the old world), the platform and the data reloaded.
+/// BootToMain then runs the start's own scenes up to MainScene, as the program does.
+/// </summary>
+public static class TestGame
+{
+	public static readonly string Repo = FindRepo();
+
+	static string FindRepo()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	public static void Fresh()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Repo, "Assets"));
+		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", Directory.CreateTempSubdirectory().FullName);
+		EngineHost.Reset();
+		foreach (var f in typeof(Director).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral))
+			f.SetValue(null, null);
+		PriveLio.Context.BMPlatform = null;
+		DataContainer<Data.Root>.SetPostfix("MASTER");
+		DataContainer<Data.Root>.Reload();
+	}
+
+	/// <summary>Boots "Loading" then "Play" with consent already given, until MainScene is entered.</summary>
+	public static void BootToMain()
+	{
+		Fresh();
+		GameStart.RegisterAll();
+		PriveLio.Platform.IsTOSAgreed = true;
+		GameStart.Boot();
+		Assert.True(EngineHost.RunUntil(() => Active("MainScene") && Scene.CurrentPopup() == null, 1200), "MainScene not entered");
+		EngineHost.RunFrames(60);
+	}
+
+	public static bool Active(string name)
+	{
+		var go = GameObject.Find(name);
+		return go != null && go.activeInHierarchy;
+	}
+
+	/// <summary>Clicks a tk2d button by its path, as a press and release at its screen point seen by its entry's camera.</summary>
+	public static void Click(string path)
+	{
+		var go = GameObject.Find(path);
+		Assert.True(go != null, path + " not found");
+		go.GetComponent<tk2dUIItem>().SimulateClick();
+		EngineHost.RunFrames(30);
+	}
+
+	/// <summary>Runs frames until cond holds (at most 20 s of game time).</summary>
+	public static void Until(Func<bool> cond, string what)
+	{
+		Assert.True(EngineHost.RunUntil(cond, 1200), what);
+	}
+}
