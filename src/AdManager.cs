@@ -1,7 +1,6 @@
 /*
  * The ads: the banner (Run/Stop), interstitials in the zones of the ad config, and rewarded
- * videos. One class under every name the code uses: AdManager, PriveLio.Context.AdManager and,
- * through `using bunnypopbubble`, the banner height. The scene object "AdManager" (_Instance)
+ * videos. One class under every name the code uses: AdManager and PriveLio.Context.AdManager. The scene object "AdManager" (_Instance)
  * receives the channel billing's purchase results and pays the video-paid coin pack. Paying
  * players (UncleBill.IsRich) and "adfree" owners get no interstitials.
  */
@@ -106,5 +105,3 @@ public class AdManager : MonoBehaviour
 	}
 }
 
-namespace bunnypopbubble { }
-namespace PriveLio.BunnyPopBubble { }

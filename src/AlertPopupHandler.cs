@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Data;
-using DataBuilder;
 using static PriveLio.Context;
 
 using Holoville.HOTween;

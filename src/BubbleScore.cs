@@ -6,7 +6,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using PriveLio.BunnyPopBubble;
 using Data;
 
 public class BubbleScore

@@ -5,7 +5,6 @@
  * later camera or banner changes are not picked up.
  */
 using UnityEngine;
-using bunnypopbubble;
 
 public static class BunnyBannerAnchor {
 	private static bool isSet = false;

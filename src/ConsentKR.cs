@@ -6,7 +6,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using PriveLio.Localization;
 
 public class ConsentKR : MonoBehaviour
 {

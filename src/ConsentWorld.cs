@@ -7,7 +7,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using PriveLio.Localization;
 
 public class ConsentWorld : MonoBehaviour
 {

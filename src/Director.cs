@@ -6,9 +6,6 @@ using UnityEngine;
 using PriveLio;
 using static PriveLio.Context;
 using PriveLio.Diagnostics;
-using PriveLio.External;
-using PriveLio.Resources;
-using PriveLio.UI;
 using Data;
 
 using SeltaVex;

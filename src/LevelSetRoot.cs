@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using PriveLio;
-using PriveLio.Resources;
 
 using SeltaVex;
 

@@ -73,5 +73,3 @@ namespace Data.Options
 	}
 }
 
-// The namespace of the tool that built this data model; AlertPopupHandler imports it and uses nothing from it.
-namespace DataBuilder {}

@@ -7,8 +7,3 @@ namespace PriveLio.Definitions
 		BANNER_TEST
 	}
 }
-
-// Imported by Director, holding nothing it uses.
-namespace PriveLio.External { }
-namespace PriveLio.Resources { }
-namespace PriveLio.UI { }

@@ -160,8 +160,3 @@ namespace ZENTANIX
 		}
 	}
 }
-
-namespace ZENTANIX.Helpers
-{
-	// Imported by CallStatic; holds nothing.
-}

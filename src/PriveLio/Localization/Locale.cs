@@ -1,7 +1,6 @@
 /*
  * Localized strings by key from Resources "Locale" (a JSON object of key to text); a key with no
- * text comes back as itself. Callers name it from the global namespace (PlaytomicCloud) and import
- * PriveLio.Localization (the Consent screens), so the class is global and the namespace declared.
+ * text comes back as itself. Callers name it from the global namespace.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,4 +21,3 @@ public static class Locale
 	}
 }
 
-namespace PriveLio.Localization { }

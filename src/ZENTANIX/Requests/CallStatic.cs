@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using PriveLio;
 using System;
 using System.Reflection;
-using ZENTANIX.Helpers;
 using PriveLio.Diagnostics;
 
 namespace ZENTANIX.Requests
