@@ -240,6 +240,7 @@ StorePopup: -OnClickCoin";
 
 		foreach (var go in new[] { levelSets, ui, main, director }.Concat(platform).Concat(new[] { gameScene, overlay, popup }))
 			go.SetActive(true);
+		foreach (var sw in overlay.GetComponentsInChildren<IOSSwitch>(true)) sw.InitWithOnState(BMSoundHelper.EnableBGM); // the switch shows the saved state
 	}
 
 	static GameObject Root(string name)
@@ -328,6 +329,29 @@ StorePopup: -OnClickCoin";
 				area.tag = "_PlayTouchArea";
 				area.transform.localPosition = new Vector3(0f, 0f, 1f);
 				area.GetComponent<BoxCollider>().size = new Vector3(7.2f, 12.8f, 0.2f);
+				break;
+			case SettingOverlayHandler setting:
+				// Button feel: the tray button jellies; the BGM toggle is an on/off slider switch (its knob behind it).
+				setting.menu.gameObject.AddComponent<JellyButtonTween>().uiItem = setting.menu.GetComponent<tk2dUIItem>();
+				var sw = t.Find("Form/btn/SettingBgm").gameObject.AddComponent<IOSSwitch>();
+				sw.uiItem = sw.GetComponent<tk2dUIItem>();
+				sw.useOnOverlay = true;
+				sw.handler = (tk2dSlicedSprite)Add(Child(sw.transform, "handler", typeof(tk2dUIItem), typeof(BoxCollider)), typeof(tk2dSlicedSprite));
+				sw.handler.transform.localPosition = new Vector3(0f, 0f, 0.5f);
+				sw.handler.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.1f);
+				// A UGUI news pager with indicator dots; its pages have a gradient title and a scaling button.
+				var view = Child(Child(t, "news", typeof(RectTransform), typeof(Canvas)).transform, "view", typeof(RectTransform), typeof(UnityEngine.UI.ScrollRect));
+				((RectTransform)view.transform).sizeDelta = new Vector2(600f, 300f);
+				view.GetComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)Child(view.transform, "content", typeof(RectTransform)).transform;
+				for (int i = 0; i < 3; i++)
+				{
+					var page = Child(view.GetComponent<UnityEngine.UI.ScrollRect>().content, "page" + i, typeof(RectTransform));
+					((RectTransform)page.transform).sizeDelta = new Vector2(600f, 300f);
+					Child(page.transform, "title", typeof(RectTransform), typeof(CanvasRenderer), typeof(Text), typeof(SeltaVex.Gradient));
+					var b = Child(page.transform, "button", typeof(RectTransform), typeof(Image), typeof(UnityEngine.EventSystems.EventTrigger));
+					typeof(UButton).GetField("et", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(b.AddComponent<UButtonScale>(), b.GetComponent<UnityEngine.EventSystems.EventTrigger>());
+				}
+				view.AddComponent<UScrollPage>().useIndicator = true;
 				break;
 		}
 	}

@@ -1,0 +1,106 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class OverlayTests
+{
+	const string Overlay = "UIOverlay/SettingOverlay/";
+
+	/// <summary>A returning player (level 1 cleared, daily gifts done) taps Play and lands on the world map with the overlay.</summary>
+	static SettingOverlayHandler ToLevelScene()
+	{
+		TestGame.BootToMain();
+		var lv = DataContainer<Data.Root>.Data.packages[0].levels[0];
+		lv.record.locked = false; lv.record.isClear = true; lv.record.starCount = 3;
+		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-10).ToString());
+		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.AddDays(-10).ToString());
+		PlayerPrefs.SetString("dailyRewardDate", DateTime.Now.AddDays(1).ToString());
+		TestGame.Click("MainScene/Form/btn/Play/Button");
+		TestGame.Until(() => TestGame.Active("SettingOverlay") && Scene.CurrentPopup() == null, "overlay shown, no popup");
+		EngineHost.RunFrames(60);
+		return GameObject.Find("SettingOverlay").GetComponent<SettingOverlayHandler>();
+	}
+
+	[Fact]
+	public void RouletteAfterTheVideoPaysTheCoinsOfTheSlotItStopsAt()
+	{
+		ToLevelScene();
+		TestGame.Click(Overlay + "coinRoulette");
+		var roulette = GameObject.Find("CoinRoulettePopup").GetComponent<CoinRoulettePopupHandler>();
+		TestGame.Until(() => Scene.CurrentPopup() == roulette.gameObject && roulette.spinBtn.activeSelf == false, "roulette open");
+		TestGame.Click("CoinRoulettePopup/Form/btn/VideoAd");
+		Assert.True(roulette.spinBtn.activeSelf);
+		int before = PriveLio.Wallet.GetItemCount("bunnycoin");
+		roulette.spinBtn.GetComponent<tk2dUIItem>().SimulateClick();
+		TestGame.Until(() => roulette.rewardRoot.activeSelf, "spin ends");
+		// The first spin is the fixed roll: slot 4 (180°), 50 coins.
+		Assert.Equal(180f, roulette.wheel.rotation.eulerAngles.z, 1);
+		Assert.Equal(before + 50, PriveLio.Wallet.GetItemCount("bunnycoin"));
+		Assert.False(RewardVideoAd.IsPossibleToCoinRoulette());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void CoinCounterFollowsTheWallet()
+	{
+		var h = ToLevelScene();
+		PriveLio.Wallet.Gain("bunnycoin", 1234 - PriveLio.Wallet.GetItemCount("bunnycoin"));
+		Assert.Equal("1,234", h.coincount.text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void NoticeToggleRemovesThenRegistersTheAlarms()
+	{
+		ToLevelScene();
+		TestGame.Click(Overlay + "Form/btn/SettingNotice");
+		Assert.False(DataContainer<Data.Root>.Data.options.record.notice);
+		Assert.Equal("", PlayerPrefs.GetString("BM_Alarms"));
+		TestGame.Click(Overlay + "Form/btn/SettingNotice");
+		Assert.True(DataContainer<Data.Root>.Data.options.record.notice);
+		// The seven-day gift is over, so the generic reminders are set.
+		Assert.Equal("Daily1,Daily2,Daily3,Daily4,Daily5,Daily14", PlayerPrefs.GetString("BM_Alarms"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void SwitchDraggedOffFlipsAndTellsTheOverlay()
+	{
+		ToLevelScene();
+		var sw = GameObject.Find(Overlay + "Form/btn/SettingBgm").GetComponent<IOSSwitch>();
+		Assert.True(sw.IsOn && BMSoundHelper.EnableBGM);
+		var cam = Scene.TopOverlayCamera;
+		Vector2 at = cam.WorldToScreenPoint(sw.transform.position);
+		EngineHost.Press(at);
+		EngineHost.RunFrames(2);
+		EngineHost.Move(cam.WorldToScreenPoint(sw.transform.position + Vector3.left * 0.5f));
+		EngineHost.RunFrames(30);
+		EngineHost.Release(cam.WorldToScreenPoint(sw.transform.position + Vector3.left * 0.5f));
+		EngineHost.RunFrames(30);
+		Assert.False(sw.IsOn);
+		Assert.False(BMSoundHelper.EnableBGM);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ShortSwipeMovesThePagerOnePage()
+	{
+		ToLevelScene();
+		var view = GameObject.Find(Overlay + "news/view");
+		var pager = view.GetComponent<UScrollPage>();
+		Assert.Equal(0, pager.CurrentIndex);
+		var data = new PointerEventData(EventSystem.current) { position = new Vector2(400, 600) };
+		ExecuteEvents.Execute(view, data, ExecuteEvents.beginDragHandler);
+		EngineHost.RunFrames(3);
+		data.position = new Vector2(300, 600);
+		ExecuteEvents.Execute(view, data, ExecuteEvents.dragHandler);
+		EngineHost.RunFrames(3);
+		ExecuteEvents.Execute(view, data, ExecuteEvents.endDragHandler);
+		EngineHost.RunFrames(120);
+		Assert.Equal(1, pager.CurrentIndex);
+		var dots = GameObject.Find(Overlay + "news/Indicators").GetComponentsInChildren<UnityEngine.UI.Toggle>();
+		Assert.Equal(new[] { false, true, false }, Array.ConvertAll(dots, d => d.isOn));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
