@@ -5,20 +5,11 @@ using Xunit;
 
 public class DataTests
 {
-	static string FindRepo()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir);
-		return dir;
-	}
-
-	static readonly string Repo = FindRepo();
-
 	static Data.Root Root { get { return DataContainer<Data.Root>.Data; } }
 
 	public DataTests()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Repo, "Assets"));
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(TestGame.Repo, "Assets"));
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", Directory.CreateTempSubdirectory().FullName);
 		UnityEngine.EngineHost.Reset();
 		DataContainer<Data.Root>.SetPostfix("MASTER");

@@ -8,19 +8,12 @@ using Xunit;
 
 public class PlatformTests
 {
-	static string FindRepo()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir);
-		return dir;
-	}
-
 	readonly string persistent = Directory.CreateTempSubdirectory().FullName;
 
 	// A fresh engine on the same persistent folder, then the platform object as Director starts it.
 	void Boot()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(FindRepo(), "Assets"));
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(TestGame.Repo, "Assets"));
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", persistent);
 		EngineHost.Reset();
 		Context.BMPlatform = null;

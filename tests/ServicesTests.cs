@@ -12,13 +12,6 @@ using Xunit;
 
 public class ServicesTests : IDisposable
 {
-	static string FindRepo()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir);
-		return dir;
-	}
-
 	static Data.Root Root => DataContainer<Data.Root>.Data;
 	readonly string persistent = Directory.CreateTempSubdirectory().FullName;
 	HttpListener server;
@@ -26,7 +19,7 @@ public class ServicesTests : IDisposable
 
 	public ServicesTests()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(FindRepo(), "Assets"));
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(TestGame.Repo, "Assets"));
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", persistent);
 		Reset();
 	}
