@@ -276,7 +276,7 @@ public class EditCtrl : MonoBehaviour
 		Vector3 worldPosition = viewCamera.ScreenToWorldPoint(mousePosition);
 		Vector3 localPosition = board.transform.InverseTransformPoint(worldPosition);
 
-		Point point = Coordinate.WorldToPuzzle(localPosition); System.Console.Error.WriteLine("DBG " + point.x + "," + point.y + " " + localPosition);
+		Point point = Coordinate.WorldToPuzzle(localPosition);
 		if (point.x < 0 || point.x > (Coordinate.width - 1))
 			return;
 		if (point.y % 2 == 1 && point.x > (Coordinate.width - 2))

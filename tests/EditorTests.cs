@@ -9,21 +9,14 @@ using Xunit;
 // The level editor on a copy of the data (working directory and GAME_DATA_PATH in a temp folder).
 public class EditorTests : IDisposable
 {
-	static string FindRepo()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir);
-		return dir;
-	}
-
-	static readonly string Repo = FindRepo();
+	static readonly string Repo = TestGame.Repo;
 	readonly string cwd = Directory.GetCurrentDirectory();
 	readonly List<string> logs = new List<string>();
+	readonly string tmp = Directory.CreateTempSubdirectory().FullName;
 	EditSceneHandler editor;
 
 	public EditorTests()
 	{
-		string tmp = Directory.CreateTempSubdirectory().FullName;
 		foreach (string f in Directory.GetFiles(Path.Combine(Repo, "Assets"), "*", SearchOption.AllDirectories))
 		{
 			string to = Path.Combine(tmp, Path.GetRelativePath(Repo, f));
@@ -55,6 +48,20 @@ public class EditorTests : IDisposable
 		editor.conditions.packageName = package;
 		editor.conditions.levelIndex = level;
 		editor.OnEnterScene(null);
+		return editor.conditions;
+	}
+
+	// The start's game booted to MainScene, then its EditScene entered as Scene.ChangeTo does.
+	EditLevelConditions Enter(string package, int level)
+	{
+		TestGame.BootToMain(); // drops every static callback: the log too
+		Application.logMessageReceived += OnLog;
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(tmp, "Assets"));
+		editor = GameObject.Find("GameScene").transform.Find("EditScene").GetComponent<EditSceneHandler>();
+		editor.conditions.packageName = package;
+		editor.conditions.levelIndex = level;
+		Scene.ChangeTo("EditScene");
+		TestGame.Until(() => TestGame.Active("EditScene") && !TestGame.Active("MainScene"), "EditScene not entered");
 		return editor.conditions;
 	}
 
@@ -107,10 +114,10 @@ public class EditorTests : IDisposable
 		Paint("OnClickWolf", 5, 3);
 		EngineHost.KeyDown(KeyCode.Mouse1);
 		EngineHost.Move(Cell(5, 3));
-		Console.Error.WriteLine("A"); EngineHost.RunFrames(2);
-		Console.Error.WriteLine("B"); Assert.Equal(0, BoardCount());
+		EngineHost.RunFrames(2);
+		Assert.Equal(0, BoardCount());
 		EngineHost.KeyDown(KeyCode.DownArrow);
-		for (int i = 0; i < 70; i++) { Console.Error.WriteLine("f" + i + " " + editor.editCtrl.board.transform.localPosition); EngineHost.Frame(); }
+		EngineHost.RunFrames(70);
 		Assert.True(editor.editCtrl.board.transform.localPosition.y > 60f);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -177,5 +184,39 @@ public class EditorTests : IDisposable
 		conditions.SaveLevel(0);
 		Assert.Contains(logs, l => l.Contains("Platform.SystemAlert [존재하지 않음] 보드에 Red 컬러가 존재."));
 		Assert.Equal(file, File.ReadAllText("Assets/Data/text/MASTER/split/episode1/0.txt"));
+	}
+
+	[Fact]
+	public void FromMainTheEditorOpensAndTheBackKeyAsksAndReturns()
+	{
+		LevelFileManager.SplitPackage2Level("episode1");
+		Enter("episode1", 2);
+		Assert.Equal("DataSet : MASTER", editor.dataSet.text);
+		Assert.Equal(Level("episode1", 1).bubbles.Length, BoardCount());
+		EngineHost.Key(KeyCode.Escape);
+		TestGame.Until(() => TestGame.Active("MainScene") && !TestGame.Active("EditScene"), "back key did not return to MainScene");
+		Assert.Contains(logs, l => l.Contains("Platform.SystemAlert [경고]"));
+	}
+
+	[Fact]
+	public void PlaySavesTheShownLevelPlaysItAndReturnsToTheEditor()
+	{
+		LevelFileManager.SplitPackage2Level("episode1");
+		string first = File.ReadAllText("Assets/Data/text/MASTER/split/episode1/0.txt");
+		var conditions = Enter("episode1", 1);
+		conditions.LoadLevel(3);
+		Paint("OnClickRed", 5, 5);
+		TestGame.Click("GameScene/EditScene/Form/btn/Play");
+		TestGame.Until(() => TestGame.Active("PlayScene") && !TestGame.Active("EditScene"), "PlayScene not entered");
+		Assert.Equal(2, DataContainer<Data.Root>.Data.currentLevel.num);
+		Assert.Contains(Level("episode1", 2).bubbles, b => b.x == 5 && b.y == 5);
+		Assert.Equal(first, File.ReadAllText("Assets/Data/text/MASTER/split/episode1/0.txt"));
+		var play = GameObject.Find("GameScene/PlayScene").GetComponent<PlaySceneHandler>();
+		TestGame.Until(() => play.puzzleCtrl.shooterState == ShooterState.AimEnable && Scene.CurrentPopup() == null, "PlayScene not aiming");
+		EngineHost.Key(KeyCode.Escape);
+		TestGame.Until(() => TestGame.Active("ExitPopup") && !Scene.IsPopupShowing, "ExitPopup not shown");
+		TestGame.Click("PopupWnd/ExitPopup/Form/btn/ok");
+		TestGame.Until(() => TestGame.Active("EditScene") && !TestGame.Active("PlayScene"), "did not return to the editor");
+		Assert.Equal(3, conditions.levelIndex);
 	}
 }
