@@ -329,6 +329,25 @@ StorePopup: -OnClickCoin";
 				area.tag = "_PlayTouchArea";
 				area.transform.localPosition = new Vector3(0f, 0f, 1f);
 				area.GetComponent<BoxCollider>().size = new Vector3(7.2f, 12.8f, 0.2f);
+				// The board's background sprite (6.4 x 9.6 units of art) stretches to cover the screen.
+				var bgSprite = (tk2dSprite)Add(Child(t, "bg"), typeof(tk2dSprite));
+				bgSprite.GetComponent<Renderer>().bounds = new Bounds(bgSprite.transform.position, new Vector3(6.4f, 9.6f, 0f));
+				bgSprite.gameObject.AddComponent<tk2dStretch>().cam = e.cam.GetComponent<tk2dCamera>(); // tk2d-named: not filled
+				break;
+			case MainSceneHandler:
+				// The title: a textured background fitted to the screen, a baby that drops in and bobs, a turning
+				// shine, and a floating play button with a pulsing ring that darkens while held.
+				var bg = Child(t, "bg", typeof(MeshRenderer), typeof(BGStretch));
+				bg.GetComponent<Renderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture")) { mainTexture = new Texture2D(1024, 1536) };
+				Path(t, "Form/baby").AddComponent<BabyUpAndDown>();
+				Path(t, "Form/shine").AddComponent<AnimateShine>();
+				Path(t, "Form/btn/Play").AddComponent<AnimateUpDown>();
+				Add(Path(t, "Form/btn/Play/Button/ring"), typeof(tk2dSprite)).gameObject.AddComponent<AnimateFadeScale>();
+				var tint = t.Find("Form/btn/Play/Button").gameObject.AddComponent<ColorButton>();
+				(tint.button = tint.gameObject.AddComponent<tk2dButton>()).viewCamera = e.cam.GetComponent<Camera>();
+				tint.targetObject = Add(Path(tint.transform, "bg"), typeof(tk2dSprite)).gameObject;
+				tint.downColor = Color.gray;
+				tint.upColorOriginal = true;
 				break;
 			case SettingOverlayHandler setting:
 				// Button feel: the tray button jellies; the BGM toggle is an on/off slider switch (its knob behind it).
@@ -364,6 +383,30 @@ StorePopup: -OnClickCoin";
 			case DailyRewardPopupHandler daily:
 				foreach (var cell in daily.dailyCells) MakeButton(cell.gameObject, e.root, "OnClickItem", NextSlot(e));
 				break;
+			case ContinuePopupHandler cont: // the countdown ring: a radial fill shader's _Angle
+				cont.progress.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/RadialFill"));
+				break;
+			case PlaySceneHandler ps:
+				// The board hangs from the top; the shooter board (current, next, swap path) rides the shooter,
+				// which DoDataExchange puts 14 rows lower; drops fall below it; item slots line the bottom.
+				var pz = ps.puzzleCtrl;
+				UnityEngine.Object.DestroyImmediate(pz.playCurtain);
+				pz.playCurtain = e.curtain; // input waits while a popup covers the scene
+				ps.board.transform.localPosition = new Vector3(0f, 4.6f, 0f);
+				pz.grid.transform.SetParent(ps.board.transform, false);
+				pz.shooterBoard.transform.SetParent(ps.shooter.transform, false);
+				foreach (var (go, at) in new[] { (pz.currentPosition, Vector3.zero), (pz.nextPosition, new Vector3(-1.4f, -0.5f, 0f)), (pz.changePathPosition, new Vector3(-0.7f, -0.9f, 0f)), (pz.shooterObj, Vector3.zero) })
+				{ go.transform.SetParent(pz.shooterBoard.transform, false); go.transform.localPosition = at; }
+				foreach (var dot in pz.directions) Add(dot, typeof(tk2dSprite)); // the aim guide's dots
+				pz.dropPosition.transform.localPosition = new Vector3(0f, -6f, 0f);
+				for (int i = 0; i < ps.itemNone.Length; i++) ps.itemNone[i].transform.localPosition = new Vector3(0.9f + 1.2f * i, -5.6f, 0f);
+				break;
+			case EditSceneHandler edit:
+				// The package and level the editor opens on, as the scene file holds them; the board hangs from the top.
+				edit.conditions.packageName = "episode1";
+				edit.conditions.levelIndex = 1;
+				edit.editCtrl.board.transform.localPosition = new Vector3(0f, 4.6f, 0f);
+				break;
 			case LevelSceneHandler level:
 				var f = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 				var themes = (WorldMapTheme[])typeof(LevelSceneHandler).GetField("themeObjs", f).GetValue(level);
@@ -383,6 +426,17 @@ StorePopup: -OnClickCoin";
 					themes[i].top.transform.localPosition = new Vector3(0f, 40f, 0f);
 					themes[i].path.points = new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 10f, 0f), new Vector3(0f, 20f, 0f), new Vector3(0f, 30f, 0f) };
 				}
+				// The gate opens where the bunny arrives; footprints dot the first path (built in the editor) and a bird walks it.
+				level.arriveAnimation.transform.SetParent(level.bunny.transform, false);
+				var deco = themes[0].path.gameObject.AddComponent<SplineDecorator>();
+				deco.spline = themes[0].path;
+				deco.frequency = 8;
+				deco.items = new[] { Add(EngineHost.MakePrefab("footprint"), typeof(tk2dSprite)).transform };
+				deco.Build();
+				var walker = Child(themes[0].transform, "bird", typeof(tk2dSprite), typeof(SplineWalker)).GetComponent<SplineWalker>();
+				walker.spline = themes[0].path;
+				walker.duration = 10f;
+				walker.mode = SplineWalkerMode.PingPong;
 				break;
 		}
 	}
