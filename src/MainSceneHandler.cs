@@ -93,7 +93,7 @@ public class MainSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
     private void OnClickEdit()
     {
-
+        Scene.ChangeTo("EditScene");
 
     }
 

@@ -82,7 +82,7 @@ public class MenuPopupHandler : MonoBehaviour, IPopupWnd
 			items.Add(feedback.gameObject);
 			items.Add(gamecenter.gameObject);
 
-			if (PriveLio.Platform.Info.storeType == Platform.StoreType.Apple)
+			if (PriveLio.Platform.Info.storeType == PlatformContext.StoreType.AppleStore)
 			{
 				gamecenterIcon.spriteName = "icon_gamecenter";
 			}
@@ -233,7 +233,7 @@ public class MenuPopupHandler : MonoBehaviour, IPopupWnd
         Debug.Log("lordetec--MenuPopupHandler--OnClickAchievement");
         BMSoundHelper.Play("common_button");
 		// Non-Apple stores get a separate popup instead of the platform achievements UI.
-		if (PriveLio.Platform.Info.storeType != Platform.StoreType.Apple)
+		if (PriveLio.Platform.Info.storeType != PlatformContext.StoreType.AppleStore)
 		{
 			Scene.ShowPopup("GooglePlayPopup");
 		    return;

@@ -23,6 +23,7 @@ public static class TestGame
 
 	public static void Fresh()
 	{
+		PriveLio.Wallet.current = null; // saved in the old world's folder; else the next wallet's setter saves it into the new one
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Repo, "Assets"));
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", Directory.CreateTempSubdirectory().FullName);
 		EngineHost.Reset();
@@ -31,6 +32,12 @@ public static class TestGame
 			.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral))
 			f.SetValue(null, null);
 		PriveLio.Context.BMPlatform = null;
+		// The scene system's state of the old world (current scene and popup, popup stack, caches, history, locks).
+		foreach (var f in typeof(Scene).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			if (f.Name is "currentScene" or "currentPopup" or "hasEnteredFirstScene" or "popupBaseDepth" || f.Name.EndsWith("k__BackingField"))
+				f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			else if (f.Name is "_popupStack" or "_sceneHistory" or "_sceneCache" or "_popupCache" or "_overlayCache")
+				f.FieldType.GetMethod("Clear", Type.EmptyTypes).Invoke(f.GetValue(null), null);
 		DataContainer<Data.Root>.SetPostfix("MASTER");
 		DataContainer<Data.Root>.Reload();
 	}

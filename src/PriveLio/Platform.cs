@@ -12,12 +12,6 @@ namespace PriveLio
 {
 	public static class Platform
 	{
-		// MenuPopupHandler names the Apple store as Platform.StoreType.Apple.
-		public static class StoreType
-		{
-			public const PlatformContext.StoreType Apple = PlatformContext.StoreType.AppleStore;
-		}
-
 		class Catalogue
 		{
 			public InventoryItem[] inventoryItems;
