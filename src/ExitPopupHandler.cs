@@ -68,9 +68,7 @@ public class ExitPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
 	private void OnEscape()
 	{
-		// Escape closes with false rather than EXIT_RESULT.STAY, so the caller receives a bool
-		// instead of the enum.
-		Scene.ClosePopup("ExitPopup", false);
+		Scene.ClosePopup("ExitPopup", EXIT_RESULT.STAY);
 	}
 
 	private void OnChinesization()

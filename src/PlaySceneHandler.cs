@@ -127,8 +127,6 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
 
         SetBgPosition();
 
-        LoadLevel();
-
         SetItemCounts();
 
         lightning.gameObject.SetActive(false);
@@ -203,6 +201,9 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         puzzleCtrl.onItemReset += SetItemActive;
         puzzleCtrl.onUseItem += OnUseItem;
         PriveLio.Wallet.itemChangedCallback += OnChangedItem;
+
+        // Loaded once the handlers above listen: a short board move raises onPuzzleReady at once.
+        LoadLevel();
     }
 
     public void OnLeaveScene(){

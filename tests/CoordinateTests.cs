@@ -22,8 +22,8 @@ public class CoordinateTests
 		Assert.Equal(new[] { new Point(2, 3), new Point(4, 3), new Point(3, 4), new Point(4, 4), new Point(3, 2), new Point(4, 2) }, odd);
 		// Every neighbour lies one cell width away in the world.
 		foreach (var n in even)
-			Assert.Equal(1f, Vector3.Distance(Coordinate.PuzzleToWorld(n), Coordinate.PuzzleToWorld(3, 2)), 2);
+			Assert.Equal(Coordinate.sizeX, Vector3.Distance(Coordinate.PuzzleToWorld(n), Coordinate.PuzzleToWorld(3, 2)), 2);
 		foreach (var n in odd)
-			Assert.Equal(1f, Vector3.Distance(Coordinate.PuzzleToWorld(n), Coordinate.PuzzleToWorld(3, 3)), 2);
+			Assert.Equal(Coordinate.sizeX, Vector3.Distance(Coordinate.PuzzleToWorld(n), Coordinate.PuzzleToWorld(3, 3)), 2);
 	}
 }

@@ -19,6 +19,7 @@ public class ServicesTests : IDisposable
 
 	public ServicesTests()
 	{
+		Wallet.current = null; // the last test's wallet stays in the last test's folder
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(TestGame.Repo, "Assets"));
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", persistent);
 		Reset();

@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// A fresh game world for a test: a new persistent-data folder, the engine reset, the game's static
-/// callbacks dropped (their receivers died with the old world), the platform and the data reloaded.
+/// callbacks to objects of the old world dropped, the platform and the data reloaded.
 /// BootToMain then runs the start's own scenes up to MainScene, as the program does.
 /// </summary>
 public static class TestGame
@@ -30,7 +30,7 @@ public static class TestGame
 		foreach (var f in typeof(Director).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
 			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral))
-			f.SetValue(null, null);
+			f.SetValue(null, Delegate.Combine(((Delegate)f.GetValue(null))?.GetInvocationList().Where(d => !(d.Target is UnityEngine.Object)).ToArray() ?? new Delegate[0]));
 		PriveLio.Context.BMPlatform = null;
 		// The scene system's state of the old world (current scene and popup, popup stack, caches, history, locks).
 		foreach (var f in typeof(Scene).GetFields(BindingFlags.Static | BindingFlags.NonPublic))

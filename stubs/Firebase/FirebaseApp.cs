@@ -1,6 +1,6 @@
 // Stand-in for the Firebase Unity SDK core (Firebase.FirebaseApp, DependencyStatus).
-// No Google services here: the dependency check answers Available at once, so the analytics
-// stand-ins (which only log) can be used.
+// No Google services here: the dependency check answers Available at once, so the other
+// Firebase stand-ins can be used.
 using System;
 using System.Threading.Tasks;
 

@@ -39,7 +39,7 @@ namespace Spine
                 if (!e.Loop && e.completed > 0) continue;
                 e.Time += delta;
                 while (e.Time >= AnimationLength * (e.completed + 1) && (e.Loop || e.completed == 0) && GetCurrent(kv.Key) == e)
-                    Complete?.Invoke(this, kv.Key, ++e.completed);
+                { e.completed++; Complete?.Invoke(this, kv.Key, e.completed); }
             }
         }
 
