@@ -12,15 +12,18 @@ public class PlayTests
 	static BubbleHandler At(int x, int y) => Ctrl.grid.Get(new Point(x, y));
 
 	/// <summary>Boots, then enters level idx of package 0 from the code's own scene change; bubbles (x, y, colour) replace the board when given.</summary>
-	static void Play(int idx, int moves = 0, params (int x, int y, int c)[] bubbles)
+	static void Play(int idx, int moves = 0, params (int x, int y, int c)[] bubbles) => Play(idx, moves, bubbles.Select(b => (b.x, b.y, b.c, 0)).ToArray());
+
+	/// <summary>As above, with each bubble's type code t.</summary>
+	static void Play(int idx, int moves, params (int x, int y, int c, int t)[] bubbles)
 	{
 		TestGame.BootToMain();
 		var level = Root.packages[0].levels[idx];
-		if (bubbles.Length > 0) level.bubbles = bubbles.Select(b => new Data.Bubble { x = b.x, y = b.y, c = b.c }).ToArray();
+		if (bubbles.Length > 0) level.bubbles = bubbles.Select(b => new Data.Bubble { x = b.x, y = b.y, c = b.c, t = b.t }).ToArray();
 		if (moves > 0) level.clearCondition.moveCount = moves;
 		Root.currentPackage = Root.packages[0];
 		Root.currentPackage.record.locked = level.record.locked = false; // as a player who got here leaves them
-		for (int i = 0; i < idx; i++) Root.currentPackage.levels[i].record.isClear = true;
+		foreach (var before in Root.currentPackage.levels.Take(idx)) { before.record.isClear = true; before.record.locked = false; }
 		Root.currentLevel = level;
 		Scene.ChangeTo("PlayScene", new Dictionary<string, object> { { "isEdit", false }, { "addMoveCount", 0 } });
 		TestGame.Until(() => Ctrl != null && Ctrl.shooterState == ShooterState.Stay && Popup == null, "play started");
@@ -146,6 +149,58 @@ public class PlayTests
 		EngineHost.KeyDown(KeyCode.Escape); EngineHost.Frame(); EngineHost.KeyUp(KeyCode.Escape);
 		TestGame.Until(() => Popup == null, "exit popup closed");
 		Assert.True(TestGame.Active("PlayScene"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+	[Fact]
+	public void AfterAFailRetryReplaysTheLevelWithFullMovesAndCloseGoesToTheMap()
+	{
+		Play(5, 1, (4, 0, 1), (5, 0, 1));
+		for (int round = 0; round < 2; round++)
+		{
+			Shoot(0.05f * round); // an aim the same as the last shot's shows no guide until it moves
+			TestGame.Until(() => Popup == "ContinuePopup", "continue popup");
+			TestGame.Click("ContinuePopup/Form/btn/No");
+			TestGame.Until(() => Popup == "FailPopup" && !Scene.IsPopupShowing, "fail popup");
+			if (round == 1) break;
+			TestGame.Click("FailPopup/Form/btn/Retry");
+			TestGame.Until(() => Popup == null && Ctrl.shooterState == ShooterState.Stay, "level replayed");
+			Assert.Equal(1, Ctrl.RemainCount);
+			Assert.Equal(2, Ctrl.grid.GetRemainBubbles().Count); // the shot bubble is gone
+		}
+		TestGame.Click("FailPopup/Form/btn/Close");
+		TestGame.Until(() => TestGame.Active("LevelScene"), "map");
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AfterAClearReplayPlaysTheSameLevelAgainAndCloseGoesToTheMap()
+	{
+		Play(5, 0, (4, 0, 0), (5, 0, 0));
+		for (int round = 0; round < 2; round++)
+		{
+			Shoot(0.05f * round);
+			TestGame.Until(() => Popup == "ClearPopup" && !Scene.IsPopupShowing, "clear popup");
+			if (round == 1) break;
+			TestGame.Click("ClearPopup/Form/btn/Replay");
+			TestGame.Until(() => Popup == null && Ctrl.shooterState == ShooterState.Stay, "level replayed");
+			Assert.Same(Root.packages[0].levels[5], Root.currentLevel);
+			Assert.Equal(24, Ctrl.RemainCount);
+			Assert.Equal("0", Ctrl.scoreText.text);
+			Assert.Equal(2, Ctrl.grid.GetRemainBubbles().Count);
+		}
+		TestGame.Click("ClearPopup/Form/btn/Close");
+		TestGame.Until(() => TestGame.Active("LevelScene"), "map");
+		Assert.Empty(EngineHost.Exceptions);
+	}
+	[Fact]
+	public void IceNextToAMatchThawsIntoABubbleOfItsColourAndPopsOnTheNextMatch()
+	{
+		Play(5, 0, (4, 0, 0, 0), (5, 0, 0, 0), (6, 0, 2, BubbleType.Ice), (7, 0, 0, 0));
+		Shoot(0f);
+		Assert.Null(At(5, 0));
+		Assert.Equal((BubbleType.Normal, 0), (At(6, 0).bubbleInfo.t, At(6, 0).bubbleInfo.c)); // thawed, not popped
+		Shoot(0.6f);
+		TestGame.Until(() => Popup == "ClearRibbonPopup" || Popup == "ClearPopup", "board cleared");
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }
