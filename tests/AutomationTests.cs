@@ -18,7 +18,10 @@ public class AutomationTests
 			writer.WriteLine(json);
 			return new StreamReader(stream).ReadLine();
 		});
-		Assert.True(EngineHost.RunUntil(() => answer.IsCompleted, 600), "no answer to " + json);
+		// Frames take no wall time here: pace them so the socket thread gets its turn.
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!answer.IsCompleted && clock.Elapsed.TotalSeconds < 20) { EngineHost.Frame(); System.Threading.Thread.Sleep(2); }
+		Assert.True(answer.IsCompleted, "no answer to " + json);
 		return answer.Result;
 	}
 

@@ -110,7 +110,7 @@ public class ServicesTests : IDisposable
 	// Frames at real pace, for waits on HTTP.
 	static bool RunUntil(Func<bool> cond)
 	{
-		for (int i = 0; i < 500 && !cond(); i++) { EngineHost.Frame(); System.Threading.Thread.Sleep(5); }
+		for (int i = 0; i < 2000 && !cond(); i++) { EngineHost.Frame(); System.Threading.Thread.Sleep(5); }
 		return cond();
 	}
 
