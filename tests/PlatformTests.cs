@@ -10,6 +10,8 @@ public class PlatformTests
 {
 	readonly string persistent = Directory.CreateTempSubdirectory().FullName;
 
+	public PlatformTests() { Wallet.current = null; } // the last test's wallet stays in the last test's folder
+
 	// A fresh engine on the same persistent folder, then the platform object as Director starts it.
 	void Boot()
 	{
