@@ -1,6 +1,6 @@
 // The start program: does the host's part that Unity would do with the missing scenes. Registers the
 // scene builders and prefabs, loads "Loading", starts the automation server and runs frames at 60 per
-// second until Application.Quit or the end of standard input.
+// second until Application.Quit or the end of standard input; each line of that input goes to HostInput.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -13,7 +13,12 @@ public static class Program
 		bool inputEnded = false;
 		var reader = new Thread(() =>
 		{
-			try { while (Console.In.ReadLine() != null) { } } catch (Exception) { }
+			try
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null) { var l = line; EngineHost.Post(() => HostInput.Line(l)); }
+			}
+			catch (Exception) { }
 			inputEnded = true;
 		}) { IsBackground = true, Name = "stdin" };
 		reader.Start();
