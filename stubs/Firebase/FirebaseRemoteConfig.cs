@@ -51,8 +51,7 @@ namespace Firebase.RemoteConfig
 
         public static Task FetchAsync()
         {
-            string b = Environment.GetEnvironmentVariable("GAME_HTTP_BASE");
-            string url = (string.IsNullOrEmpty(b) ? "http://127.0.0.1:8080" : b).TrimEnd('/') + Path;
+            string url = UnityEngine.Application.httpBase + Path;
             UnityEngine.Debug.Log("FirebaseRemoteConfig.FetchAsync " + url);
             return Task.Run(async () =>
             {

@@ -47,8 +47,7 @@ namespace Firebase.Storage
         {
             get
             {
-                string b = Environment.GetEnvironmentVariable("GAME_HTTP_BASE");
-                b = (string.IsNullOrEmpty(b) ? "http://127.0.0.1:8080" : b).TrimEnd('/');
+                string b = UnityEngine.Application.httpBase;
                 if (!Uri.TryCreate(url, UriKind.Absolute, out var u) || u.Host.Length == 0) return null;
                 if (u.Scheme == "gs") return b + "/" + u.Host + u.AbsolutePath;
                 return u.Scheme == "http" || u.Scheme == "https" ? b + u.PathAndQuery : null;

@@ -9,14 +9,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum SystemLanguage
-	{
-		Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7, Danish = 8, Dutch = 9,
-		English = 10, Estonian = 11, Faroese = 12, Finnish = 13, French = 14, German = 15, Greek = 16, Hebrew = 17, Icelandic = 19,
-		Indonesian = 20, Italian = 21, Japanese = 22, Korean = 23, Latvian = 24, Lithuanian = 25, Norwegian = 26, Polish = 27,
-		Portuguese = 28, Romanian = 29, Russian = 30, SerboCroatian = 31, Slovak = 32, Slovenian = 33, Spanish = 34, Swedish = 35,
-		Thai = 36, Turkish = 37, Ukrainian = 38, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42, Hungarian = 18
-	}
 	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
 	public static class Application
@@ -28,6 +20,8 @@ namespace UnityEngine
 			get { var p = Path.GetFullPath(Setting("GAME_PERSISTENT_PATH", Path.Combine(Directory.GetCurrentDirectory(), "PersistentData"))); Directory.CreateDirectory(p); return p; }
 		}
 		public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "Cache"); Directory.CreateDirectory(p); return p; } }
+		// The setting GAME_HTTP_BASE: the scheme and host[:port] every HTTP request of the stand-ins goes to.
+		internal static string httpBase => Setting("GAME_HTTP_BASE", "http://127.0.0.1:8080").TrimEnd('/');
 		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 		// An Android device: the code takes its device paths (Escape handling, logs) on Android.
 		public static RuntimePlatform platform => RuntimePlatform.Android;
@@ -37,7 +31,6 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
 		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static SystemLanguage systemLanguage => Enum.TryParse(Setting("GAME_LANGUAGE", "English"), true, out SystemLanguage l) ? l : SystemLanguage.English;
 		public static string version => "1.0.0";
 		public static string unityVersion => "5.6.0f3";
 		public static string identifier => "com.example.bubbleshooter";

@@ -29,12 +29,10 @@ namespace UnityEngine.Networking
 		/// <summary>Replaces scheme and host[:port] by GAME_HTTP_BASE; null when the URL is not http(s).</summary>
 		public static string MapUrl(string url)
 		{
-			string b = Environment.GetEnvironmentVariable("GAME_HTTP_BASE");
-			if (string.IsNullOrEmpty(b)) b = "http://127.0.0.1:8080";
 			if (url != null && !url.Contains("://")) url = "http://" + url;
 			Uri u;
 			if (!Uri.TryCreate(url, UriKind.Absolute, out u) || (u.Scheme != "http" && u.Scheme != "https")) return null;
-			return b.TrimEnd('/') + u.PathAndQuery;
+			return Application.httpBase + u.PathAndQuery;
 		}
 
 		/// <summary>Runs the exchange in the background; a file:// URL reads the local file instead.</summary>
