@@ -78,6 +78,8 @@ StorePopup: -OnClickCoin";
 	{
 		EngineHost.RegisterScene("Loading", BuildLoading);
 		EngineHost.RegisterScene("Play", BuildPlay);
+		// The store this build ships to (the platform object's storeType in the scene): setting GAME_STORE.
+		PriveLio.PlatformContext.BuildStore = Enum.Parse<PriveLio.PlatformContext.StoreType>(Environment.GetEnvironmentVariable("GAME_STORE") ?? "GoogleStore", true);
 		if (s_registered) return; // prefabs are templates outside every scene: made once per process
 		s_registered = true;
 		PackageCount = CountPackages();

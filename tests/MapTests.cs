@@ -139,7 +139,7 @@ public class MapTests
 		Assert.Equal(0, Wallet.GetItemCount("adfree"));
 		buy["hotItem"].SimulateClick();
 		EngineHost.RunFrames(60);
-		Assert.Equal(190, Wallet.GetItemCount("bunnycoin"));
+		Assert.Equal(10, Wallet.GetItemCount("bunnycoin"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

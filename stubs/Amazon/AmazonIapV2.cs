@@ -1,7 +1,7 @@
 // Stand-in for the Amazon In-App Purchasing plugin for Unity (com.amazon.device.iap.cpt:
 // IAmazonIapV2, AmazonIapV2Impl, inputs, responses, listener delegates). AmazonException is in src.
-// No Amazon Appstore here: every requested sku is unavailable, every purchase answers FAILED,
-// nothing is owned and no user is known.
+// No Amazon Appstore here: every requested sku is listed with an empty price (the game then shows its
+// own), every purchase answers FAILED, nothing is owned and no user is known.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -84,11 +84,13 @@ namespace com.amazon.device.iap.cpt
         public RequestOutput GetProductData(SkusInput skusInput)
         {
             var id = NewRequestId();
-            Debug.Log("AmazonIapV2.GetProductData (stand-in): no store, all skus unavailable");
+            var skus = skusInput?.Skus ?? new List<string>();
+            Debug.Log("AmazonIapV2.GetProductData (stand-in): " + string.Join(",", skus) + " listed, no prices");
+            var map = new Dictionary<string, ProductData>();
+            foreach (var sku in skus) map[sku] = new ProductData { Sku = sku, Price = string.Empty };
             productData?.Invoke(new GetProductDataResponse
             {
-                RequestId = id, Status = "SUCCESSFUL", ProductDataMap = new Dictionary<string, ProductData>(),
-                UnavailableSkus = new List<string>(skusInput?.Skus ?? new List<string>())
+                RequestId = id, Status = "SUCCESSFUL", ProductDataMap = map, UnavailableSkus = new List<string>()
             });
             return new RequestOutput { RequestId = id };
         }
