@@ -81,9 +81,14 @@ public class AdManager : MonoBehaviour
 		return true;
 	}
 
+	// A video watched to its reward counts toward the daily allowance (RewardVideoAd).
 	public static void ShowVideo(string zone, Action<bool> callback = null)
 	{
-		_video.Show(zone, callback);
+		_video.Show(zone, watched =>
+		{
+			if (watched) RewardVideoAd.SetRewardCount();
+			Platform.SafeCallback(callback, watched);
+		});
 	}
 
 	public void ShowRewardVideo(Action onRewarded)

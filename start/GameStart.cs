@@ -228,6 +228,9 @@ StorePopup: -OnClickCoin";
 			.Select(n => { var go = Root(n); Fill(go.AddComponent(FindType(n)), null); return go; }).ToArray();
 		var cp = platform.Last();
 		cp.transform.position = new Vector3(-2000f, 0f, 0f);
+		var cpm = cp.GetComponent<CrossPromotionManagerV2>(); // the MAIN frame shows (and reports its impression) with its button; the lineup row lies in the canvas
+		cpm.frame_main_object.transform.SetParent(cpm.cpBtn_main_object.transform, false);
+		cpm.content.transform.SetParent(cpm.canvas.transform, false);
 		foreach (var c in cp.GetComponentsInChildren<Camera>(true)) { c.depth = -2f; c.enabled = false; }
 
 		int x = 0;

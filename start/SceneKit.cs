@@ -38,9 +38,10 @@ public static class SceneKit
 		["BubbleHandler.rainbowSpineAnimator"] = "prefab", ["BubbleHandler.firecrackerSpineAnimator"] = "prefab", ["BubbleHandler.fireAnimator"] = "prefab",
 		["BubbleHandler.tailParticle"] = "prefab", ["BubbleHandler.smokeParticle"] = "prefab", ["BubbleHandler.ghostParticle"] = "prefab",
 		["BubbleHandler.cloudDeathParticle"] = "prefab",
-		["CrossPromotionManagerV2.cpMain_prefab"] = "prefab=CrossPromotion", ["CrossPromotionManagerV2.cpBtn_lineup_prefab"] = "prefab=CP_BtnLineup+BoxCollider",
-		["CrossPromotionManagerV2.frame_lineup_prefab"] = "prefab=CP_FrameLineup", ["CrossPromotionManagerV2.cpBtn_main_object"] = "with=CP_BtnMain+BoxCollider",
-		["CrossPromotionManagerV2.frame_main_object"] = "with=CP_FrameMain",
+		["CrossPromotionManagerV2.cpMain_prefab"] = "prefab=CrossPromotion+VideoPlayer", ["CrossPromotionManagerV2.cpBtn_lineup_prefab"] = "prefab=CP_BtnLineup+BoxCollider",
+		["CrossPromotionManagerV2.frame_lineup_prefab"] = "prefab=RectTransform+CP_FrameLineup", ["CrossPromotionManagerV2.cpBtn_main_object"] = "with=CP_BtnMain+BoxCollider",
+		["CrossPromotionManagerV2.frame_main_object"] = "with=RectTransform+CP_FrameMain",
+		["CrossPromotionManagerV2.canvas"] = "with=RectTransform", ["CrossPromotionManagerV2.content"] = "with=RectTransform",
 	};
 
 	public static int PackageCount = 2;

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using PriveLio;
 using PriveLio.MultiPlayer;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Xunit;
 
@@ -124,16 +123,13 @@ public class ServicesTests : IDisposable
 		{
 			Reset();
 			EngineHost.LoadScene("Play");
-			var cp = CrossPromotionManagerV2.Instance; // the scene's canvas and content rects (the start gives them plain transforms)
-			cp.canvas = new GameObject("canvas", typeof(RectTransform));
-			cp.content = new GameObject("content", typeof(RectTransform));
-			cp.frame_lineup_prefab = new GameObject("CP_FrameLineup", typeof(RectTransform), typeof(CP_FrameLineup));
-			if (cp.cpMain_prefab.GetComponent<UnityEngine.Video.VideoPlayer>() == null) cp.cpMain_prefab.AddComponent<UnityEngine.Video.VideoPlayer>();
-			Assert.True(RunUntil(() => cp.IsInitialized));
+			Assert.True(RunUntil(() => CrossPromotionManagerV2.Instance.IsInitialized));
 		}
 		Assert.Equal(new[] { 1, 1, 1 }, new[] { Hits("/api/v1/data?appid=com.privelio.go.bubble"), Hits("/cp/main1.mp4"), Hits("/cp/icon2.unity3d") });
+		EngineHost.RunFrames(5); // the tile is not shown yet
 		CrossPromotionManagerV2.Instance.Show("MainScene", CP_Mode.MAIN);
 		Assert.True(RunUntil(() => Hits("com.a.one?&idfa=") == 1));
+		Assert.Equal(1, Hits("&c=MainScene&")); // the impression of the shown tile, not one at build
 		CrossPromotionManagerV2.Instance.StartOnClickCo(UnityEngine.Object.FindObjectOfType<CP_BtnMain>().CurCP);
 		Assert.True(RunUntil(() => Hits("com.a.one?&af_siteid=") == 1));
 	}
@@ -141,51 +137,45 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void CloudSaveThenLoadGivesBackTheContext()
 	{
-		Facebook.Unity.AccessToken.CurrentAccessToken = new Facebook.Unity.AccessToken { UserId = "fb1" };
 		Playtomic.Initialize("bubble", "bubble_private", ""); // its object went with the last engine reset
-		try
-		{
-			bool? saved = null, loaded = null;
-			Root.packages[0].levels[2].record.starCount = 3;
-			Root.packages[0].levels[2].SaveContext();
-			PlaytomicCloud.SaveUserDataToCloud(ok => saved = ok);
-			Assert.True(RunUntil(() => saved != null) && saved.Value);
-			Root.packages[0].levels[2].record.starCount = 1;
-			Root.packages[0].levels[2].SaveContext();
-			PlaytomicCloud.LoadUserDataFromCloud(ok => loaded = ok);
-			Assert.True(RunUntil(() => loaded != null) && loaded.Value);
-			DataContainer<Data.Root>.Reload();
-			Assert.Equal(3, Root.packages[0].levels[2].record.starCount);
-		}
-		finally { Facebook.Unity.AccessToken.CurrentAccessToken = null; }
-	}
-
-	class Reports : ISocialPlatform
-	{
-		public readonly List<string> ids = new List<string>();
-		public ILocalUser localUser { get; } = SignedIn();
-		static ILocalUser SignedIn() { var u = new Local().localUser; u.Authenticate(null); return u; }
-		public void ReportProgress(string id, double progress, Action<bool> callback) { ids.Add(id); callback(true); }
-		public void ReportScore(long score, string board, Action<bool> callback) => callback(true);
-		public void LoadAchievements(Action<IAchievement[]> callback) { }
-		public void ShowAchievementsUI() { }
-		public void ShowLeaderboardUI() { }
+		bool? saved = null, loaded = null;
+		Root.packages[0].levels[2].record.starCount = 3;
+		Root.packages[0].levels[2].SaveContext();
+		PlaytomicCloud.SaveUserDataToCloud(ok => saved = ok); // logs in through the Facebook stand-in
+		Assert.True(RunUntil(() => saved != null) && saved.Value);
+		Root.packages[0].levels[2].record.starCount = 1;
+		Root.packages[0].levels[2].SaveContext();
+		PlaytomicCloud.LoadUserDataFromCloud(ok => loaded = ok);
+		Assert.True(RunUntil(() => loaded != null) && loaded.Value);
+		DataContainer<Data.Root>.Reload();
+		Assert.Equal(3, Root.packages[0].levels[2].record.starCount);
 	}
 
 	[Fact]
 	public void MetAchievementIsReportedOnce()
 	{
-		var reports = new Reports();
-		Social.Active = reports;
+		TestGame.BootToMain();
+		global::Scene.ShowOverlay("SettingOverlay", null);
 		try
 		{
 			Root.userdata.record.useItemRainbowCount = 10;
-			AchievementReporter.SyncSocial();
+			Root.userdata.SaveContext();
+			GameObject.Find("SettingOverlay").SendMessage("OnClickAchieve"); // signs in, then reports
 			DataContainer<Data.Root>.Reload();
-			AchievementReporter.SyncSocial();
-			Assert.Single(reports.ids, "use_rainbow");
+			GameObject.Find("SettingOverlay").SendMessage("OnClickAchieve");
+			Assert.Single(GooglePlayGames.PlayGamesPlatform.Instance.Reports, "use_rainbow 100");
 		}
 		finally { Social.Active = null; }
+	}
+
+	[Fact]
+	public void WatchedVideosUseUpTheDailyAllowance()
+	{
+		TestGame.BootToMain();
+		for (int i = 0; i < 5; i++) RewardVideoAd.ShowVideo(watched => { });
+		Assert.False(RewardVideoAd.IsPossibleToShowVideo());
+		PlayerPrefs.SetString("REWARD_DATE", DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd 00:00:00"));
+		Assert.True(RewardVideoAd.IsPossibleToShowVideo()); // the next day
 	}
 
 	[Fact]

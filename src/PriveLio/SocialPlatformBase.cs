@@ -13,7 +13,7 @@ namespace PriveLio
 
 		public void Authenticate(Action<bool> callback)
 		{
-			GooglePlayGames.PlayGamesPlatform.Instance.Authenticate(success => Platform.SafeCallback(callback, success));
+			GooglePlayGames.PlayGamesPlatform.Activate().Authenticate(success => Platform.SafeCallback(callback, success));
 		}
 
 		public void UnAuthenticate()

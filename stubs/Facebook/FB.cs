@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity: FB, AccessToken, result interfaces, delegates).
-// No Facebook app or server here: Init succeeds at once, login answers cancelled (nobody is logged in
-// unless the host sets AccessToken.CurrentAccessToken), Graph API calls answer with an error. Only the members the game's scripts call.
+// No Facebook app or server here: Init succeeds at once, login succeeds as a local user with an access
+// token (kept for the rest of the run), Graph API calls answer with an error. Only the members the game's scripts call.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,9 +24,10 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        /// <summary>The token of the logged-in user; null while nobody is logged in (set only by the host).</summary>
+        /// <summary>The token of the logged-in user; null while nobody is logged in.</summary>
         public static AccessToken CurrentAccessToken { get; set; }
         public string UserId { get; set; }
+        public string TokenString { get; set; }
     }
 
     class Result : ILoginResult, IGraphResult
@@ -35,8 +36,8 @@ namespace Facebook.Unity
         public bool Cancelled { get; set; }
         public string RawResult { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
-        public AccessToken AccessToken => null;
-        public override string ToString() => "Facebook result: " + (Cancelled ? "cancelled" : Error);
+        public AccessToken AccessToken { get; set; }
+        public override string ToString() => "Facebook result: " + (Cancelled ? "cancelled" : Error ?? "logged in as " + AccessToken?.UserId);
     }
 
     public static class FB
@@ -53,11 +54,12 @@ namespace Facebook.Unity
 
         public static void ActivateApp() => Debug.Log("FB.ActivateApp (stand-in)");
 
-        /// <summary>No Facebook here: the login dialog answers as cancelled by the user.</summary>
+        /// <summary>No Facebook here: the login succeeds as a local user.</summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            Debug.Log("FB.LogInWithReadPermissions (stand-in): cancelled, not logged in");
-            callback?.Invoke(new Result { Cancelled = true, RawResult = "{\"cancelled\":true}" });
+            AccessToken.CurrentAccessToken ??= new AccessToken { UserId = "local", TokenString = "local-token" };
+            Debug.Log("FB.LogInWithReadPermissions (stand-in): logged in as " + AccessToken.CurrentAccessToken.UserId);
+            callback?.Invoke(new Result { AccessToken = AccessToken.CurrentAccessToken, RawResult = "{\"user_id\":\"" + AccessToken.CurrentAccessToken.UserId + "\"}" });
         }
 
         public static void LogOut() => Debug.Log("FB.LogOut (stand-in)");

@@ -1,8 +1,8 @@
 // Stand-in for the Google Play Games plugin for Unity (GooglePlayGames.PlayGamesPlatform,
 // BasicApi.PlayGamesClientConfiguration, BasicApi.Multiplayer real-time classes).
-// No Play Games services here: sign-in answers false and a quick real-time game never connects
-// (the listener hears OnRoomConnected(false)). As the Social platform (after Activate) its user is
-// never signed in and reports answer false.
+// No Play Games services here: sign-in, when asked, signs in a local player; a quick real-time game
+// never connects (the listener hears OnRoomConnected(false)). As the Social platform (after Activate)
+// the achievement reports and scores it is given are kept (Reports) and logged, each with its id and value.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -69,15 +69,16 @@ namespace GooglePlayGames
         public bool IsRoomConnected() => false;
     }
 
-    class NotSignedInUser : ILocalUser
+    class LocalPlayer : ILocalUser
     {
-        public bool authenticated => false;
-        public string userName => string.Empty;
-        public string id => string.Empty;
+        public bool authenticated { get; private set; }
+        public string userName => authenticated ? "Local Player" : string.Empty;
+        public string id => authenticated ? "local" : string.Empty;
         public void Authenticate(Action<bool> callback)
         {
-            Debug.Log("PlayGamesPlatform.Authenticate (stand-in): not signed in");
-            callback?.Invoke(false);
+            authenticated = true;
+            Debug.Log("PlayGamesPlatform.Authenticate (stand-in): signed in as a local player");
+            callback?.Invoke(true);
         }
     }
 
@@ -87,7 +88,9 @@ namespace GooglePlayGames
         public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
         public static bool DebugLogEnabled { get; set; }
         public IRealTimeMultiplayerClient RealTime { get; } = new NoRealTimeClient();
-        public ILocalUser localUser { get; } = new NotSignedInUser();
+        public ILocalUser localUser { get; } = new LocalPlayer();
+        /// <summary>Each report and score given, as "id value", in order.</summary>
+        public readonly List<string> Reports = new List<string>();
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) => Debug.Log("PlayGamesPlatform.InitializeInstance (stand-in)");
 
@@ -101,10 +104,18 @@ namespace GooglePlayGames
 
         public void Authenticate(Action<bool> callback, bool silent = false) => localUser.Authenticate(callback);
 
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
-        public void ReportScore(long score, string board, Action<bool> callback) => callback?.Invoke(false);
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) => Keep("ReportProgress", achievementID, progress, callback);
+        public void ReportScore(long score, string board, Action<bool> callback) => Keep("ReportScore", board, score, callback);
         public void LoadAchievements(Action<IAchievement[]> callback) => callback?.Invoke(new IAchievement[0]);
-        public void ShowAchievementsUI() => Debug.Log("PlayGamesPlatform.ShowAchievementsUI (stand-in): not signed in");
-        public void ShowLeaderboardUI() => Debug.Log("PlayGamesPlatform.ShowLeaderboardUI (stand-in): not signed in");
+        public void ShowAchievementsUI() => Debug.Log("PlayGamesPlatform.ShowAchievementsUI (stand-in): " + Reports.Count + " reports kept");
+        public void ShowLeaderboardUI() => Debug.Log("PlayGamesPlatform.ShowLeaderboardUI (stand-in): " + Reports.Count + " reports kept");
+
+        void Keep(string what, string id, double value, Action<bool> callback)
+        {
+            bool ok = localUser.authenticated;
+            if (ok) Reports.Add(id + " " + value);
+            Debug.Log("PlayGamesPlatform." + what + " (stand-in) " + id + " " + value + (ok ? ": kept" : ": not signed in"));
+            callback?.Invoke(ok);
+        }
     }
 }

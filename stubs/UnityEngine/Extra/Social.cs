@@ -1,7 +1,7 @@
 // Stand-in for Unity's Social API (UnityEngine.Social and UnityEngine.SocialPlatforms). The default
 // platform is a local one with no online service: its user is not signed in until Authenticate is
 // called (which then succeeds locally); reported achievement progress and scores are kept in memory
-// and the callbacks answer true. The achievement and leaderboard UIs are logged, not shown.
+// and logged, and the callbacks answer true. The achievement and leaderboard UIs are logged, not shown.
 // Another platform (e.g. a Google Play Games stand-in) can be set through Social.Active.
 using System;
 using System.Collections.Generic;
@@ -67,6 +67,7 @@ namespace UnityEngine.SocialPlatforms
 			Achievement a;
 			if (!achievements.TryGetValue(achievementID, out a)) achievements[achievementID] = a = new Achievement { id = achievementID };
 			a.percentCompleted = Math.Max(a.percentCompleted, progress);
+			Debug.Log("Social: ReportProgress " + achievementID + " " + progress);
 			if (callback != null) callback(true);
 		}
 
@@ -75,6 +76,7 @@ namespace UnityEngine.SocialPlatforms
 			List<long> list;
 			if (!scores.TryGetValue(board, out list)) scores[board] = list = new List<long>();
 			list.Add(score);
+			Debug.Log("Social: ReportScore " + board + " " + score);
 			if (callback != null) callback(true);
 		}
 
