@@ -59,7 +59,7 @@ namespace GooglePlayGames
     {
         public void CreateQuickGame(uint minOpponents, uint maxOpponents, uint variant, RealTimeMultiplayerListener listener)
         {
-            Debug.Log("PlayGames RealTime.CreateQuickGame (stand-in): not signed in, no room");
+            Debug.Log("PlayGames RealTime.CreateQuickGame (stand-in): no Play Games service, no room");
             listener?.OnRoomConnected(false);
         }
         public void SendMessageToAll(bool reliable, byte[] data) { }
