@@ -67,11 +67,21 @@ public class EditorTests : IDisposable
 
 	Vector2 Cell(int x, int y) => editor.editCtrl.viewCamera.WorldToScreenPoint(editor.editCtrl.board.transform.TransformPoint(Coordinate.PuzzleToWorld(x, y)));
 
+	// The designer's lines on the program's standard input, as the start hands them on.
+	const string C = "GameScene/EditScene/conditions:EditLevelConditions";
+	static void Line(string line) => HostInput.Line(line);
+
+	void Mouse(int button, int x, int y)
+	{
+		Vector2 p = Cell(x, y);
+		Line(FormattableString.Invariant($"mouse {button} {p.x} {p.y}"));
+		EngineHost.RunFrames(2);
+	}
+
 	void Paint(string brush, int x, int y)
 	{
 		editor.SendMessage(brush);
-		EngineHost.Click(Cell(x, y));
-		EngineHost.RunFrames(2);
+		Mouse(0, x, y);
 	}
 
 	static string Bubbles(Data.Level level) => JsonWriter.Serialize(level.bubbles);
@@ -97,7 +107,7 @@ public class EditorTests : IDisposable
 		Paint("OnClickGreen", 5, 0);
 		Paint("OnClickRed", 5, 0);
 		Paint("OnClickWolf", 5, 3);
-		conditions.SaveLevel(0);
+		Line($"call {C} SaveLevel 0");
 		Data.Level saved = Level("episode9", 0);
 		Assert.Equal(1, conditions.levelLength);
 		Assert.Equal(10, saved.bubbles.Single(b => b.x == 5 && b.y == 0).c);
@@ -112,9 +122,7 @@ public class EditorTests : IDisposable
 		Open("episode9", 1);
 		editor.SendMessage("OnClickClear");
 		Paint("OnClickWolf", 5, 3);
-		EngineHost.KeyDown(KeyCode.Mouse1);
-		EngineHost.Move(Cell(5, 3));
-		EngineHost.RunFrames(2);
+		Mouse(1, 5, 3);
 		Assert.Equal(0, BoardCount());
 		EngineHost.KeyDown(KeyCode.DownArrow);
 		EngineHost.RunFrames(70);
@@ -123,12 +131,44 @@ public class EditorTests : IDisposable
 	}
 
 	[Fact]
+	public void InspectorAndMouseLinesMakeTheSavedLevelAndABadLineChangesNothing()
+	{
+		LevelFileManager.SplitPackage2Level("episode1");
+		Open("episode1", 1);
+		foreach (string line in new[] { "move 25", "clearType GetBaby", "babyCount 1", "moove 3", "move x" })
+			Line($"set {C} {line}");
+		Paint("OnClickRed", 3, 12);
+		Paint("OnClickBaby", 5, 12);
+		Mouse(1, 5, 6);
+		Line($"call {C} SaveLevel 0");
+		Data.Level saved = Level("episode1", 0);
+		Assert.Equal((25, true, 1), (saved.clearCondition.moveCount, saved.clearCondition.isGetBaby, saved.clearCondition.getBabyCount));
+		Assert.Equal("[{\"x\":3,\"y\":12,\"c\":0,\"t\":0},{\"x\":5,\"y\":12,\"c\":0,\"t\":1000}]", JsonWriter.Serialize(saved.bubbles.Where(b => b.y > 6).ToArray()));
+		Assert.DoesNotContain(saved.bubbles, b => b.x == 5 && b.y == 6);
+		Assert.Contains(logs, l => l.Contains("no field moove on EditLevelConditions"));
+	}
+
+	[Fact]
+	public void NewAppendsABlankLevelAndACopySavesOverAnother()
+	{
+		LevelFileManager.SplitPackage2Level("episode1");
+		string old4 = Bubbles(Level("episode1", 4));
+		var conditions = Open("episode1", 1);
+		Line($"call {C} New 10");
+		Assert.Equal((11, 11), (conditions.levelLength, conditions.levelIndex));
+		Assert.Empty(Level("episode1", 10).bubbles);
+		Line($"call {C} CopyLevel 0 4");
+		Line($"call {C} SaveLevel 10");
+		Assert.Equal(old4, Bubbles(Level("episode1", 10)));
+	}
+
+	[Fact]
 	public void InsertShiftsTheFollowingFiles()
 	{
 		LevelFileManager.SplitPackage2Level("episode1");
 		string old2 = Bubbles(Level("episode1", 2)), old9 = Bubbles(Level("episode1", 9));
 		var conditions = Open("episode1", 1);
-		conditions.Add(2);
+		Line($"call {C} Add 2");
 		Assert.Equal(11, conditions.levelLength);
 		Assert.Empty(Level("episode1", 2).bubbles);
 		Assert.Equal((old2, 3), (Bubbles(Level("episode1", 3)), Level("episode1", 3).num));
@@ -142,7 +182,7 @@ public class EditorTests : IDisposable
 		LevelFileManager.SplitPackage2Level("episode1");
 		string old3 = Bubbles(Level("episode1", 3));
 		var conditions = Open("episode1", 1);
-		conditions.DeleteLevel(2);
+		Line($"call {C} DeleteLevel 2");
 		Assert.Equal(9, conditions.levelLength);
 		Assert.Equal((old3, 2), (Bubbles(Level("episode1", 2)), Level("episode1", 2).num));
 		Assert.False(File.Exists("Assets/Data/text/MASTER/split/episode1/9.txt"));
@@ -153,8 +193,8 @@ public class EditorTests : IDisposable
 	{
 		LevelFileManager.SplitPackage2Level("episode1");
 		string old1 = Bubbles(Level("episode1", 1)), old4 = Bubbles(Level("episode1", 4));
-		var conditions = Open("episode1", 1);
-		conditions.ChangeLevel(1, 4);
+		Open("episode1", 1);
+		Line($"call {C} ChangeLevel 1 4");
 		Assert.Equal((old4, 1), (Bubbles(Level("episode1", 1)), Level("episode1", 1).num));
 		Assert.Equal((old1, 4), (Bubbles(Level("episode1", 4)), Level("episode1", 4).num));
 	}
@@ -176,12 +216,12 @@ public class EditorTests : IDisposable
 	{
 		LevelFileManager.SplitPackage2Level("episode1");
 		string file = File.ReadAllText("Assets/Data/text/MASTER/split/episode1/0.txt");
-		var conditions = Open("episode1", 1);
+		Open("episode1", 1);
 		editor.SendMessage("OnClickClear");
-		conditions.color = new[] { BubbleColor.Blue, BubbleColor.Green };
+		Line($"set {C} color Blue,Green");
 		Paint("OnClickBlue", 5, 0);
 		Paint("OnClickRed", 5, 0);
-		conditions.SaveLevel(0);
+		Line($"call {C} SaveLevel 0");
 		Assert.Contains(logs, l => l.Contains("Platform.SystemAlert [존재하지 않음] 보드에 Red 컬러가 존재."));
 		Assert.Equal(file, File.ReadAllText("Assets/Data/text/MASTER/split/episode1/0.txt"));
 	}
@@ -204,7 +244,7 @@ public class EditorTests : IDisposable
 		LevelFileManager.SplitPackage2Level("episode1");
 		string first = File.ReadAllText("Assets/Data/text/MASTER/split/episode1/0.txt");
 		var conditions = Enter("episode1", 1);
-		conditions.LoadLevel(3);
+		Line($"call {C} LoadLevel 3");
 		Paint("OnClickRed", 5, 5);
 		TestGame.Click("GameScene/EditScene/Form/btn/Play");
 		TestGame.Until(() => TestGame.Active("PlayScene") && !TestGame.Active("EditScene"), "PlayScene not entered");

@@ -24,7 +24,7 @@ namespace ZENTANIX
 
 		public abstract JobResponse Process();
 
-		public Component GetElementById(string id)
+		public static Component GetElementById(string id)
 		{
 			string objectPart = ElementId.ObjectPart(id);
 			string componentPart = ElementId.ComponentPart(id).Trim();
