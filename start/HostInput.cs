@@ -27,25 +27,24 @@ public static class HostInput
 					if (words[1] == "0") EngineHost.Click(at);
 					else if (words[1] == "1") { EngineHost.Move(at); EngineHost.Key(KeyCode.Mouse1); }
 					else throw new ArgumentException("no mouse button " + words[1]);
-					Debug.Log(line);
 					break;
 				case "set":
 					var target = ZENTANIX.JobRequest.GetElementById(words[1]);
 					var field = target.GetType().GetField(words[2]) ?? throw new ArgumentException("no field " + words[2] + " on " + target.GetType().Name);
 					field.SetValue(target, Value(field.FieldType, string.Join(" ", words.Skip(3))));
-					Debug.Log(line);
 					break;
 				case "call":
 					target = ZENTANIX.JobRequest.GetElementById(words[1]);
 					var method = target.GetType().GetMethods().FirstOrDefault(m => m.Name == words[2] && m.GetParameters().Length == words.Length - 3)
 						?? throw new ArgumentException("no method " + words[2] + " with " + (words.Length - 3) + " arguments on " + target.GetType().Name);
 					var args = method.GetParameters().Select((p, i) => Value(p.ParameterType, words[3 + i])).ToArray();
-					Debug.Log(line + (method.Invoke(target, args) is object result ? " = " + result : ""));
+					if (method.Invoke(target, args) is object result) line += " = " + result;
 					break;
 				default:
 					Debug.LogWarning("unknown input line: " + line);
-					break;
+					return;
 			}
+			Debug.Log(line);
 		}
 		catch (Exception e)
 		{
