@@ -45,4 +45,15 @@ public class AutomationTests
 		TestGame.Until(() => TestGame.Active("LevelScene") && !TestGame.Active("PlayScene"), "LevelScene not entered");
 		Assert.Contains("\"error\"", Ask(port, "{\"action\":\"NoSuchRequest\"}"));
 	}
+
+	[Fact]
+	public void AnIdFromTheSceneGraphAddressesItsObject()
+	{
+		Environment.SetEnvironmentVariable("GAME_AUTOMATION_PORT", "0");
+		TestGame.BootToMain();
+		int port = GameStart.CreateServer().GetComponent<ZENTANIX.Server>().port;
+		int id = GameObject.Find("MainScene/Form/btn/Play/Button").GetInstanceID();
+		Assert.Contains("\"ok\"", Ask(port, "{\"action\":\"ClickElement\",\"elementId\":\"" + id + ":tk2dUIItem\",\"x\":0,\"y\":0}"));
+		TestGame.Until(() => TestGame.Active("PlayScene"), "PlayScene not entered");
+	}
 }

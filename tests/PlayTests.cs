@@ -29,14 +29,14 @@ public class PlayTests
 		TestGame.Until(() => Ctrl != null && Ctrl.shooterState == ShooterState.Stay && Popup == null, "play started");
 	}
 
-	/// <summary>Aims at a point (x, y world units from the shooter) by a press, drag and release on the touch area, then waits for the shot to resolve.</summary>
+	/// <summary>Taps a point (x, y world units from the shooter) through the automation's tap (ComplexTapElement), which aims there and shoots, then waits for the shot to resolve.</summary>
 	static void Shoot(float x, float y = 3f)
 	{
 		var pc = Ctrl;
 		Vector2 p = pc.viewCamera.WorldToScreenPoint(pc.currentPosition.transform.position + new Vector3(x, y, 0f));
-		EngineHost.Press(p); EngineHost.Frame();
-		EngineHost.Move(p + Vector2.up); EngineHost.Frame();
-		EngineHost.Release(p + Vector2.up); EngineHost.RunFrames(5);
+		if (Object.FindObjectOfType<ZENTANIX.Server>() == null) { System.Environment.SetEnvironmentVariable("GAME_AUTOMATION_PORT", "0"); GameStart.CreateServer(); }
+		new ZENTANIX.Requests.ComplexTapElement((ZENTANIX.SimpleJSON.JSONClass)ZENTANIX.SimpleJSON.JSON.Parse(System.FormattableString.Invariant($"{{\"x\":{p.x},\"y\":{p.y}}}"))).Process();
+		EngineHost.RunFrames(5);
 		TestGame.Until(() => pc.shooterState == ShooterState.Stay || Popup != null, "shot resolved");
 	}
 
@@ -141,12 +141,13 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void TheBackKeyClosesTheExitPopupAndPlayGoesOn()
+	public void AnEscapeLineOnTheInputOpensTheExitPopupInPlayAndTheNextClosesIt()
 	{
 		Play(5);
-		TestGame.Click("PlayScene/Form/btn/Exit");
+		HostInput.Line("Escape");
 		TestGame.Until(() => Popup == "ExitPopup" && !Scene.IsPopupShowing, "exit popup");
-		EngineHost.KeyDown(KeyCode.Escape); EngineHost.Frame(); EngineHost.KeyUp(KeyCode.Escape);
+		EngineHost.RunFrames(60); // back presses less than a second apart are ignored
+		HostInput.Line("Escape");
 		TestGame.Until(() => Popup == null, "exit popup closed");
 		Assert.True(TestGame.Active("PlayScene"));
 		Assert.Empty(EngineHost.Exceptions);

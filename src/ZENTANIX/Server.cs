@@ -6,8 +6,10 @@
  * one JSON line (see JobResponse). The request is built and processed on the main thread at the start
  * of the next frame while the connection's thread waits, so requests that start coroutines or
  * waits return at once and the frames go on running.
- * A pointer click sent to this object (ComplexTapElement) taps the screen point: the nearest
- * tk2dUIItem under it is clicked.
+ * A pointer click sent to this object (ComplexTapElement) taps the screen point as a finger would:
+ * the pointer goes down there in this frame and comes up there in the next, through Input, so all
+ * that reads the pointer sees it (tk2d's UI manager, the play area); the request is answered once
+ * the frame of the release has run.
  */
 using System;
 using System.Collections.Generic;
@@ -31,6 +33,7 @@ namespace ZENTANIX
 
 		private Dictionary<string, Type> requestTypes = new Dictionary<string, Type>();
 		private TcpListener listener;
+		private int answerAfterFrames;
 
 		void Awake()
 		{
@@ -101,7 +104,7 @@ namespace ZENTANIX
 						if (line.Trim().Length == 0) continue;
 						JobResponse response = null;
 						var done = new ManualResetEventSlim();
-						EngineHost.Post(() => { response = Execute(line); done.Set(); });
+						EngineHost.Post(() => { answerAfterFrames = 0; response = Execute(line); Answer(done, answerAfterFrames); });
 						done.Wait();
 						writer.WriteLine(response.ToString());
 					}
@@ -109,6 +112,13 @@ namespace ZENTANIX
 			}
 			catch (IOException) { }
 			catch (ObjectDisposedException) { }
+		}
+
+		// Sets done at the start of a frame, after the given number of frames have run.
+		private static void Answer(ManualResetEventSlim done, int frames)
+		{
+			if (frames == 0) done.Set();
+			else EngineHost.Post(() => Answer(done, frames - 1));
 		}
 
 		// Runs on the main thread.
@@ -140,23 +150,9 @@ namespace ZENTANIX
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			// The nearest collider under the point in the frontmost camera that has one takes the tap,
-			// as tk2d's input does; a collider without an item (a popup curtain) swallows it.
-			Camera[] cams = FindObjectsOfType<Camera>();
-			Array.Sort(cams, (a, b) => b.depth.CompareTo(a.depth));
-			foreach (Camera cam in cams)
-			{
-				if (!cam.enabled) continue;
-				RaycastHit[] hits = Physics.RaycastAll(cam.ScreenPointToRay(eventData.position), Mathf.Infinity);
-				if (hits.Length == 0) continue;
-				Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
-				tk2dUIItem item = hits[0].collider.GetComponent<tk2dUIItem>();
-				if (item != null)
-				{
-					item.SimulateClick();
-				}
-				return;
-			}
+			EngineHost.Press(eventData.position);
+			EngineHost.Release(eventData.position);
+			answerAfterFrames = 2;
 		}
 	}
 }

@@ -13,8 +13,9 @@ namespace UnityEngine
 
 	public class Object
 	{
+		// Objects made at run time get negative instance ids, as in Unity (-2, -4, ...).
 		static int s_nextId;
-		[NonSerialized] internal int m_id = ++s_nextId;
+		[NonSerialized] internal int m_id = s_nextId -= 2;
 		[NonSerialized] internal bool m_destroyed;
 		string m_name = "";
 		public HideFlags hideFlags { get; set; }
