@@ -47,8 +47,10 @@ TutorialPopup: Form/full/btn/ok/text";
 	/// or a child of Form/btn), and OnClick* methods wired otherwise ("-message").</summary>
 	static readonly string Buttons = @"
 MainScene: Form/btn/Play/Button=OnClickPlay Form/btn/GetCoin=OnGetCoin
-ReadyPopup: Form/BtnPlay=OnClickPlay
-SettingOverlay: menu=OpenAnimation bigclose=OpenAnimation Form/side/facebook=RightSideOpenAnimation Form/side/gamecenter=RightSideOpenAnimation bigRightSideClose=RightSideBtnCloseAnimation
+ReadyPopup: Form/BtnPlay=OnClickPlay addBubble/MoveUp=OnClickMoveUp addBubble/MoveDown=OnClickMoveDown tutorial/CloseTutorial=OnClickCloseTutorial
+SettingOverlay: menu=OpenAnimation bigclose=OpenAnimation Form/side/facebook=RightSideOpenAnimation Form/side/gamecenter=RightSideOpenAnimation bigRightSideClose=RightSideBtnCloseAnimation googleSignIn=OnClickSignIn googleSignOut=OnClickSignOut googleAchievement=OnClickAchieve googleLeaderboard=OnClickLeader facebookConnect=OnClickFacebookLogIn facebookDisConnect=OnClickFacebookLogOut Form/top/right/SpecialPack=OnClickSpecialPack Form/top/right/Eventhunting=OnClickEventhunting Form/top/right/LevelClear=OnClickLevelClear Form/top/right/StarChange=OnClickStarChange
+CoinRoulettePopup: Form/btn/VideoAd=OnClickVideoAd
+GooglePlayPopup: achievement=OnClickAchieve leaderboard=OnClickLeader
 DailyPopup: Form/btn/ok=OnClosePopup
 FacebookResultPopup: Form/btn/ok=OnClosePopup
 UpdatePopup: Form/btn/Close=Close
@@ -240,7 +242,6 @@ StorePopup: -OnClickCoin";
 
 		foreach (var go in new[] { levelSets, ui, main, director }.Concat(platform).Concat(new[] { gameScene, overlay, popup }))
 			go.SetActive(true);
-		foreach (var sw in overlay.GetComponentsInChildren<IOSSwitch>(true)) sw.InitWithOnState(BMSoundHelper.EnableBGM); // the switch shows the saved state
 	}
 
 	static GameObject Root(string name)
@@ -254,15 +255,12 @@ StorePopup: -OnClickCoin";
 	public static GameObject BuildEntry(GameObject root, string name, float depth, int index)
 	{
 		var go = Child(root.transform, name);
-		go.transform.position = new Vector3(index * 20f, 0f, 0f);
+		go.transform.position = new Vector3(name == "PlayScene" ? 0f : index * 20f, 0f, 0f); // PuzzleCtrl's walls and paths are world x about 0
 		var e = new Entry { root = go };
 		e.cam = Child(go.transform, "cam");
 		Cam(e.cam, depth);
 		e.cam.transform.localPosition = new Vector3(0f, 0f, -10f);
-		e.curtain = Child(go.transform, "curtain", typeof(BoxCollider));
-		e.curtain.transform.localPosition = new Vector3(0f, 0f, -5f);
-		((BoxCollider)e.curtain.GetComponent<BoxCollider>()).size = new Vector3(7.2f, 12.8f, 1f) * 1.2f;
-		e.curtain.SetActive(false);
+		e.curtain = Curtain(go.transform, "curtain");
 		Path(go.transform, "Form");
 
 		var handlerType = FindType(name + "Handler");
@@ -304,6 +302,9 @@ StorePopup: -OnClickCoin";
 				tutorial.full = t.Find("Form/full").gameObject;
 				tutorial.small = t.Find("Form/small").gameObject;
 				tutorial.smallBtnBoxCollider = t.Find("Form/small/smallBtn").GetComponent<BoxCollider>();
+				break;
+			case CoinRoulettePopupHandler roulette: // the code shows its video button while no spin is paid
+				roulette.showAdsBtn = t.Find("Form/btn/VideoAd").gameObject;
 				break;
 			case StorePopupHandler store:
 				var contents = Path(t, "Form/ScrollAreaYAxis/Contents").transform;
@@ -350,14 +351,13 @@ StorePopup: -OnClickCoin";
 				tint.upColorOriginal = true;
 				break;
 			case SettingOverlayHandler setting:
-				// Button feel: the tray button jellies; the BGM toggle is an on/off slider switch (its knob behind it).
+				// Button feel: the tray button jellies. The tray's items (bgm, sfx, notice, feedback, exit) rest on it,
+				// hidden, in front of the overlay's other buttons; the panels' sign-in buttons rest hidden.
 				setting.menu.gameObject.AddComponent<JellyButtonTween>().uiItem = setting.menu.GetComponent<tk2dUIItem>();
-				var sw = t.Find("Form/btn/SettingBgm").gameObject.AddComponent<IOSSwitch>();
-				sw.uiItem = sw.GetComponent<tk2dUIItem>();
-				sw.useOnOverlay = true;
-				sw.handler = (tk2dSlicedSprite)Add(Child(sw.transform, "handler", typeof(tk2dUIItem), typeof(BoxCollider)), typeof(tk2dSlicedSprite));
-				sw.handler.transform.localPosition = new Vector3(0f, 0f, 0.5f);
-				sw.handler.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.1f);
+				setting.items = new[] { "SettingBgm", "SettingSfx", "SettingNotice", "FeedBack", "Exit" }.Select(n => t.Find("Form/btn/" + n).gameObject).ToArray();
+				foreach (var item in setting.items) item.transform.localPosition = setting.menu.transform.localPosition + new Vector3(0f, 0f, -0.5f);
+				foreach (var g in setting.items.Concat(new[] { setting.googleSignIn, setting.googleSignOut, setting.googleAchievement, setting.googleLeaderboard, setting.facebookConnect, setting.facebookDisConnect }))
+					g.SetActive(false);
 				// A UGUI news pager with indicator dots; its pages have a gradient title and a scaling button.
 				var view = Child(Child(t, "news", typeof(RectTransform), typeof(Canvas)).transform, "view", typeof(RectTransform), typeof(UnityEngine.UI.ScrollRect));
 				((RectTransform)view.transform).sizeDelta = new Vector2(600f, 300f);

@@ -35,7 +35,7 @@ public static class SceneKit
 		["FlurryHelper.API_KEY"] = "val=FLURRY_API_KEY", ["FlurryHelper.API_KEY_tablet"] = "val=FLURRY_API_KEY_TABLET",
 		["AppsFlyerManager.AppKey"] = "val=APPSFLYER_DEV_KEY", ["AppsFlyerManager.AppID"] = "val=com.privelio.bubble",
 		["BubbleHandler.babyAnimator"] = "prefab", ["BubbleHandler.wolfAnimator"] = "prefab", ["BubbleHandler.lightningSpineAnimator"] = "prefab",
-		["BubbleHandler.rainbowSpineAnimator"] = "prefab", ["BubbleHandler.firecrackerSpineAnimator"] = "prefab", ["BubbleHandler.fireAnimator"] = "prefab",
+		["BubbleHandler.rainbowSpineAnimator"] = "prefab", ["BubbleHandler.firecrackerSpineAnimator"] = "prefab", ["BubbleHandler.fireAnimator"] = "prefab=tk2dSpriteAnimator+tk2dSprite",
 		["BubbleHandler.tailParticle"] = "prefab", ["BubbleHandler.smokeParticle"] = "prefab", ["BubbleHandler.ghostParticle"] = "prefab",
 		["BubbleHandler.cloudDeathParticle"] = "prefab",
 		["CrossPromotionManagerV2.cpMain_prefab"] = "prefab=CrossPromotion", ["CrossPromotionManagerV2.cpBtn_lineup_prefab"] = "prefab=CP_BtnLineup+BoxCollider",
@@ -165,6 +165,7 @@ public static class SceneKit
 	{
 		if (entry != null && (t == typeof(Camera) || t == typeof(tk2dCamera))) return entry.cam.GetComponent(t);
 		if (entry != null && t == typeof(GameObject) && name == "curtain") return entry.curtain;
+		if (t == typeof(GameObject) && System.Text.RegularExpressions.Regex.IsMatch(name, "^curtain[0-9]+$")) return Curtain(parent, name);
 		if (spec != null && spec.StartsWith("prefab"))
 		{
 			var p = EngineHost.MakePrefab(name);
@@ -174,7 +175,7 @@ public static class SceneKit
 		}
 		if (t == typeof(GameObject))
 		{
-			var go = Child(parent, name);
+			var go = parent.Find(name)?.gameObject ?? Child(parent, name); // a child a path or button already made
 			if (spec != null && spec.StartsWith("with="))
 				foreach (var ct in spec.Substring(5).Split('+').Select(FindType)) Fill(Add(go, ct), entry, depth + 1);
 			return go;
@@ -193,6 +194,16 @@ public static class SceneKit
 
 	// ---- buttons ----
 
+	/// <summary>A full-screen collider in front of the entry's buttons, hidden until the code raises it to block taps.</summary>
+	public static GameObject Curtain(Transform parent, string name)
+	{
+		var c = Child(parent, name, typeof(BoxCollider));
+		c.transform.localPosition = new Vector3(0f, 0f, -5f);
+		((BoxCollider)c.GetComponent<BoxCollider>()).size = new Vector3(7.2f, 12.8f, 1f) * 1.2f;
+		c.SetActive(false);
+		return c;
+	}
+
 	public const float ViewSize = 6.4f; // orthographic half height: 12.8 x 7.2 world units for 1280 x 720
 
 	/// <summary>A tk2dUIItem (with a collider a host click hits) on go, sending method to target.</summary>
@@ -202,16 +213,17 @@ public static class SceneKit
 		item.sendMessageTarget = target;
 		item.SendMessageOnClickMethodName = method;
 		var box = (BoxCollider)Add(go, typeof(BoxCollider));
-		box.size = new Vector3(1.5f, 0.7f, 0.2f);
+		box.size = new Vector3(1.1f, 0.5f, 0.2f);
 		if (worldPos.HasValue) go.transform.position = worldPos.Value;
 		return item;
 	}
 
-	/// <summary>The next free spot of an entry's button grid, inside its camera's view.</summary>
+	/// <summary>The next free spot of an entry's button grid: rows of six up from the bottom of its camera's view,
+	/// below the board, the map markers and the play area.</summary>
 	public static Vector3 NextSlot(Entry e)
 	{
 		int i = e.slot++;
-		return e.root.transform.position + new Vector3(-2.55f + (i % 4) * 1.7f, 5.6f - (i / 4) * 0.9f, 0f);
+		return e.root.transform.position + new Vector3(-3f + (i % 6) * 1.2f, -6.1f + (i / 6) * 0.6f, 0f);
 	}
 
 	/// <summary>The handler's button messages: OnClick* methods taking nothing or the tk2dUIItem.</summary>
@@ -229,7 +241,7 @@ public static class SceneKit
 		{
 			string name = path ?? (method.StartsWith("OnClick") ? method.Substring(7).TrimStart('_') : method);
 			var f = Serialized(handler.GetType()).FirstOrDefault(x =>
-				(IsObj(x.FieldType) && !x.FieldType.IsAbstract) && new[] { name, "btn" + name, name + "Btn" }.Any(n => string.Equals(n, x.Name, StringComparison.OrdinalIgnoreCase)));
+				(IsObj(x.FieldType) && !x.FieldType.IsAbstract) && new[] { name, "btn" + name, name + "Btn", name + "Button" }.Any(n => string.Equals(n, x.Name, StringComparison.OrdinalIgnoreCase)));
 			if (f != null)
 			{
 				var cur = f.GetValue(handler) as Object;

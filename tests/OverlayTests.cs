@@ -53,33 +53,14 @@ public class OverlayTests
 	[Fact]
 	public void NoticeToggleRemovesThenRegistersTheAlarms()
 	{
-		ToLevelScene();
-		TestGame.Click(Overlay + "Form/btn/SettingNotice");
+		var h = ToLevelScene(); // the tray keeps the notice item hidden: its message alone
+		h.SendMessage("OnClickSettingNotice");
 		Assert.False(DataContainer<Data.Root>.Data.options.record.notice);
 		Assert.Equal("", PlayerPrefs.GetString("BM_Alarms"));
-		TestGame.Click(Overlay + "Form/btn/SettingNotice");
+		h.SendMessage("OnClickSettingNotice");
 		Assert.True(DataContainer<Data.Root>.Data.options.record.notice);
 		// The seven-day gift is over, so the generic reminders are set.
 		Assert.Equal("Daily1,Daily2,Daily3,Daily4,Daily5,Daily14", PlayerPrefs.GetString("BM_Alarms"));
-		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	[Fact]
-	public void SwitchDraggedOffFlipsAndTellsTheOverlay()
-	{
-		ToLevelScene();
-		var sw = GameObject.Find(Overlay + "Form/btn/SettingBgm").GetComponent<IOSSwitch>();
-		Assert.True(sw.IsOn && BMSoundHelper.EnableBGM);
-		var cam = Scene.TopOverlayCamera;
-		Vector2 at = cam.WorldToScreenPoint(sw.transform.position);
-		EngineHost.Press(at);
-		EngineHost.RunFrames(2);
-		EngineHost.Move(cam.WorldToScreenPoint(sw.transform.position + Vector3.left * 0.5f));
-		EngineHost.RunFrames(30);
-		EngineHost.Release(cam.WorldToScreenPoint(sw.transform.position + Vector3.left * 0.5f));
-		EngineHost.RunFrames(30);
-		Assert.False(sw.IsOn);
-		Assert.False(BMSoundHelper.EnableBGM);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -27,7 +27,6 @@ namespace UnityEngine
 			World.pendingDestroys.Clear(); World.placeholders.Clear(); World.inFrame = false; World.phase = 0;
 			lock (s_posted) s_posted.Clear();
 			Time.Reset(); Input.Reset(); Screen.Reset(); SceneManager.Reset();
-			Random.InitState(1234);
 			PlayerPrefs.Reload();
 			QuitRequested = false; s_mouseTarget = null;
 			Exceptions.Clear();

@@ -421,7 +421,7 @@ namespace UnityEngine
 	{
 		static uint s0, s1, s2, s3;
 		static int seedValue;
-		static Random() { InitState(1234); }
+		static Random() { InitState(System.Environment.TickCount ^ System.Guid.NewGuid().GetHashCode()); } // a new seed each run, as Unity's
 		public static int seed { get => seedValue; set => InitState(value); }
 		public static void InitState(int seed)
 		{
