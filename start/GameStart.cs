@@ -351,11 +351,12 @@ StorePopup: -OnClickCoin";
 				tint.upColorOriginal = true;
 				break;
 			case SettingOverlayHandler setting:
-				// Button feel: the tray button jellies. The tray's items (bgm, sfx, notice, feedback, exit) rest on it,
-				// hidden, in front of the overlay's other buttons; the panels' sign-in buttons rest hidden.
+				// Button feel: the tray button jellies. The tray's items (bgm, sfx, notice, feedback, exit) rest hidden
+				// behind it and slide out in front of the overlay's other buttons; the panels' sign-in buttons rest hidden.
 				setting.menu.gameObject.AddComponent<JellyButtonTween>().uiItem = setting.menu.GetComponent<tk2dUIItem>();
+				setting.menu.transform.localPosition += new Vector3(0f, 0f, -1f);
 				setting.items = new[] { "SettingBgm", "SettingSfx", "SettingNotice", "FeedBack", "Exit" }.Select(n => t.Find("Form/btn/" + n).gameObject).ToArray();
-				foreach (var item in setting.items) item.transform.localPosition = setting.menu.transform.localPosition + new Vector3(0f, 0f, -0.5f);
+				foreach (var item in setting.items) item.transform.localPosition = setting.menu.transform.localPosition + new Vector3(0f, 0f, 0.5f);
 				foreach (var g in setting.items.Concat(new[] { setting.googleSignIn, setting.googleSignOut, setting.googleAchievement, setting.googleLeaderboard, setting.facebookConnect, setting.facebookDisConnect }))
 					g.SetActive(false);
 				// A UGUI news pager with indicator dots; its pages have a gradient title and a scaling button.

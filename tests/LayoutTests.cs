@@ -133,8 +133,11 @@ public class LayoutTests
 	public void TheBgmButtonAndTheSavedSettingAgree()
 	{
 		var overlay = ToMap();
-		Tap(overlay, Button("UIOverlay/SettingOverlay", "OpenAnimation").transform.position);
+		var menu = Button("UIOverlay/SettingOverlay", "OpenAnimation").transform.position;
+		Tap(overlay, menu);
 		Tap(overlay, Button("UIOverlay/SettingOverlay", "OnClickSettingBgm").transform.position);
+		Tap(overlay, menu); // closes the tray: its items rest behind the tray button
+		Tap(overlay, menu);
 		Assert.False(BMSoundHelper.EnableBGM);
 		Assert.Equal("icon_bgm_off", overlay.GetComponent<SettingOverlayHandler>().bgmIcon.spriteName);
 		Assert.All(overlay.GetComponentsInChildren<IOSSwitch>(true), s => Assert.False(s.IsOn));
