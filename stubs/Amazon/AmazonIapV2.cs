@@ -40,14 +40,10 @@ namespace com.amazon.device.iap.cpt
 
     public sealed class GetPurchaseUpdatesResponse
     {
-        public string RequestId { get; set; }
-        public string Status { get; set; }
     }
 
     public sealed class GetUserDataResponse
     {
-        public string RequestId { get; set; }
-        public string Status { get; set; }
     }
 
     public delegate void PurchaseResponseDelegate(PurchaseResponse eventName);

@@ -13,5 +13,4 @@ public class Blur : MonoBehaviour
 
 namespace MKGlowSystem
 {
-    public class MKGlow : MonoBehaviour { }
 }

@@ -6,14 +6,10 @@ using System.Threading.Tasks;
 
 namespace Firebase
 {
-    public enum DependencyStatus { Available, UnavailableOther }
-
     public sealed class FirebaseApp : IDisposable
     {
         static FirebaseApp defaultInstance;
         public static FirebaseApp DefaultInstance => defaultInstance ??= new FirebaseApp();
-
-        public static Task<DependencyStatus> CheckAndFixDependenciesAsync() => Task.FromResult(DependencyStatus.Available);
 
         public void Dispose()
         {

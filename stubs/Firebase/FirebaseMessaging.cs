@@ -20,7 +20,6 @@ namespace Firebase.Messaging
     public sealed class TokenReceivedEventArgs : EventArgs
     {
         public string Token { get; }
-        public TokenReceivedEventArgs(string token) { Token = token; }
     }
 
     public static class FirebaseMessaging

@@ -12,14 +12,6 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
 {
-    public struct PlayGamesClientConfiguration
-    {
-        public static readonly PlayGamesClientConfiguration DefaultConfiguration = new Builder().Build();
-        public class Builder
-        {
-            public PlayGamesClientConfiguration Build() => new PlayGamesClientConfiguration();
-        }
-    }
 }
 
 namespace GooglePlayGames.BasicApi.Multiplayer
@@ -28,7 +20,6 @@ namespace GooglePlayGames.BasicApi.Multiplayer
     {
         public string ParticipantId { get; }
         public string DisplayName { get; }
-        public Participant(string participantId, string displayName) { ParticipantId = participantId; DisplayName = displayName; }
     }
 
     public interface RealTimeMultiplayerListener
@@ -86,13 +77,10 @@ namespace GooglePlayGames
     {
         static PlayGamesPlatform instance;
         public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
-        public static bool DebugLogEnabled { get; set; }
         public IRealTimeMultiplayerClient RealTime { get; } = new NoRealTimeClient();
         public ILocalUser localUser { get; } = new LocalPlayer();
         /// <summary>Each report and score given, as "id value", in order.</summary>
         public readonly List<string> Reports = new List<string>();
-
-        public static void InitializeInstance(PlayGamesClientConfiguration configuration) => Debug.Log("PlayGamesPlatform.InitializeInstance (stand-in)");
 
         /// <summary>Makes this the platform behind UnityEngine.Social.</summary>
         public static PlayGamesPlatform Activate()

@@ -126,7 +126,6 @@ namespace Holoville.HOTween
         }
 
         public void Play() { paused = false; }
-        public void Pause() { paused = true; }
         public void Kill() { destroyed = true; }
         public void Complete()
         {

@@ -19,30 +19,19 @@ namespace UnityEngine
 		{
 			get { var p = Path.GetFullPath(Setting("GAME_PERSISTENT_PATH", Path.Combine(Directory.GetCurrentDirectory(), "PersistentData"))); Directory.CreateDirectory(p); return p; }
 		}
-		public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "Cache"); Directory.CreateDirectory(p); return p; } }
 		// The setting GAME_HTTP_BASE: the scheme and host[:port] every HTTP request of the stand-ins goes to.
 		internal static string httpBase => Setting("GAME_HTTP_BASE", "http://127.0.0.1:8080").TrimEnd('/');
-		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 		// An Android device: the code takes its device paths (Escape handling, logs) on Android.
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static bool isEditor => false;
-		public static bool isPlaying => true;
-		public static bool isMobilePlatform => true;
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string version => "1.0.0";
-		public static string unityVersion => "5.6.0f3";
 		public static string identifier => "com.example.bubbleshooter";
-		public static string bundleIdentifier => identifier;
 		public static string companyName => "DefaultCompany";
-		public static string productName => "BubbleShooter";
-		public static void Quit() { EngineHost.QuitRequested = true; }
 		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 		public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
 		public static AsyncOperation LoadLevelAsync(string name) => SceneManagement.SceneManager.LoadSceneAsync(name);
-		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
-		public static int loadedLevel => SceneManagement.SceneManager.GetActiveScene().buildIndex;
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
 		internal static void RaiseLog(string msg, LogType type) => logMessageReceived?.Invoke(msg, "", type);
@@ -50,14 +39,11 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
 		public static string deviceModel => "Headless Device";
 		public static string deviceName => "headless";
 		public static string operatingSystem => "Android OS 8.0.0 / API-26";
 		public static string graphicsDeviceName => "Null Device";
 		public static int systemMemorySize => 4096;
-		public static int graphicsMemorySize => 1024;
-		public static int processorCount => 4;
 	}
 
 	public static class PlayerPrefs
@@ -85,7 +71,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
 		public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
 		public static void DeleteKey(string key) => Clear(key);
-		public static void DeleteAll() { S.ints.Clear(); S.floats.Clear(); S.strings.Clear(); }
 		public static void Save()
 		{
 			if (s_store == null) return;
@@ -97,7 +82,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
 		static void Write(string level, object message, LogType type)
 		{
 			var s = message?.ToString() ?? "Null";
@@ -105,24 +89,15 @@ namespace UnityEngine
 			Application.RaiseLog(s, type);
 		}
 		public static void Log(object message) => Write("", message, LogType.Log);
-		public static void Log(object message, Object context) => Write("", message, LogType.Log);
 		public static void LogWarning(object message) => Write(" warning", message, LogType.Warning);
-		public static void LogWarning(object message, Object context) => Write(" warning", message, LogType.Warning);
 		public static void LogError(object message) => Write(" error", message, LogType.Error);
-		public static void LogError(object message, Object context) => Write(" error", message, LogType.Error);
 		public static void LogException(Exception exception) => LogException(exception, null);
 		public static void LogException(Exception exception, Object context)
 		{
 			if (EngineHost.Exceptions.Count < 1000) EngineHost.Exceptions.Add(exception);
 			Write(" exception", exception, LogType.Exception);
 		}
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 		public static void Assert(bool condition) { if (!condition) Write(" assert", "Assertion failed", LogType.Assert); }
 		public static void Assert(bool condition, object message) { if (!condition) Write(" assert", message, LogType.Assert); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
-		public static void Break() { }
 	}
 }

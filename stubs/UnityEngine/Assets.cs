@@ -11,27 +11,18 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		internal bool m_Enabled = true;
 		Material[] m_Materials = new Material[0];
 		[NonSerialized] bool m_ownMaterial;
 		Bounds? m_bounds;
-		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-		public bool isVisible => m_Enabled && m_go != null && m_go.activeInHierarchy;
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
 		// Unity 2021.2+: settable bounds; by default a point at the transform (no mesh here).
 		public virtual Bounds bounds { get => m_bounds ?? new Bounds(transform.position, Vector3.zero); set => m_bounds = value; }
-		public void ResetBounds() => m_bounds = null;
 		public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; m_ownMaterial = false; } }
-		public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set { m_Materials = (Material[])value.Clone(); m_ownMaterial = false; } }
 		// The first use gives this renderer its own copy of the shared material(s).
 		public Material material
 		{
 			get { OwnMaterials(); return sharedMaterial; }
 			set { sharedMaterial = value; m_ownMaterial = true; }
 		}
-		public Material[] materials { get { OwnMaterials(); return sharedMaterials; } set { sharedMaterials = value; m_ownMaterial = true; } }
 		void OwnMaterials()
 		{
 			if (m_ownMaterial) return;
@@ -46,7 +37,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Shader> s_found = new Dictionary<string, Shader>();
 		public static Shader Find(string name) { if (!s_found.TryGetValue(name, out var s) || s == null) s_found[name] = s = new Shader { name = name }; return s; }
-		public bool isSupported => true;
 	}
 
 	public class Material : Object
@@ -60,23 +50,13 @@ namespace UnityEngine
 		T Get<T>(string n, T def) => m_props.TryGetValue(n, out var v) && v is T t ? t : def;
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-		public Vector2 mainTextureOffset { get => Get("_MainTex_ST_offset", Vector2.zero); set => m_props["_MainTex_ST_offset"] = value; }
-		public Vector2 mainTextureScale { get => Get("_MainTex_ST_scale", Vector2.one); set => m_props["_MainTex_ST_scale"] = value; }
-		public bool HasProperty(string n) => m_props.ContainsKey(n);
 		public void SetColor(string n, Color v) => m_props[n] = v;
 		public Color GetColor(string n) => Get(n, n == "_Color" ? Color.white : new Color(0, 0, 0, 0));
 		public void SetFloat(string n, float v) => m_props[n] = v;
-		public float GetFloat(string n) => Get(n, 0f);
-		public void SetInt(string n, int v) => m_props[n] = (float)v;
-		public int GetInt(string n) => (int)Get(n, 0f);
-		public void SetVector(string n, Vector4 v) => m_props[n] = v;
-		public Vector4 GetVector(string n) => Get(n, Vector4.zero);
 		public void SetTexture(string n, Texture v) => m_props[n] = v;
 		public Texture GetTexture(string n) => Get<Texture>(n, null);
 	}
 
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object
@@ -84,8 +64,6 @@ namespace UnityEngine
 		internal int m_width = 64, m_height = 64;
 		public virtual int width { get => m_width; set => m_width = value; }
 		public virtual int height { get => m_height; set => m_height = value; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -98,16 +76,12 @@ namespace UnityEngine
 			m_width = width; m_height = height; this.format = format;
 			m_pixels = Enumerable.Repeat(Color.white, width * height).ToArray();
 		}
-		public Color GetPixel(int x, int y) => m_pixels[Mathf.Clamp(y, 0, m_height - 1) * m_width + Mathf.Clamp(x, 0, m_width - 1)];
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_width && y < m_height) m_pixels[y * m_width + x] = c; }
-		public Color[] GetPixels() => (Color[])m_pixels.Clone();
 		public void SetPixels(Color[] colors)
 		{
 			if (colors.Length != m_pixels.Length) throw new ArgumentException("Texture2D.SetPixels: size of data to be filled was larger than the size of data to fill.");
 			Array.Copy(colors, m_pixels, colors.Length);
 		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 	}
 
 	public class Sprite : Object
@@ -127,16 +101,11 @@ namespace UnityEngine
 	public class Font : Object
 	{
 		public Font() { }
-		public Font(string name) { this.name = name; }
-		public Material material { get; set; }
 	}
 
 	public class AudioClip : Object
 	{
 		public float length { get; internal set; } = 1f;
-		public int samples => (int)(length * frequency);
-		public int frequency { get; internal set; } = 44100;
-		public int channels { get; internal set; } = 1;
 	}
 
 	public class TextAsset : Object
@@ -196,8 +165,6 @@ namespace UnityEngine
 			o.name = name;
 			return o;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object => new T[0];
 		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 }

@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		// A 2D game: its scene cameras are orthographic.
@@ -18,12 +16,10 @@ namespace UnityEngine
 		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		float m_aspect = -1f;
 		public float aspect { get => m_aspect > 0 ? m_aspect : pixelWidth / (float)pixelHeight; set => m_aspect = value; }
-		public void ResetAspect() => m_aspect = -1f;
 		public Rect pixelRect
 		{
 			get { var r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); }
@@ -36,8 +32,6 @@ namespace UnityEngine
 			.SelectMany(g => g.m_comps.OfType<Camera>()).Where(c => !c.m_destroyed && c.enabled);
 		public static Camera main => Live.FirstOrDefault(c => c.m_go.m_tag == "MainCamera");
 		public static Camera[] allCameras => Live.ToArray();
-		public static int allCamerasCount => Live.Count();
-		public static Camera current => null;
 
 		Vector2 HalfSize(float dist)
 		{
@@ -68,7 +62,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = -5, AllLayers = -1, IgnoreRaycastLayer = 4;
+		public const int DefaultRaycastLayers = -5;
 		public static bool queriesHitTriggers { get; set; } = true;
 
 		static IEnumerable<RaycastHit> Hits(Ray ray, float maxDistance, int layerMask)
@@ -81,21 +75,15 @@ namespace UnityEngine
 						yield return hit;
 			}
 		}
-		public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers);
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => RaycastAll(ray, maxDistance, DefaultRaycastLayers);
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) => Hits(ray, maxDistance, layerMask).OrderBy(h => h.distance).ToArray();
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
-		public static bool Raycast(Ray ray) => Raycast(ray, out _, Mathf.Infinity, DefaultRaycastLayers);
-		public static bool Raycast(Ray ray, float maxDistance) => Raycast(ray, out _, maxDistance, DefaultRaycastLayers);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			var all = RaycastAll(ray, maxDistance, layerMask);
 			hitInfo = all.FirstOrDefault();
 			return all.Length > 0;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 	}
 
 	public class Collider : Component

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -24,25 +23,6 @@ namespace UnityEngine
 		public object Current => null;
 		public bool MoveNext() => keepWaiting;
 		public virtual void Reset() { }
-	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_until;
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; m_until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < m_until;
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_p;
-		public WaitUntil(Func<bool> predicate) { m_p = predicate; }
-		public override bool keepWaiting => !m_p();
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_p;
-		public WaitWhile(Func<bool> predicate) { m_p = predicate; }
-		public override bool keepWaiting => m_p();
 	}
 
 	// An operation that finishes later; subclasses override isDone / progress.
@@ -53,7 +33,6 @@ namespace UnityEngine
 		public virtual bool isDone => m_done;
 		public virtual float progress => m_done ? 1f : m_progress;
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 		internal void Finish() { m_done = true; m_progress = 1f; completed?.Invoke(this); }
 	}

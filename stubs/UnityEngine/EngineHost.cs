@@ -47,7 +47,6 @@ namespace UnityEngine
 			RegisterPrefab(name, go);
 			return go;
 		}
-		public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
 
 		public static void LoadScene(string name) => SceneManager.LoadNow(name, LoadSceneMode.Single);
 
@@ -62,8 +61,6 @@ namespace UnityEngine
 		public static void KeyUp(KeyCode key) => Input.Enqueue(4, Vector2.zero, key);
 		public static void Key(KeyCode key) { KeyDown(key); KeyUp(key); }
 
-		public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);
-		public static void Focus(bool focused) => Broadcast("OnApplicationFocus", focused);
 		public static void Quit()
 		{
 			Broadcast("OnApplicationQuit", null);

@@ -39,12 +39,10 @@ namespace UnityEngine
 
 		public Transform transform => m_transform;
 		public GameObject gameObject => this;
-		public int layer { get => m_layer; set => m_layer = value; }
 		public string tag { get => m_tag; set => m_tag = value ?? "Untagged"; }
 		public bool CompareTag(string tag) => m_tag == tag;
 		public bool activeSelf => m_active;
 		public bool activeInHierarchy => m_active && !m_template && !m_destroyed && (m_transform.m_parent == null || m_transform.m_parent.m_go.activeInHierarchy);
-		public bool isStatic { get; set; }
 		// Active in hierarchy; inside a prefab template, active within the template.
 		internal bool ActiveForSearch => m_template ? m_active && (m_transform.m_parent == null || m_transform.m_parent.m_go.ActiveForSearch) : activeInHierarchy;
 		public SceneManagement.Scene scene => new SceneManagement.Scene(m_scene);
@@ -91,34 +89,17 @@ namespace UnityEngine
 		internal static bool Is(Component c, Type t) => !c.m_destroyed && t.IsInstanceOfType(c);
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => m_comps.FirstOrDefault(c => Is(c, type));
-		public Component GetComponent(string type) => m_comps.FirstOrDefault(c => !c.m_destroyed && c.GetType().Name == type);
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() => m_comps.Where(c => Is(c, typeof(T))).Cast<T>().ToArray();
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-		public Component[] GetComponents(Type type) => m_comps.Where(c => Is(c, type)).ToArray();
 		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
-		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 		public Component GetComponentInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => InChildren(typeof(T), false).Cast<T>().ToArray();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(type, includeInactive).ToArray();
-		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-		public Component GetComponentInParent(Type type) => InParent(type, false).FirstOrDefault();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => InParent(typeof(T), includeInactive).Cast<T>().ToArray();
 		internal IEnumerable<Component> InChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !ActiveForSearch) yield break;
 			foreach (var c in m_comps.ToArray()) if (Is(c, type)) yield return c;
 			foreach (var ch in m_transform.m_children.ToArray())
 				foreach (var c in ch.m_go.InChildren(type, includeInactive)) yield return c;
-		}
-		IEnumerable<Component> InParent(Type type, bool includeInactive)
-		{
-			for (var t = m_transform; t != null; t = t.m_parent)
-				if (includeInactive || t.m_go.ActiveForSearch)
-					foreach (var c in t.m_go.m_comps.ToArray()) if (Is(c, type)) yield return c;
 		}
 
 		// Messages reach every script of an active object, public or not, with 0 or 1 argument.
@@ -139,25 +120,6 @@ namespace UnityEngine
 				if (!c.m_destroyed && c is MonoBehaviour) any |= World.Call(c, methodName, value, hasArg);
 			return any;
 		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (var t = m_transform; t != null; t = t.m_parent) any |= t.m_go.Deliver(methodName, value, value != null);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {methodName} has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError($"BroadcastMessage {methodName} has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-		bool Broadcast(string methodName, object value)
-		{
-			bool any = Deliver(methodName, value, value != null);
-			foreach (var ch in m_transform.m_children.ToArray()) any |= ch.m_go.Broadcast(methodName, value);
-			return any;
-		}
 
 		static IEnumerable<GameObject> Live => World.objects.ToArray().Where(g => g.activeInHierarchy);
 		public static GameObject Find(string name)
@@ -175,9 +137,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => Live.FirstOrDefault(g => g.m_tag == tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Live.Where(g => g.m_tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -185,32 +144,11 @@ namespace UnityEngine
 		[NonSerialized] internal GameObject m_go;
 		public GameObject gameObject => m_go;
 		public Transform transform => m_go?.m_transform;
-		public string tag { get => m_go.tag; set => m_go.tag = value; }
-		public bool CompareTag(string tag) => m_go.CompareTag(tag);
 		public T GetComponent<T>() => m_go.GetComponent<T>();
-		public Component GetComponent(Type type) => m_go.GetComponent(type);
-		public Component GetComponent(string type) => m_go.GetComponent(type);
-		public bool TryGetComponent<T>(out T component) => m_go.TryGetComponent(out component);
 		public T[] GetComponents<T>() => m_go.GetComponents<T>();
-		public void GetComponents<T>(List<T> results) => m_go.GetComponents(results);
-		public Component[] GetComponents(Type type) => m_go.GetComponents(type);
 		public T GetComponentInChildren<T>() => m_go.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => m_go.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type) => m_go.GetComponentInChildren(type);
 		public T[] GetComponentsInChildren<T>() => m_go.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_go.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_go.GetComponentsInChildren(includeInactive, results);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_go.GetComponentsInChildren(type, includeInactive);
-		public T GetComponentInParent<T>() => m_go.GetComponentInParent<T>();
-		public Component GetComponentInParent(Type type) => m_go.GetComponentInParent(type);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_go.GetComponentsInParent<T>(includeInactive);
 		public void SendMessage(string methodName) => m_go.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => m_go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => m_go.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => m_go.SendMessage(methodName, value, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_go.SendMessageUpwards(methodName, value, options);
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_go.BroadcastMessage(methodName, parameter, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => m_go.BroadcastMessage(methodName, options);
 	}
 
 	public class Behaviour : Component
@@ -221,13 +159,11 @@ namespace UnityEngine
 			get => m_Enabled;
 			set { if (m_Enabled == value) return; m_Enabled = value; if (m_go != null && !m_go.m_template) World.Refresh(this); }
 		}
-		public bool isActiveAndEnabled => m_Enabled && m_go != null && m_go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool m_awoken, m_running, m_started;
-		public bool useGUILayout { get; set; } = true;
 
 		public static void print(object message) => Debug.Log(message);
 
@@ -265,14 +201,8 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { if (routine != null) World.StopCoroutines(this, c => c.root == routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
 		public void StopCoroutine(string methodName) => World.StopCoroutines(this, c => c.methodName == methodName);
-		public void StopAllCoroutines() => World.StopCoroutines(this, null);
 
 		public void Invoke(string methodName, float time) => World.invokes.Add((this, methodName, Time.time + time, -1f));
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => World.invokes.Add((this, methodName, Time.time + time, repeatRate));
-		public void CancelInvoke() => World.invokes.RemoveAll(i => i.mb == this);
-		public void CancelInvoke(string methodName) => World.invokes.RemoveAll(i => i.mb == this && i.method == methodName);
-		public bool IsInvoking() => World.invokes.Any(i => i.mb == this);
-		public bool IsInvoking(string methodName) => World.invokes.Any(i => i.mb == this && i.method == methodName);
 	}
 
 	// Stand-in for UnityEngine.ScriptableObject: a data asset object; Awake/OnEnable run at creation.

@@ -9,8 +9,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	public class Object
 	{
 		// Objects made at run time get negative instance ids, as in Unity (-2, -4, ...).
@@ -18,7 +16,6 @@ namespace UnityEngine
 		[NonSerialized] internal int m_id = s_nextId -= 2;
 		[NonSerialized] internal bool m_destroyed;
 		string m_name = "";
-		public HideFlags hideFlags { get; set; }
 
 		public string name
 		{
@@ -48,7 +45,6 @@ namespace UnityEngine
 			World.pendingDestroys.Add((obj, Time.time + Mathf.Max(0f, t)));
 		}
 		public static void DestroyImmediate(Object obj) => World.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => World.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -58,16 +54,9 @@ namespace UnityEngine
 			go.SetSceneTree(SceneManagement.SceneManager.ddolHandle);
 		}
 
-		public static Object Instantiate(Object original) => World.Instantiate(original, null, false, null, null);
-		public static Object Instantiate(Object original, Transform parent) => World.Instantiate(original, parent, false, null, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => World.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => World.Instantiate(original, null, false, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => World.Instantiate(original, parent, false, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)World.Instantiate(original, null, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)World.Instantiate(original, parent, false, null, null);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)World.Instantiate(original, parent, worldPositionStays, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)World.Instantiate(original, null, false, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)World.Instantiate(original, parent, false, position, rotation);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();

@@ -16,13 +16,8 @@ namespace UnityEngine.SceneManagement
 		public int handle => m_Handle;
 		public string name => D?.name;
 		public string path => D == null ? null : "Assets/Scenes/" + D.name + ".unity";
-		public int buildIndex => D == null ? -1 : SceneManager.s_order.IndexOf(D.name);
 		public bool isLoaded => D != null && D.loaded;
 		public bool IsValid() => D != null;
-		public int rootCount => GetRootGameObjects().Length;
-		public GameObject[] GetRootGameObjects() { var h = m_Handle; return World.objects.Where(g => g.m_scene == h && g.m_transform.m_parent == null).ToArray(); }
-		public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
-		public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
 		public override bool Equals(object o) => o is Scene s && s.m_Handle == m_Handle;
 		public override int GetHashCode() => m_Handle;
 	}
@@ -52,11 +47,8 @@ namespace UnityEngine.SceneManagement
 			s_loadTime = 0;
 		}
 
-		public static int sceneCount => s_scenes.Count(s => s.loaded);
-		public static int sceneCountInBuildSettings => s_order.Count;
 		public static Scene GetActiveScene() => new Scene(s_active);
 		public static Scene GetSceneByName(string name) => new Scene(s_scenes.LastOrDefault(s => s.loaded && s.name == name)?.handle ?? 0);
-		public static Scene GetSceneAt(int index) => new Scene(s_scenes.Where(s => s.loaded).ElementAt(index).handle);
 		public static bool SetActiveScene(Scene scene)
 		{
 			if (!scene.IsValid() || !scene.isLoaded) return false;
@@ -68,7 +60,6 @@ namespace UnityEngine.SceneManagement
 		// Unity loads the scene in the next frame.
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineHost.Post(() => LoadNow(sceneName, mode));
-		public static void LoadScene(int sceneBuildIndex) => LoadScene(s_order[sceneBuildIndex]);
 		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
@@ -107,15 +98,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static bool UnloadScene(string sceneName) { var s = GetSceneByName(sceneName); if (!s.IsValid()) return false; UnloadNow(s.handle); return true; }
-		public static bool UnloadScene(Scene scene) { if (!scene.IsValid()) return false; UnloadNow(scene.handle); return true; }
-		public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-		public static AsyncOperation UnloadSceneAsync(Scene scene)
-		{
-			if (!scene.IsValid()) return null;
-			var op = new AsyncOperation();
-			EngineHost.Post(() => { UnloadNow(scene.handle); op.Finish(); });
-			return op;
-		}
 		static void UnloadNow(int handle)
 		{
 			foreach (var go in World.objects.ToArray())

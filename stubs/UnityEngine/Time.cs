@@ -24,11 +24,8 @@ namespace UnityEngine
 		}
 		public static float deltaTime { get; private set; } = Step;
 		public static float unscaledDeltaTime { get; private set; } = Step;
-		public static float smoothDeltaTime => deltaTime;
 		public static float time => (float)s_time;
-		public static float unscaledTime => (float)s_unscaled;
 		public static float realtimeSinceStartup => (float)s_real;
-		public static float timeSinceLevelLoad => (float)(s_time - SceneManagement.SceneManager.s_loadTime);
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
@@ -43,8 +40,6 @@ namespace UnityEngine
 		public static int height { get; internal set; } = 1280;
 		public static float dpi { get; internal set; } = 320f;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static int sleepTimeout { get; set; } = -2;
-		public static bool fullScreen { get; set; } = true;
 		internal static void Reset() { width = 720; height = 1280; dpi = 320f; orientation = ScreenOrientation.Portrait; }
 	}
 
@@ -128,19 +123,10 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) => button == 0 && s_pressed;
 		public static bool GetMouseButtonDown(int button) => button == 0 && s_down.Contains(KeyCode.Mouse0);
 		public static bool GetMouseButtonUp(int button) => button == 0 && s_up.Contains(KeyCode.Mouse0);
-		public static int touchCount => s_touches.Length;
-		public static Touch[] touches => (Touch[])s_touches.Clone();
 		public static Touch GetTouch(int index) => s_touches[index];
-		public static bool touchSupported => true;
-		public static bool mousePresent => true;
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool anyKey => s_keys.Count > 0;
-		public static bool anyKeyDown => s_down.Count > 0;
 		public static bool GetKey(KeyCode key) => s_keys.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
-		public static bool GetKey(string name) => GetKey(KeyOf(name));
-		public static bool GetKeyDown(string name) => GetKeyDown(KeyOf(name));
 		public static bool GetKeyUp(string name) => GetKeyUp(KeyOf(name));
 		// Unity's key names: "a", "1", "escape", "space", "return", "up", "left shift", "mouse 0", ...
 		static KeyCode KeyOf(string name)

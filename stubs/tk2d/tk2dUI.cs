@@ -31,9 +31,6 @@ public class tk2dUIManager : MonoBehaviour
     readonly List<Camera> cameras = new List<Camera>();
     tk2dUIItem pressed;
 
-    public void AddUICamera(Camera cam) { if (!cameras.Contains(cam)) cameras.Add(cam); }
-    public void RemoveUICamera(Camera cam) => cameras.Remove(cam);
-
     void Awake() { if (instance == null) instance = this; tk2dUITime.Init(); }
     void OnDestroy() { if (instance == this) instance = null; }
 

@@ -31,15 +31,11 @@ namespace ZENTANIX.SimpleJSON
 		public virtual JSONNode this[string aKey] { get { return null; } set { } }
 		public virtual JSONNode this[int aIndex] { get { return null; } set { } }
 		public virtual void Add(string aKey, JSONNode aItem) { }
-		public void Add(JSONNode aItem) { Add(null, aItem); }
 
 		public virtual string ToString(string aPrefix) { return ToString(); }
 		public override string ToString() { return ToJSON(0).ToString(); }
 		public abstract StringBuilder ToJSON(int prefix, StringBuilder builder = null);
 		public abstract void Serialize(BinaryWriter aWriter);
-
-		public JSONArray AsArray { get { return this as JSONArray; } }
-		public JSONClass AsObject { get { return this as JSONClass; } }
 
 		// The setters write the text first, since JSONData's Value setter resets Tag to Value.
 		public int AsInt
@@ -70,11 +66,6 @@ namespace ZENTANIX.SimpleJSON
 		public static implicit operator string(JSONNode d)
 		{
 			return ((object)d == null) ? null : d.Value;
-		}
-
-		public static implicit operator JSONNode(string s)
-		{
-			return new JSONData(s);
 		}
 
 		public static string Escape(string aText)

@@ -46,7 +46,6 @@ namespace UnityEngine
 				EngineHost.Post(() => GameObject.Find(target as string)?.SendMessage(method as string, failure));
 			}
 		}
-		public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return Inert<T>(methodName); }
 		public T GetStatic<T>(string fieldName) { Log("get " + fieldName, null); return Inert<T>(fieldName); }
 
 		// A Java object asked for is an inert one of its own, so that calls on it are logged too.

@@ -32,7 +32,6 @@ namespace UnityEngine.EventSystems
 	{
 		protected bool m_Used;
 		public virtual bool used { get { return m_Used; } }
-		public virtual void Use() { m_Used = true; }
 		public virtual void Reset() { m_Used = false; }
 	}
 
@@ -40,8 +39,6 @@ namespace UnityEngine.EventSystems
 	{
 		readonly EventSystem m_EventSystem;
 		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-		protected EventSystem eventSystem { get { return m_EventSystem; } }
-		public GameObject selectedObject { get; set; }
 	}
 
 	public class PointerEventData : BaseEventData
@@ -50,17 +47,9 @@ namespace UnityEngine.EventSystems
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
 		public InputButton button { get; set; }
-		public int clickCount { get; set; }
-		public float clickTime { get; set; }
-		public bool dragging { get; set; }
-		public GameObject pointerPress { get; set; }
-		public GameObject pointerDrag { get; set; }
-		public GameObject pointerEnter { get; set; }
 	}
 
 	public interface IEventSystemHandler { }

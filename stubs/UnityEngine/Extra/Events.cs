@@ -12,8 +12,6 @@ namespace UnityEngine.Events
 	{
 		protected readonly List<Delegate> calls = new List<Delegate>();
 
-		public void RemoveAllListeners() { calls.Clear(); }
-
 		protected void Add(Delegate d) { if (d != null) calls.Add(d); }
 
 		protected void Remove(Delegate d) { calls.Remove(d); }
@@ -23,8 +21,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { Add(call); }
-
-		public void RemoveListener(UnityAction call) { Remove(call); }
 
 		public void Invoke()
 		{

@@ -120,8 +120,6 @@ namespace UnityEngine.Networking
 			return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
 		}
 
-		public void SetRequestHeader(string name, string value) { headers[name] = value; }
-
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			if (job != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its request cannot be sent again.");
@@ -137,14 +135,10 @@ namespace UnityEngine.Networking
 		public bool isDone { get { return job != null && job.done; } }
 		public bool isNetworkError { get { return isDone && job.status == null; } }
 		public bool isError { get { return isNetworkError; } }
-		public bool isHttpError { get { return isDone && job.code >= 400; } }
-		public long responseCode { get { return isDone ? job.code : 0; } }
 		public string error
 		{
 			get { return !isDone ? null : job.error ?? (job.code >= 400 ? "HTTP/1.1 " + job.status : null); }
 		}
-
-		public void Abort() { if (job != null) job.Abort(); }
 
 		public void Dispose() { }
 	}
@@ -154,36 +148,12 @@ namespace UnityEngine
 {
 	using UnityEngine.Networking;
 
-	public sealed class WWWForm
-	{
-		readonly StringBuilder body = new StringBuilder();
-
-		public void AddField(string fieldName, string value)
-		{
-			if (body.Length > 0) body.Append('&');
-			body.Append(WWW.EscapeURL(fieldName)).Append('=').Append(WWW.EscapeURL(value ?? string.Empty));
-		}
-
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-		public byte[] data { get { return Encoding.UTF8.GetBytes(body.ToString()); } }
-
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-		}
-	}
-
 	/// <summary>GET, or POST when post data is given; a yield on it waits until isDone.</summary>
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		readonly HttpJob job = new HttpJob();
 
 		public WWW(string url) : this(url, null, null) { }
-
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{

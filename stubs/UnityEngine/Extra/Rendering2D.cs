@@ -50,10 +50,7 @@ namespace UnityEngine
 
 	public sealed class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
 	public sealed class TextMesh : Component
@@ -62,8 +59,6 @@ namespace UnityEngine
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
 		public Color color { get; set; } = Color.white;
-		public int fontSize { get; set; }
-		public Font font { get; set; }
 	}
 
 	/// <summary>Plays its clip for the clip's length (forever when looping).</summary>
@@ -75,7 +70,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 
 		public bool isPlaying
 		{

@@ -13,19 +13,15 @@ namespace UnityEngine
 	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public sealed class Canvas : Behaviour
 	{
 		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
-		public int sortingOrder { get; set; }
 	}
 
 	public sealed class CanvasRenderer : Component
 	{
 		float alpha = 1f;
-		public float GetAlpha() { return alpha; }
 		public void SetAlpha(float value) { alpha = value; }
 	}
 
@@ -49,7 +45,6 @@ namespace UnityEngine.UI
 		readonly List<int> indices = new List<int>();
 
 		public int currentVertCount { get { return verts.Count; } }
-		public int currentIndexCount { get { return indices.Count; } }
 
 		public void Clear() { verts.Clear(); indices.Clear(); }
 
@@ -77,7 +72,6 @@ namespace UnityEngine.UI
 		bool verticesDirty = true;
 
 		public virtual Color color { get { return m_Color; } set { if (m_Color != value) { m_Color = value; SetVerticesDirty(); } } }
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
 
@@ -146,11 +140,8 @@ namespace UnityEngine.UI
 		string m_Text = string.Empty;
 		public virtual string text { get { return m_Text; } set { value = value ?? string.Empty; if (m_Text != value) { m_Text = value; SetVerticesDirty(); } } }
 		public Font font { get; set; }
-		public int fontSize { get; set; } = 14;
-		public FontStyle fontStyle { get; set; }
 		public TextAnchor alignment { get; set; }
 		public bool resizeTextForBestFit { get; set; }
-		public int resizeTextMinSize { get; set; } = 10;
 		public int resizeTextMaxSize { get; set; } = 40;
 	}
 
@@ -161,7 +152,6 @@ namespace UnityEngine.UI
 		bool m_Interactable = true;
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 		public Transition transition { get; set; } = Transition.ColorTint;
-		public Graphic targetGraphic { get; set; }
 
 		public virtual bool IsInteractable() { return m_Interactable; }
 	}

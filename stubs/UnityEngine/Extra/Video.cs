@@ -44,10 +44,6 @@ namespace UnityEngine.Video
 			if (started != null) started(this);
 		}
 
-		public void Pause() { isPlaying = false; }
-
-		public void Stop() { isPlaying = false; isPrepared = false; time = 0; }
-
 		void Update()
 		{
 			if (!isPlaying) return;
