@@ -1,6 +1,6 @@
 // Stands in for the camera image-effect assets the game names: the Blur effect (as in Unity's
-// Standard Assets fast blur) and the MKGlow glow effect (namespace MKGlowSystem). Headless: there is
-// no rendering, so they only keep their settings.
+// Standard Assets fast blur), which only keeps its settings (headless: there is no rendering), and the
+// MKGlow glow effect's namespace, which the code imports and uses nothing of.
 using UnityEngine;
 
 public class Blur : MonoBehaviour

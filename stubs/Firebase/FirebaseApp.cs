@@ -1,4 +1,4 @@
-// Stand-in for the Firebase Unity SDK core (Firebase.FirebaseApp, DependencyStatus).
+// Stand-in for the Firebase Unity SDK core (Firebase.FirebaseApp).
 // No Google services here: the dependency check answers Available at once, so the other
 // Firebase stand-ins can be used.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plugin for Unity (GooglePlayGames.PlayGamesPlatform,
-// BasicApi.PlayGamesClientConfiguration, BasicApi.Multiplayer real-time classes).
+// BasicApi.Multiplayer real-time classes).
 // No Play Games services here: sign-in, when asked, signs in a local player; a quick real-time game
 // never connects (the listener hears OnRoomConnected(false)). As the Social platform (after Activate)
 // the achievement reports and scores it is given are kept (Reports) and logged, each with its id and value.

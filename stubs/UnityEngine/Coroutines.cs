@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds,
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil/WaitWhile,
-// CustomYieldInstruction and AsyncOperation.
+// WaitForEndOfFrame, CustomYieldInstruction and AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW, WWWForm and UnityEngine.Networking.UnityWebRequest (with
+// Stand-in for Unity's WWW and UnityEngine.Networking.UnityWebRequest (with
 // DownloadHandlerBuffer and the async operation SendWebRequest returns). Requests are real HTTP
 // through HttpClient, started in the background; the result becomes visible on the main thread at
 // the start of the frame after the response arrived (isDone, error, data). The setting
