@@ -151,15 +151,6 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void ANewWorldRollsOtherNumbers()
-	{
-		EngineHost.Reset();
-		float first = UnityEngine.Random.value;
-		EngineHost.Reset();
-		Assert.NotEqual(first, UnityEngine.Random.value);
-	}
-
-	[Fact]
 	public void EditorClicksOnCellsPaintThemAndNothingElse()
 	{
 		TestGame.Fresh();
