@@ -155,14 +155,15 @@ public class ServicesTests : IDisposable
 	public void MetAchievementIsReportedOnce()
 	{
 		TestGame.BootToMain();
-		global::Scene.ShowOverlay("SettingOverlay", null);
+		global::Scene.ShowPopup("GooglePlayPopup", null); // the overlay's Google buttons are kept hidden by its code
 		try
 		{
 			Root.userdata.record.useItemRainbowCount = 10;
 			Root.userdata.SaveContext();
-			GameObject.Find("SettingOverlay").SendMessage("OnClickAchieve"); // signs in, then reports
+			TestGame.Click("PopupWnd/GooglePlayPopup/signIn");
+			TestGame.Click("PopupWnd/GooglePlayPopup/achievement"); // shown once signed in: reports
 			DataContainer<Data.Root>.Reload();
-			GameObject.Find("SettingOverlay").SendMessage("OnClickAchieve");
+			TestGame.Click("PopupWnd/GooglePlayPopup/achievement");
 			Assert.Single(GooglePlayGames.PlayGamesPlatform.Instance.Reports, "use_rainbow 100");
 		}
 		finally { Social.Active = null; }
