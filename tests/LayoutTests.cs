@@ -25,21 +25,6 @@ public class LayoutTests
 	static tk2dUIItem Button(string entry, string method) =>
 		GameObject.Find(entry).GetComponentsInChildren<tk2dUIItem>(true).First(i => i.SendMessageOnClickMethodName == method);
 
-	/// <summary>A returning player (level 1 cleared, today's gifts taken) on the world map.</summary>
-	static GameObject ToMap()
-	{
-		TestGame.BootToMain();
-		D.packages[0].levels[0].record.isClear = true;
-		D.packages[0].levels[1].record.locked = false;
-		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-10).ToString());
-		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.AddDays(-10).ToString());
-		PlayerPrefs.SetString("dailyRewardDate", DateTime.Now.AddDays(1).ToString());
-		TestGame.Click("MainScene/Form/btn/Play/Button");
-		TestGame.Until(() => TestGame.Active("SettingOverlay") && Scene.CurrentPopup() == null, "map shown, no popup");
-		EngineHost.RunFrames(60);
-		return GameObject.Find("UIOverlay/SettingOverlay");
-	}
-
 	/// <summary>Level 6 (no tutorial) entered by the code's own scene change, as a player who cleared the levels before.</summary>
 	static PuzzleCtrl PlayLevel6()
 	{
@@ -101,7 +86,7 @@ public class LayoutTests
 	[Fact]
 	public void Level2sMarkerOpensItsReadyPopupWhichSellsNoExtraMoves()
 	{
-		ToMap();
+		TestGame.ToMap();
 		var level = GameObject.Find("GameScene/LevelScene");
 		Tap(level, UnityEngine.Object.FindObjectsOfType<LevelHandler>().First(l => l.level.levelNumber == 1).transform.position);
 		var ready = GameObject.Find("PopupWnd/ReadyPopup");
@@ -116,7 +101,7 @@ public class LayoutTests
 	[Fact]
 	public void ButtonsTheOverlayHidesTakeNoTap()
 	{
-		var overlay = ToMap();
+		var overlay = TestGame.ToMap();
 		var hidden = new[] { "OnClickSignIn", "OnClickFacebookLogIn", "OnClickAchieve", "OnClickLeader", "OnClickSpecialPack", "OnClickEventhunting", "OnClickLevelClear", "OnClickSettingSfx" }
 			.Select(m => Button("UIOverlay/SettingOverlay", m)).ToArray();
 		var taken = new List<string>();
@@ -132,7 +117,7 @@ public class LayoutTests
 	[Fact]
 	public void TheBgmButtonAndTheSavedSettingAgree()
 	{
-		var overlay = ToMap();
+		var overlay = TestGame.ToMap();
 		var menu = Button("UIOverlay/SettingOverlay", "OpenAnimation").transform.position;
 		Tap(overlay, menu);
 		Tap(overlay, Button("UIOverlay/SettingOverlay", "OnClickSettingBgm").transform.position);

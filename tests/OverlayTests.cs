@@ -7,25 +7,10 @@ public class OverlayTests
 {
 	const string Overlay = "UIOverlay/SettingOverlay/";
 
-	/// <summary>A returning player (level 1 cleared, daily gifts done) taps Play and lands on the world map with the overlay.</summary>
-	static SettingOverlayHandler ToLevelScene()
-	{
-		TestGame.BootToMain();
-		var lv = DataContainer<Data.Root>.Data.packages[0].levels[0];
-		lv.record.locked = false; lv.record.isClear = true; lv.record.starCount = 3;
-		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-10).ToString());
-		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.AddDays(-10).ToString());
-		PlayerPrefs.SetString("dailyRewardDate", DateTime.Now.AddDays(1).ToString());
-		TestGame.Click("MainScene/Form/btn/Play/Button");
-		TestGame.Until(() => TestGame.Active("SettingOverlay") && Scene.CurrentPopup() == null, "overlay shown, no popup");
-		EngineHost.RunFrames(60);
-		return GameObject.Find("SettingOverlay").GetComponent<SettingOverlayHandler>();
-	}
-
 	[Fact]
 	public void RouletteAfterTheVideoPaysTheCoinsOfTheSlotItStopsAt()
 	{
-		ToLevelScene();
+		TestGame.ToMap();
 		TestGame.Click(Overlay + "coinRoulette");
 		var roulette = GameObject.Find("CoinRoulettePopup").GetComponent<CoinRoulettePopupHandler>();
 		TestGame.Until(() => Scene.CurrentPopup() == roulette.gameObject && roulette.spinBtn.activeSelf == false, "roulette open");
@@ -44,7 +29,7 @@ public class OverlayTests
 	[Fact]
 	public void CoinCounterFollowsTheWallet()
 	{
-		var h = ToLevelScene();
+		var h = TestGame.ToMap().GetComponent<SettingOverlayHandler>();
 		PriveLio.Wallet.Gain("bunnycoin", 1234 - PriveLio.Wallet.GetItemCount("bunnycoin"));
 		Assert.Equal("1,234", h.coincount.text);
 		Assert.Empty(EngineHost.Exceptions);
@@ -53,7 +38,7 @@ public class OverlayTests
 	[Fact]
 	public void NoticeToggleRemovesThenRegistersTheAlarms()
 	{
-		var h = ToLevelScene(); // the tray keeps the notice item hidden: its message alone
+		var h = TestGame.ToMap().GetComponent<SettingOverlayHandler>(); // the tray keeps the notice item hidden: its message alone
 		h.SendMessage("OnClickSettingNotice");
 		Assert.False(DataContainer<Data.Root>.Data.options.record.notice);
 		Assert.Equal("", PlayerPrefs.GetString("BM_Alarms"));
@@ -67,7 +52,7 @@ public class OverlayTests
 	[Fact]
 	public void ShortSwipeMovesThePagerOnePage()
 	{
-		ToLevelScene();
+		TestGame.ToMap();
 		var view = GameObject.Find(Overlay + "news/view");
 		var pager = view.GetComponent<UScrollPage>();
 		Assert.Equal(0, pager.CurrentIndex);

@@ -53,6 +53,23 @@ public static class TestGame
 		EngineHost.RunFrames(60);
 	}
 
+	/// <summary>A returning player (level 1 cleared with three stars, level 2 open, today's gifts taken) taps Play
+	/// and lands on the world map with the overlay, which it returns.</summary>
+	public static GameObject ToMap()
+	{
+		BootToMain();
+		var levels = DataContainer<Data.Root>.Data.packages[0].levels;
+		levels[0].record.locked = false; levels[0].record.isClear = true; levels[0].record.starCount = 3;
+		levels[1].record.locked = false;
+		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-10).ToString());
+		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.AddDays(-10).ToString());
+		PlayerPrefs.SetString("dailyRewardDate", DateTime.Now.AddDays(1).ToString());
+		Click("MainScene/Form/btn/Play/Button");
+		Until(() => Active("SettingOverlay") && Scene.CurrentPopup() == null, "map shown, no popup");
+		EngineHost.RunFrames(60);
+		return GameObject.Find("UIOverlay/SettingOverlay");
+	}
+
 	public static bool Active(string name)
 	{
 		var go = GameObject.Find(name);
