@@ -261,7 +261,7 @@ StorePopup: -OnClickCoin";
 	{
 		var go = Child(root.transform, name);
 		go.transform.position = new Vector3(name == "PlayScene" ? 0f : index * 20f, 0f, 0f); // PuzzleCtrl's walls and paths are world x about 0
-		var e = new Entry { root = go };
+		var e = new Entry { root = go, aboveBoard = name == "EditScene" };
 		e.cam = Child(go.transform, "cam");
 		Cam(e.cam, depth);
 		e.cam.transform.localPosition = new Vector3(0f, 0f, -10f);
@@ -310,6 +310,10 @@ StorePopup: -OnClickCoin";
 				break;
 			case CoinRoulettePopupHandler roulette: // the code shows its video button while no spin is paid
 				roulette.showAdsBtn = t.Find("Form/btn/VideoAd").gameObject;
+				break;
+			case MenuPopupHandler menu: // the notice and achievement buttons are the sprites the code hides and shows
+				menu.notice = (tk2dSprite)Add(t.Find("Form/btn/SettingNotice").gameObject, typeof(tk2dSprite));
+				menu.gamecenter = (tk2dSprite)Add(t.Find("Form/btn/Achievement").gameObject, typeof(tk2dSprite));
 				break;
 			case StorePopupHandler store:
 				var contents = Path(t, "Form/ScrollAreaYAxis/Contents").transform;
@@ -362,6 +366,7 @@ StorePopup: -OnClickCoin";
 				setting.menu.transform.localPosition += new Vector3(0f, 0f, -1f);
 				setting.items = new[] { "SettingBgm", "SettingSfx", "SettingNotice", "FeedBack", "Exit" }.Select(n => t.Find("Form/btn/" + n).gameObject).ToArray();
 				foreach (var item in setting.items) item.transform.localPosition = setting.menu.transform.localPosition + new Vector3(0f, 0f, 0.5f);
+				setting.bigclose.transform.position = NextSlot(e); // off the row the open items slide along
 				foreach (var g in setting.items.Concat(new[] { setting.googleSignIn, setting.googleSignOut, setting.googleAchievement, setting.googleLeaderboard, setting.facebookConnect, setting.facebookDisConnect }))
 					g.SetActive(false);
 				// A UGUI news pager with indicator dots; its pages have a gradient title and a scaling button.

@@ -1,5 +1,6 @@
 // The host's lines on standard input, run on the main thread between frames, as the device (or the
-// Unity editor) would deliver them: "Escape" presses the device's back button once; "mouse <button> <x> <y>"
+// Unity editor) would deliver them: a key the code reads, by its KeyCode name ("Escape", the device's back
+// button; "UpArrow", "DownArrow", "LeftArrow", "RightArrow", "A"), is pressed once; "mouse <button> <x> <y>"
 // presses a mouse button (0 left, 1 right) at a screen point and lets it up on the next frame;
 // "set <element id> <field> <value>" and "call <element id> <method> [<arg> ...]" are the inspector,
 // on the automation's element ids; values are ints, floats, strings, enum names and comma lists.
@@ -19,8 +20,8 @@ public static class HostInput
 		{
 			switch (words[0])
 			{
-				case "Escape":
-					EngineHost.Key(KeyCode.Escape);
+				case "Escape": case "UpArrow": case "DownArrow": case "LeftArrow": case "RightArrow": case "A":
+					EngineHost.Key(Enum.Parse<KeyCode>(words[0]));
 					break;
 				case "mouse":
 					var at = new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));

@@ -17,6 +17,8 @@ public static class SceneKit
 	{
 		public GameObject root, cam, curtain;
 		public int slot;
+		/// <summary>The editor's board runs to the bottom of the screen: its buttons fill the strip above the board's first row.</summary>
+		public bool aboveBoard;
 	}
 
 	/// <summary>"Class.field" → "n=SIZE" (array/list size; "n=pkg": one per package), "skip" (set by code),
@@ -220,10 +222,11 @@ public static class SceneKit
 	}
 
 	/// <summary>The next free spot of an entry's button grid: rows of six up from the bottom of its camera's view,
-	/// below the board, the map markers and the play area.</summary>
+	/// below the map markers and the play area; in the editor, rows of twelve down from the top, above the board.</summary>
 	public static Vector3 NextSlot(Entry e)
 	{
 		int i = e.slot++;
+		if (e.aboveBoard) return e.root.transform.position + new Vector3(-3.3f + (i % 12) * 0.6f, 6.15f - (i / 12) * 0.5f, 0f);
 		return e.root.transform.position + new Vector3(-3f + (i % 6) * 1.2f, -6.1f + (i / 6) * 0.6f, 0f);
 	}
 
@@ -262,7 +265,8 @@ public static class SceneKit
 			else go = Path(e.root.transform, path);
 		}
 		else go = Path(e.root.transform, path);
-		MakeButton(go, e.root, method, NextSlot(e));
+		var item = MakeButton(go, e.root, method, NextSlot(e));
+		if (e.aboveBoard) item.GetComponent<BoxCollider>().size = new Vector3(0.55f, 0.4f, 0.2f); // twelve to a row
 		return go;
 	}
 }

@@ -131,6 +131,24 @@ public class EditorTests : IDisposable
 	}
 
 	[Fact]
+	public void ArrowLinesScrollTheBoardOneUnitAndZoomItWithinHalfToWhole()
+	{
+		Open("episode9", 1);
+		var board = editor.editCtrl.board.transform;
+		Line("DownArrow");
+		EngineHost.RunFrames(2);
+		Assert.Equal(5.6f, board.localPosition.y, 3);
+		Paint("OnClickRed", 3, 20); // below the screen before the scroll
+		Assert.Equal("[{\"x\":3,\"y\":20,\"c\":0,\"t\":0}]", JsonWriter.Serialize(editor.editCtrl.GetBubbles()));
+		foreach (var (key, scale) in new[] { ("RightArrow", 1f), ("LeftArrow", 0.9f), ("RightArrow", 1f) })
+		{
+			Line(key);
+			EngineHost.RunFrames(2);
+			Assert.Equal(scale, board.localScale.x, 3);
+		}
+	}
+
+	[Fact]
 	public void InspectorAndMouseLinesMakeTheSavedLevelAndABadLineChangesNothing()
 	{
 		LevelFileManager.SplitPackage2Level("episode1");

@@ -129,6 +129,33 @@ public class LayoutTests
 	}
 
 	[Fact]
+	public void TheOpenTrayClosesFromBigCloseAndKeepsTheBgmSetting()
+	{
+		var overlay = TestGame.ToMap();
+		var setting = overlay.GetComponent<SettingOverlayHandler>();
+		Tap(overlay, setting.menu.transform.position);
+		Tap(overlay, setting.bigclose.transform.position);
+		Assert.False(setting.bigclose.activeSelf);
+		Assert.All(setting.items, i => Assert.Equal(setting.menu.transform.localPosition.x, i.transform.localPosition.x, 3));
+		Assert.True(BMSoundHelper.EnableBGM);
+	}
+
+	[Fact]
+	public void TheMenusNoticeAndAchievementButtonsAreTheObjectsItsCodeHides()
+	{
+		TestGame.BootToMain();
+		var main = GameObject.Find("GameScene/MainScene");
+		Tap(main, Button("GameScene/MainScene", "OnClickMenu").transform.position);
+		var menu = GameObject.Find("PopupWnd/MenuPopup");
+		TestGame.Until(() => Scene.CurrentPopup() == menu && !Scene.IsPopupShowing, "menu shown");
+		EngineHost.RunFrames(30);
+		bool notice = D.options.record.notice;
+		foreach (var m in new[] { "OnClickSettingNotice", "OnClickAchievement" })
+			Tap(menu, Button("PopupWnd/MenuPopup", m).transform.position);
+		Assert.Equal((notice, menu), (D.options.record.notice, Scene.CurrentPopup()));
+	}
+
+	[Fact]
 	public void EachShippedWolfLevelKeepsItsWolfOffTheTopRow()
 	{
 		foreach (var f in Directory.GetFiles(Path.Combine(TestGame.Repo, "Assets/Data/text"), "*.txt", SearchOption.AllDirectories))
@@ -149,13 +176,26 @@ public class LayoutTests
 			var editor = entry.GetComponent<EditSceneHandler>();
 			editor.OnEnterScene(null);
 			var old = editor.editCtrl.GetBubbles();
-			editor.SendMessage("OnClickPurple");
-			foreach (var (x, y) in new[] { (4, 0), (5, 11) })
+			// Each button takes a press at its middle, where no cell lies; the pointer leaves it between the top rows.
+			foreach (var item in entry.GetComponentsInChildren<tk2dUIItem>())
+			{
+				Vector2 p = Cam(entry).WorldToScreenPoint(item.transform.position), off = new Vector2(p.x, 1230f);
+				EngineHost.Press(p);
+				EngineHost.Frame();
+				Assert.True(item.IsPressed, item.name);
+				EngineHost.Move(off);
+				EngineHost.Frame();
+				EngineHost.Release(off);
+				EngineHost.Frame();
+			}
+			Assert.Equal(old.Select(b => b.c), editor.editCtrl.GetBubbles().Select(b => b.c));
+			Tap(entry, Button("GameScene/EditScene", "OnClickPurple").transform.position);
+			foreach (var (x, y) in new[] { (4, 0), (5, 11), (4, 14) })
 				Tap(entry, editor.editCtrl.board.transform.TransformPoint(Coordinate.PuzzleToWorld(x, y)));
 			var bubbles = editor.editCtrl.GetBubbles();
-			Assert.Equal((int)BubbleColor.Purple, editor.editCtrl.currentBubble.c);
-			// (5,11) was empty; on (4,0) the purple stacks over the colour there; the other cells stay.
-			Assert.Equal(old.Select(b => b.x == 4 && b.y == 0 ? 40 + b.c : b.c).Append(4), bubbles.OrderBy(b => b.x == 5 && b.y == 11).Select(b => b.c));
+			Assert.Equal(((int)BubbleColor.Purple, 0), (editor.editCtrl.currentBubble.c, editor.editCtrl.currentBubble.t));
+			// (5,11) and (4,14) were empty; on (4,0) the purple stacks over the colour there; the other cells stay.
+			Assert.Equal(old.Select(b => b.x == 4 && b.y == 0 ? 40 + b.c : b.c).Append(4).Append(4), bubbles.OrderBy(b => (b.x, b.y) is (5, 11) or (4, 14)).Select(b => b.c));
 			Tap(entry, Button("GameScene/EditScene", "OnClickClear").transform.position);
 			Assert.Empty(editor.editCtrl.GetBubbles());
 		}

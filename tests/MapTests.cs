@@ -15,10 +15,12 @@ public class MapTests
 		EngineHost.RunFrames(30);
 	}
 
-	/// <summary>A returning player (level 1 cleared) with the calendar already paid today: Play opens the map.</summary>
-	static void BootToMap(bool dailyPaid = true)
+	/// <summary>A returning player (level 1 cleared) with the calendar already paid today, who gives MainScene
+	/// the standard-input lines: Play opens the map.</summary>
+	static void BootToMap(bool dailyPaid = true, params string[] lines)
 	{
 		TestGame.BootToMain();
+		foreach (var line in lines) { HostInput.Line(line); EngineHost.RunFrames(2); }
 		if (dailyPaid)
 		{
 			PlayerPrefs.SetString("REWARD_START", DateTime.Now.ToString());
@@ -45,6 +47,17 @@ public class MapTests
 		TestGame.Until(() => TestGame.Active("PlayScene"), "PlayScene not entered");
 		Assert.Same(D.packages[0].levels[0], D.currentLevel);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheAKeyClearsTheFirstTwoPackagesButTheirLastLevelOnTheMapAndInTheSave()
+	{
+		BootToMap(true, "A");
+		var shown = UnityEngine.Object.FindObjectsOfType<LevelHandler>().Where(l => l.package == D.packages[0] || l.package == D.packages[1]).ToArray();
+		Assert.NotEmpty(shown);
+		Assert.All(shown, l => Assert.Equal(l.level != D.packages[1].levels.Last(), l.star[0].activeSelf));
+		DataContainer<Data.Root>.Reload();
+		Assert.Equal(D.packages[0].levels.Length + D.packages[1].levels.Length - 1, D.packages.Take(2).SelectMany(p => p.levels).Count(l => l.record.isClear && l.record.starCount == 1));
 	}
 
 	[Fact]
