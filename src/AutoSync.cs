@@ -28,6 +28,7 @@ public class AutoSync : MonoBehaviour
             if (MyGameManager.isMyGame)
             {
                 isFinish = true;
+                continue;
             }
 
             // 페이스북 초기화가 안되면 대기

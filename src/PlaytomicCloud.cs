@@ -34,11 +34,16 @@ public static class PlaytomicCloud
 	{
 		if(! anonymousQuery && !FB.IsLoggedIn)
 		{
+			bool answered = false;
 			FB.LogInWithReadPermissions(new List<string>(){"public_profile", "email"},
-				(r) => { Debug.Log(r); }
+				(r) => { Debug.Log(r); answered = true; }
 			);
-			while(! FB.IsLoggedIn)
+			while(! answered)
 				yield return 0;
+			if(! FB.IsLoggedIn) {
+				callback(null, new PResponse { success = false, errormessage = "Facebook login failed" });
+				yield break;
+			}
 		}
 
 		postdata = PreparePostData(postdata, anonymousQuery);
@@ -80,8 +85,7 @@ public static class PlaytomicCloud
 				Debugger.Assert(dict.ContainsKey(SECTION));
 				if (dict.ContainsKey(SECTION)) {
 					var varrs = dict[SECTION] as Dictionary<string,object>[];
-					if (varrs != null) {
-						Debugger.Assert(varrs.Length > 0);
+					if (varrs != null && varrs.Length > 0) {
 						localDict = varrs[0]["value"] as Dictionary<string,object>;
 					} else {
 						response.success = false;
@@ -92,6 +96,7 @@ public static class PlaytomicCloud
 			}
 				
 			if (!response.success) {
+				isLoaded = false;
 				Debug.LogError("PlaytomicCloud.Load fail : " + response.errormessage);
 			}
 
@@ -218,7 +223,14 @@ public static class PlaytomicCloud
 		
 	public static void SaveUserDataToCloud(System.Action<bool> callback)
 	{
-		isLoaded = true;
+		if (!isLoaded) {
+			// Load first, so that the warning below names the cloud save this one replaces.
+			LoadAllData((dict, response) => {
+				isLoaded = true;
+				SaveUserDataToCloud(callback);
+			});
+			return;
+		}
 
 		if (HasKey("lastSavedDevice")) {
 			string msg = string.Format (Locale.GetString ("cloud_save_warn"), StringForKey ("lastSavedDevice"), StringForKey ("lastSavedTime"));
@@ -305,9 +317,8 @@ public static class PlaytomicCloud
 
 			if (dict != null && dict.ContainsKey(SECTION)) {
 				var varrs = dict[SECTION] as Dictionary<string,object>[];
-				if (varrs != null)
+				if (varrs != null && varrs.Length > 0)
 				{
-					Debugger.Assert(varrs.Length > 0);
 					result = varrs[0]["value"];
 
 					if(fields.Length > 1) {
@@ -345,11 +356,11 @@ public static class PlaytomicCloud
 		Debugger.Assert (fields.Length > 0);
 		postdata.Add("filter", new QueryFilter(fields[0]));
 
-		if (fields.Length > 1) {
+		if (fields.Length > 0) {
 			Dictionary<string, object> _fields = new Dictionary<string, object> ();
 
-			_fields[ "value." + string.Join (".", fields.Skip (1).ToArray ())] = val;
-			Debug.Log("value." + string.Join (".", fields.Skip (1).ToArray ()));
+			_fields[ string.Join (".", fields.Skip (1).Prepend ("value").ToArray ())] = val;
+			Debug.Log(string.Join (".", fields.Skip (1).Prepend ("value").ToArray ()));
 			Dictionary<string, object> _set = new Dictionary<string, object> ();
 			_set ["$set"] = _fields;
 

@@ -7,7 +7,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
     #region Save
     public void SaveAllPackageLevelClearInfo()
     {
-        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken.UserId))
+        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken?.UserId))
             return;
 
         foreach (var package in DataContainer<Data.Root>.Data.packages)
@@ -18,7 +18,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
 
     public void SavePackageLevelClearInfo(Data.Package package)
     {
-        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken.UserId))
+        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken?.UserId))
             return;
 
         if (package == null)
@@ -104,7 +104,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
     /// </summary>
     public void SyncAllPackageLevelClearInfo(System.Action<SYNC_MESSAGE, Data.Package> callback = null)
     {
-        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken.UserId))
+        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken?.UserId))
             return;
 
         foreach (var package in DataContainer<Data.Root>.Data.packages)
@@ -115,7 +115,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
 
     public void SyncPackageLevelClearInfo(Data.Package package, System.Action<SYNC_MESSAGE, Data.Package> callback = null)
     {
-        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken.UserId))
+        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken?.UserId))
             return;
 
         string table = string.Format("{0}_{1}", PriveLio.Context.BMPlatform.appID, package.name);
@@ -151,7 +151,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
 
     private void SyncLevelClearInfo(Data.Package package, List<PlayerScore> scores, System.Action<SYNC_MESSAGE, Data.Package> callback = null)
     {
-        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken.UserId))
+        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken?.UserId))
             return;
 
         string[] level_locked = scores[0].fields["level_locked"].ToString().Split(',');
@@ -165,7 +165,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
 
         int numLevel = 0;
 
-        for (int i = 0; i < package.levels.Length; i++)
+        for (int i = 0; i < package.levels.Length && i < level_locked.Length; i++)
         {
             bool sync_levelLocked = level_locked[i].Equals("1") ? true : false;
             bool sync_levelIsClear = level_isClear[i].Equals("1") ? true : false;

@@ -152,6 +152,51 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
+	public void CloudLoadWithNothingSavedKeepsTheProgress()
+	{
+		Playtomic.Initialize("bubble", "bubble_private", "");
+		bool? loaded = null;
+		Root.packages[0].levels[2].record.starCount = 3;
+		Root.packages[0].levels[2].SaveContext();
+		PlaytomicCloud.LoadUserDataFromCloud(ok => loaded = ok); // a new player: nothing in the cloud
+		Assert.True(RunUntil(() => loaded != null));
+		Assert.False(loaded.Value);
+		DataContainer<Data.Root>.Reload();
+		Assert.Equal(3, Root.packages[0].levels[2].record.starCount);
+	}
+
+	[Fact]
+	public void CloudGameVariableWithoutAFieldIsSavedWhole()
+	{
+		Playtomic.Initialize("bubble", "bubble_private", "");
+		object saved = null, loaded = null;
+		PlaytomicCloud.SaveGameVariable("notice", "hello", ok => saved = ok);
+		Assert.True(RunUntil(() => saved != null) && (bool)saved);
+		PlaytomicCloud.LoadGameVariable("notice", value => loaded = value);
+		Assert.True(RunUntil(() => loaded != null));
+		Assert.Equal("hello", loaded);
+	}
+
+	[Fact]
+	public void LeaderboardSyncTakesARecordOfFewerLevels()
+	{
+		Playtomic.Initialize("bubble", "bubble_private", "");
+		var board = new GameObject("PlaytomicLeaderboard").AddComponent<PlaytomicLeaderboard>();
+		Facebook.Unity.AccessToken.CurrentAccessToken = null;
+		board.SaveAllPackageLevelClearInfo(); // logged out: nothing to do
+		Facebook.Unity.FB.LogInWithReadPermissions();
+		var package = Root.packages[0];
+		package.record.locked = false; // opened on the map
+		var levels = package.levels;
+		package.levels = levels[..^1];
+		board.SavePackageLevelClearInfo(package); // saved before an update added the last level
+		package.levels = levels;
+		SYNC_MESSAGE? sync = null;
+		board.SyncPackageLevelClearInfo(package, (message, _) => sync = message);
+		Assert.Equal(SYNC_MESSAGE.SUCCESS_NOTCHANGED, sync);
+	}
+
+	[Fact]
 	public void MetAchievementIsReportedOnce()
 	{
 		TestGame.BootToMain();

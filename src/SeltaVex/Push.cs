@@ -60,6 +60,10 @@ namespace SeltaVex
 					Debugger.Assert(false, "SeltaVex.Push _ amount value _ overflow");
 					return;
 				}
+				catch (KeyNotFoundException) {
+					Debugger.Assert(false, "SeltaVex.Push _ amount value _ missing");
+					return;
+				}
 
 				// The amount must be positive: "3" gives 3, while "0" or "-5" are rejected.
 				if (0 >= amount_) {

@@ -2,6 +2,7 @@ using UnityEngine;
 using PriveLio.Diagnostics;
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace PriveLio.MultiPlayer
@@ -24,6 +25,21 @@ namespace PriveLio.MultiPlayer
 		{
 			public object userData;
 			public object message;
+		}
+
+		/// <summary>
+		/// Binds only what a match's packets carry: primitives, strings and the game's own
+		/// [Serializable] types (ReadyPacket and the messages); a packet naming any other type is refused.
+		/// </summary>
+		class PacketBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName) ?? typeof(MatchImplBase).Assembly.GetType(typeName);
+				if (type == null || !(type.IsPrimitive || type == typeof(string) || (type.Assembly == typeof(MatchImplBase).Assembly && type.IsSerializable)))
+					throw new SerializationException("Match packet type not allowed : " + typeName);
+				return type;
+			}
 		}
 		
 		static STATE state;
@@ -267,6 +283,7 @@ namespace PriveLio.MultiPlayer
 			using(var memStream = new MemoryStream())
 			{
 				var binForm = new BinaryFormatter();
+				binForm.Binder = new PacketBinder();
 				memStream.Write(arrBytes, offset, arrBytes.Length - offset);
 				memStream.Seek(0, SeekOrigin.Begin);
 				var obj = binForm.Deserialize(memStream);
