@@ -54,6 +54,8 @@ public class AutoSync : MonoBehaviour
 
                     isFinish = true;
                 });
+                while (!isFinish)
+                    yield return null;
             }
             else
             {

@@ -226,8 +226,11 @@ public static class PlaytomicCloud
 		if (!isLoaded) {
 			// Load first, so that the warning below names the cloud save this one replaces.
 			LoadAllData((dict, response) => {
-				isLoaded = true;
-				SaveUserDataToCloud(callback);
+				isLoaded = FB.IsLoggedIn;
+				if (isLoaded)
+					SaveUserDataToCloud(callback);
+				else
+					PriveLio.Platform.SafeCallback(callback, false);
 			});
 			return;
 		}
@@ -324,7 +327,7 @@ public static class PlaytomicCloud
 					if(fields.Length > 1) {
 						for(int i = 1; i < fields.Length; ++i) {
 							var _result = result as Dictionary<string,object>;
-							result = _result[fields[i]];
+							result = _result != null && _result.ContainsKey(fields[i]) ? _result[fields[i]] : null;
 						}
 					}
 				}

@@ -166,15 +166,16 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
-	public void CloudGameVariableWithoutAFieldIsSavedWhole()
+	public void CloudGameVariableIsSavedWholeAndReadByField()
 	{
 		Playtomic.Initialize("bubble", "bubble_private", "");
-		object saved = null, loaded = null;
-		PlaytomicCloud.SaveGameVariable("notice", "hello", ok => saved = ok);
+		object saved = null, title = null, link = "none";
+		PlaytomicCloud.SaveGameVariable("notice", new Dictionary<string, object> { ["title"] = "hello" }, ok => saved = ok);
 		Assert.True(RunUntil(() => saved != null) && (bool)saved);
-		PlaytomicCloud.LoadGameVariable("notice", value => loaded = value);
-		Assert.True(RunUntil(() => loaded != null));
-		Assert.Equal("hello", loaded);
+		PlaytomicCloud.LoadGameVariable("notice.title", value => title = value);
+		PlaytomicCloud.LoadGameVariable("notice.link", value => link = value); // never saved
+		Assert.True(RunUntil(() => title != null && link == null));
+		Assert.Equal("hello", title);
 	}
 
 	[Fact]
