@@ -119,13 +119,14 @@ public class CrossPromotion : MonoBehaviour
 		{
 			return this.store_url;
 		}
-		// App_id is the text from the last "com." up to the last "&", or up to the end if there is
-		// no "&". For example, "id=com.a.b&hl=en" gives "com.a.b".
+		// App_id is the text from the last "com." (the link's start if it has none) up to the next
+		// "&" after it, or up to the end if there is none. For example, "id=com.a.b&hl=en" and
+		// "hl=en&id=com.a.b" both give "com.a.b".
 		set
 		{
 			this.store_url = value;
-			int num = this.store_url.LastIndexOf("com.");
-			int num2 = this.store_url.LastIndexOf("&");
+			int num = Math.Max(this.store_url.LastIndexOf("com."), 0);
+			int num2 = this.store_url.IndexOf("&", num);
 			if (num2 == -1)
 			{
 				this.App_id = this.store_url.Substring(num, this.store_url.Length - num);

@@ -90,7 +90,7 @@ public class CrossPromotionButton : MonoBehaviour
 		Debugger.Assert(false, "CrossPromotionButton.SetLocalScale(). You have to override this method");
 	}
 
-	protected void OnEnble()
+	protected void OnEnable()
 	{
 		this.internalTweenInProgress = false;
 		this.isPress = false;

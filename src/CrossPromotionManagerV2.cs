@@ -339,13 +339,15 @@ public class CrossPromotionManagerV2 : MonoBehaviour {
 		Debugger.Log ("CrossPromotionManager.CoRequestCrossPromotionInfo - requestUrl : " + requestUrl);
 
 		string fileName = "cpinfo.json";
-		// The request is skipped if one already succeeded today. The date is saved only after the
-		// download finishes, but it is saved even if the download failed. A failed download leaves
-		// any earlier cpinfo.json in place, and that file is then read.
+		// The request is skipped if one already succeeded today. The date is saved only after a
+		// successful download, so a failed request is made again at the next start. A failed
+		// download leaves any earlier cpinfo.json in place; it is still read, but isValid stays
+		// false and initialization stops after this step.
 		string today = System.DateTime.Today.ToString ();
 		if (today != CP_REQUSET_DATE) {
 			yield return CoDownloadFile (fileName, requestUrl, true);
-			CP_REQUSET_DATE = today;
+			if (isValid)
+				CP_REQUSET_DATE = today;
 		}
 
 		string json;
@@ -413,13 +415,15 @@ public class CrossPromotionManagerV2 : MonoBehaviour {
 		}
 
 
-		if (db.isError) {
+		if (db.isError || db.responseCode >= 400) {
 			Debugger.Log (db.error);
 			isValid = false;
+			db.Dispose ();
 			yield break;
 		} else {
 			File.WriteAllBytes (GetLocalFilePath (outputName), db.downloadHandler.data);
 		}
+		db.Dispose ();
 
 		Debugger.Log ("Download Complete..." + outputName);
 

@@ -124,7 +124,7 @@ public class DWATTHelper : MonoBehaviour {
 
 	void OnApplicationQuit() {
 
-		onEndSession();
+		StartCoroutine(onEndSession());
 	}
 
 	/// <summary>
@@ -220,8 +220,7 @@ public class DWATTHelper : MonoBehaviour {
 			yield break;
 		}
 
-		if (Application.internetReachability == NetworkReachability.NotReachable  || Application.internetReachability != NetworkReachability.NotReachable
-			) {
+		if (Application.internetReachability == NetworkReachability.NotReachable) {
 			Debugger.Log ("DWATTHelper.SendLog NetworkReachability.NotReachable");
 
 			if (writeQueue) {

@@ -91,7 +91,7 @@ public class FirebaseAnalyticsHelper : MonoBehaviour
     }
 
     void OnApplicationQuit() {
-        onEndSession();
+        StartCoroutine(onEndSession());
         if (quitFunctions != null)
             quitFunctions();
         if (Platform.CheckAndFixedFirebase) {

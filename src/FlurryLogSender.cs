@@ -10,7 +10,7 @@ using PriveLio.Diagnostics;
 public static class FlurryLogSender {
 	public static void LogRecord(string eventIdSet, bool isRecursive = false) {
 		List<string> list = new List<string>(eventIdSet.Split('.'));
-		Debugger.Assert(list.Count > 2);
+		Debugger.Assert(list.Count >= 2);
 		while (list.Count >= 2) {
 			Post(list);
 			if (isRecursive) {

@@ -4,8 +4,10 @@
  * otherwise. Init must run first to register defaults. FetchDataAsync then starts the fetch, and
  * FetchComplete runs as its continuation to activate the values and decide what to do. Results
  * come back through two events: OnFetchComplete once the fetch has been handled, and
- * OnDownloadComplete when a download finishes with the file on disk. FetchComplete and
- * DownloadFileAsync build the file path the same way, so both refer to one file.
+ * OnDownloadComplete when a download ends: true with the file on disk, false when it failed.
+ * Init reads the file path on the main thread (Unity's persistentDataPath may not be read on the
+ * thread pool, where FetchComplete runs), and FetchComplete and DownloadFileAsync both use it, so
+ * both refer to one file.
  */
 using System;
 using UnityEngine;
@@ -16,7 +18,8 @@ public class RemoteConfigDataModel : MonoBehaviour {
 
     public static RemoteConfigDataModel s_Instance = new RemoteConfigDataModel();
     /// <summary>
-    /// Raised only from the continuation in DownloadFileAsync, and always with false.
+    /// Raised only from the continuation in DownloadFileAsync: true when the file is on disk, false
+    /// when the download failed or was canceled.
     /// </summary>
     public event Action<bool> OnDownloadComplete;
     //async fetch complete call back event
@@ -26,10 +29,13 @@ public class RemoteConfigDataModel : MonoBehaviour {
 
     protected CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
 
+    protected string dataFilePath;
+
 
     public void Init()
     {
         PriveLio.Diagnostics.Debugger.Log("RemoteConfig Init!");
+        dataFilePath = Application.persistentDataPath + "/levelData.bin.bytes";
 
         // Firebase is set up only when this reports true; otherwise no defaults are registered and
         // only an error is logged.
@@ -125,7 +131,7 @@ public class RemoteConfigDataModel : MonoBehaviour {
                 {
                 //             check local resource binary file
                    
-                    string file_pathh = Application.persistentDataPath + "/levelData.bin.bytes";
+                    string file_pathh = dataFilePath;
 
                     if (System.IO.File.Exists(file_pathh))
                     {
@@ -271,7 +277,7 @@ public class RemoteConfigDataModel : MonoBehaviour {
 	public void DownloadFileAsync()
     {
         // The download writes to the same path that FetchComplete checksums.
-        string local_url = Application.persistentDataPath + "/levelData.bin.bytes";
+        string local_url = dataFilePath;
 
 		Firebase.Storage.FirebaseStorage firebaseStorage = Firebase.Storage.FirebaseStorage.DefaultInstance;
 		// The source is the AndroidURL value; DataURL is only logged in this class.
@@ -288,8 +294,8 @@ public class RemoteConfigDataModel : MonoBehaviour {
 		),
 		CancellationToken.None);
 
-		// On a fault or cancellation nothing is logged or raised. The task is not returned, so
-		// callers learn of success only through OnDownloadComplete.
+		// On a fault or cancellation the reason is logged and false is raised. The task is not
+		// returned, so callers learn the result only through OnDownloadComplete.
 		task.ContinueWith(resultTask =>
 		{
 			if (!resultTask.IsFaulted && !resultTask.IsCanceled)
@@ -298,9 +304,12 @@ public class RemoteConfigDataModel : MonoBehaviour {
 				if (System.IO.File.Exists(local_url))
 				{
 					Debug.Log("Data Download Test Succeed");
-					PriveLio.Platform.SafeCallback(this.OnDownloadComplete, false);
+					PriveLio.Platform.SafeCallback(this.OnDownloadComplete, true);
+					return;
 				}
 			}
+			Debug.Log("Download failed. " + resultTask.Exception);
+			PriveLio.Platform.SafeCallback(this.OnDownloadComplete, false);
 		});         
     }
     /// <summary>

@@ -71,6 +71,13 @@ public class RemoteConfigTests
 				Assert.Equal(1, Count(downloaded));
 				Assert.Equal(version + ".d7", DWATTHelper.Version);
 				lock (hits) Assert.Equal(new[] { "/remoteconfig.json", "/levels-bucket/data/levelData.bin.bytes", "/remoteconfig.json" }, hits);
+
+				// A new checksum, and the storage no longer has the file: the failed download is reported.
+				config = config.Replace(checksum, new string('0', 32));
+				data = null;
+				fetch = model.FetchDataAsync();
+				Until(() => fetch.IsCompleted && Count(downloaded) == 2, "no report of the failed download");
+				Assert.Equal(new[] { true, false }, downloaded);
 			}
 			finally
 			{

@@ -33,7 +33,8 @@ public class ServicesTests : IDisposable
 		DataContainer<Data.Root>.Reload();
 	}
 
-	// A loopback server that GAME_HTTP_BASE points at: records each path and query, answers from bodies by path.
+	// A loopback server that GAME_HTTP_BASE points at: records each path and query, answers from bodies by path
+	// (404 for a path given a null body).
 	void Serve(Dictionary<string, string> bodies)
 	{
 		var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -51,8 +52,12 @@ public class ServicesTests : IDisposable
 	{
 		HttpListenerContext ctx;
 		try { ctx = server.EndGetContext(ar); server.BeginGetContext(Answer, ar.AsyncState); } catch (Exception) { return; }
-		lock (hits) hits.Add(ctx.Request.Url.PathAndQuery);
-		((Dictionary<string, string>)ar.AsyncState).TryGetValue(ctx.Request.Url.AbsolutePath, out var body);
+		string body;
+		lock (hits)
+		{
+			hits.Add(ctx.Request.Url.PathAndQuery);
+			if (((Dictionary<string, string>)ar.AsyncState).TryGetValue(ctx.Request.Url.AbsolutePath, out body) && body == null) ctx.Response.StatusCode = 404;
+		}
 		var bytes = System.Text.Encoding.UTF8.GetBytes(body ?? "x");
 		ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 		ctx.Response.Close();
@@ -104,12 +109,23 @@ public class ServicesTests : IDisposable
 		Assert.StartsWith("/log.xlg?a=bubble", hits[0]);
 	}
 
+	[Fact]
+	public void DWATTHelperSendsItsLinesAndTheSessionAtQuit()
+	{
+		Serve(new Dictionary<string, string>());
+		TestGame.BootToMain();
+		Assert.True(RunUntil(() => Hits("&e=BootTime&") == 1));
+		EngineHost.Quit(); // as the start does when its input ends
+		Assert.True(RunUntil(() => Hits("&e=session&") == 1));
+		Assert.Equal(2, Profile.AccumSessionCount); // one count each from DWATTHelper and FirebaseAnalyticsHelper
+	}
+
 	static bool SpinUntil(Func<bool> cond) => System.Threading.SpinWait.SpinUntil(cond, 5000);
 
 	// Frames at real pace, for waits on HTTP.
-	static bool RunUntil(Func<bool> cond)
+	static bool RunUntil(Func<bool> cond, int frames = 2000)
 	{
-		for (int i = 0; i < 2000 && !cond(); i++) { EngineHost.Frame(); System.Threading.Thread.Sleep(5); }
+		for (int i = 0; i < frames && !cond(); i++) { EngineHost.Frame(); System.Threading.Thread.Sleep(5); }
 		return cond();
 	}
 
@@ -132,6 +148,23 @@ public class ServicesTests : IDisposable
 		Assert.Equal(1, Hits("&c=MainScene&")); // the impression of the shown tile, not one at build
 		CrossPromotionManagerV2.Instance.StartOnClickCo(UnityEngine.Object.FindObjectOfType<CP_BtnMain>().CurCP);
 		Assert.True(RunUntil(() => Hits("com.a.one?&af_siteid=") == 1));
+	}
+
+	[Fact]
+	public void CrossPromotionIconAnsweredWithAnErrorIsFetchedAgain()
+	{
+		var bodies = new Dictionary<string, string> { ["/cp/icon2.unity3d"] = null, ["/api/v1/data"] =
+			"{\"banner\":[{\"repo_id\":\"r2\",\"asset_url\":\"http://cdn.example/cp/icon2.unity3d\",\"store_url\":\"market://details?hl=en&id=com.a.two\",\"cpi\":0.25}]}" };
+		Serve(bodies);
+		GameStart.RegisterAll();
+		EngineHost.LoadScene("Play");
+		Assert.True(RunUntil(() => Hits("/cp/icon2.unity3d") == 1));
+		Assert.False(RunUntil(() => CrossPromotionManagerV2.Instance.IsInitialized, 100)); // the 404 is not taken for the icon
+		lock (hits) bodies["/cp/icon2.unity3d"] = "bundle";
+		Reset();
+		EngineHost.LoadScene("Play");
+		Assert.True(RunUntil(() => CrossPromotionManagerV2.Instance.IsInitialized));
+		Assert.Equal(2, Hits("/cp/icon2.unity3d"));
 	}
 
 	[Fact]

@@ -135,6 +135,7 @@ namespace UnityEngine.Networking
 		public bool isDone { get { return job != null && job.done; } }
 		public bool isNetworkError { get { return isDone && job.status == null; } }
 		public bool isError { get { return isNetworkError; } }
+		public long responseCode { get { return isDone ? job.code : 0; } }
 		public string error
 		{
 			get { return !isDone ? null : job.error ?? (job.code >= 400 ? "HTTP/1.1 " + job.status : null); }
