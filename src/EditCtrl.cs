@@ -19,14 +19,12 @@ public class EditCtrl : MonoBehaviour
 
 	void Update()
 	{
-        // Mouse buttons pick the action; painting takes the position from the first touch, erasing
-        // (a right button, which gives no touch) from the mouse.
+        // Mouse buttons pick the action; painting and erasing both take the position from the mouse.
         if (Input.GetKey(KeyCode.Mouse0))
 		{
 			Vector3 mousePos = Vector3.zero;
 
-			Touch touch = Input.GetTouch(0);
-			mousePos = touch.position;
+			mousePos = Input.mousePosition;
 
 			OnMouseLeftDrag(mousePos);
 

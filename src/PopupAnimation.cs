@@ -2,7 +2,7 @@
  * Slides the target popup in from off-screen and back out again using HOTween sequences, and shows
  * or hides a backdrop object when each slide starts. Awake records the target's resting local
  * position and the camera's visible world size, and both animations work from those two values.
- * AnimateShow and AnimateClose each stop any sequence this component is running, build a single
+ * AnimateShow and AnimateClose each finish any sequence this component is running, build a single
  * tween and finish with a completion callback. The two coroutine wrappers let a caller yield until
  * that callback has run.
  */
@@ -107,8 +107,9 @@ public class PopupAnimation : MonoBehaviour, IAnimationHandler
         if (bg != null)
             bg.SetActive(true);
         // All sequences from this component share its instance ID, so a close or show that is
-        // still running is stopped here and cannot fight this one over the position.
-        HOTween.Kill(GetInstanceID());
+        // still running is sent to its end here, running its callback, and cannot fight this one
+        // over the position.
+        HOTween.Complete(GetInstanceID());
         target.transform.localPosition = originalPos;
 
         Sequence seq = new Sequence(new SequenceParms().IntId(GetInstanceID()));
@@ -170,7 +171,7 @@ public class PopupAnimation : MonoBehaviour, IAnimationHandler
         // The backdrop is hidden as soon as the close begins, not after the slide ends.
         if (bg != null)
             bg.SetActive(false);
-        HOTween.Kill(GetInstanceID());
+        HOTween.Complete(GetInstanceID());
 
         Sequence seq = new Sequence(new SequenceParms().IntId(GetInstanceID()));
         TweenParms tp = new TweenParms();

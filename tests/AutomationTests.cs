@@ -47,6 +47,16 @@ public class AutomationTests
 	}
 
 	[Fact]
+	public void LoadLevelByIndexLoadsTheSceneAtThatBuildIndex()
+	{
+		Environment.SetEnvironmentVariable("GAME_AUTOMATION_PORT", "0");
+		TestGame.BootToMain();
+		int port = GameStart.CreateServer().GetComponent<ZENTANIX.Server>().port;
+		Assert.Contains("\"ok\"", Ask(port, "{\"action\":\"LoadLevel\",\"index\":\"0\"}"));
+		TestGame.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Loading", "scene 0 (Loading) not loaded");
+	}
+
+	[Fact]
 	public void AnIdFromTheSceneGraphAddressesItsObject()
 	{
 		Environment.SetEnvironmentVariable("GAME_AUTOMATION_PORT", "0");

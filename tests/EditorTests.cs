@@ -131,6 +131,18 @@ public class EditorTests : IDisposable
 	}
 
 	[Fact]
+	public void LeftButtonHeldWithNoTouchPaintsWhereTheMouseIs()
+	{
+		Open("episode9", 1);
+		editor.SendMessage("OnClickRed");
+		EngineHost.Move(Cell(3, 2));
+		EngineHost.Key(KeyCode.Mouse0); // a mouse's button, as the Unity editor gives it: no touch
+		EngineHost.RunFrames(2);
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Equal("[{\"x\":3,\"y\":2,\"c\":0,\"t\":0}]", JsonWriter.Serialize(editor.editCtrl.GetBubbles()));
+	}
+
+	[Fact]
 	public void ArrowLinesScrollTheBoardOneUnitAndZoomItWithinHalfToWhole()
 	{
 		Open("episode9", 1);

@@ -34,6 +34,20 @@ public class SceneTests
 	}
 
 	[Fact]
+	public void AClosingPopupAnimationEndsTheWaitOfItsUnfinishedShow()
+	{
+		TestGame.BootToMain();
+		var anim = GameObject.Find("PopupWnd").transform.Find("TutorialPopup").GetComponent<PopupAnimation>();
+		anim.ShowDirection = DIRECTION.UP;
+		var show = anim.CoShowAnimation();
+		Assert.True(show.MoveNext()); // waits for the show's sequence
+		EngineHost.RunFrames(5);
+		anim.AnimateClose();
+		EngineHost.RunFrames(30);
+		Assert.False(show.MoveNext());
+	}
+
+	[Fact]
 	public void BMPoolHandsAnAbandonedItemOutAgain()
 	{
 		TestGame.Fresh();

@@ -31,7 +31,7 @@ namespace Tasks
 
 			public object Current {
 				get {
-					return _www;
+					return null;
 				}
 			}
 

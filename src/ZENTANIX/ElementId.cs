@@ -21,10 +21,10 @@ namespace ZENTANIX
 		public static string ComponentPart( string id )
 		{
 			// The greedy .* runs up to the last colon, so "Hero:Arm:Animator[2]" gives "Animator",
-			// and an id without a colon gives "Transform".
+			// and an id without a colon, or with no type after it, gives "Transform".
 			var match  = Regex.Match( id, @".*:([^\[]+)" );
 			var groups = match.Groups;
-			return (groups.Count > 1 && ! string.IsNullOrEmpty( groups[1].Value )) ? groups[1].Value : (HasComponentPart( id ) ? ObjectPart( id ) : "Transform");
+			return (groups.Count > 1 && ! string.IsNullOrEmpty( groups[1].Value )) ? groups[1].Value : "Transform";
 		}
 		
 		public static bool IsSticky( string id )

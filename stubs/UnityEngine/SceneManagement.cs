@@ -60,6 +60,8 @@ namespace UnityEngine.SceneManagement
 		// Unity loads the scene in the next frame.
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineHost.Post(() => LoadNow(sceneName, mode));
+		// The build index is the order the host registered the scenes in.
+		public static void LoadScene(int sceneBuildIndex) => LoadScene(s_order[sceneBuildIndex]);
 		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{

@@ -53,7 +53,7 @@ namespace ZENTANIX.Requests
 			switch (Method)
 			{
 				case "show_ad":
-					ShowAd();
+					ShowAd(shown => result = shown);
 					break;
 				default:
 					Debugger.LogError("Unknown method name in AdManagerV4 : " + Method);
@@ -71,15 +71,15 @@ namespace ZENTANIX.Requests
 			return new ZENTANIX.Responses.StringResponse(builder.ToString());
         }
 		
-		private void ShowAd()
+		private void ShowAd(System.Action<bool> onShown)
 		{
 			switch (AdType)
 			{
 				case "interstitial":
-					PriveLio.Context.AdManager.ShowInterstitial(this.Zone);
+					PriveLio.Context.AdManager.ShowInterstitial(this.Zone, false, onShown);
 					break;
 				case "video":
-					PriveLio.Context.AdManager.ShowVideo(this.Zone);
+					PriveLio.Context.AdManager.ShowVideo(this.Zone, onShown);
 					break;
 			}
 		}

@@ -32,7 +32,7 @@ namespace ZENTANIX.Requests
 			{
 				temp = text.text;
 			}
-			else
+			else if(input != null)
 			{
 				temp = input.text;
 			}

@@ -33,7 +33,7 @@ namespace ZENTANIX.Requests
             }
             else
             {
-                SceneManager.LoadScene(Index);
+                SceneManager.LoadScene(int.Parse(Index));
             }
 
             return new ZENTANIX.Responses.StringResponse();
