@@ -7,7 +7,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
 
     public void SaveUserDataInfo()
     {
-        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken.UserId))
+        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken?.UserId))
             return;
 
         string table = "userdata";
@@ -53,7 +53,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
 
     public void SyncUserDataInfo(System.Action<bool> callback = null)
     {
-        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken.UserId))
+        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken?.UserId))
             return;
 
         string table = "userdata";

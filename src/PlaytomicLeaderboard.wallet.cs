@@ -9,7 +9,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
     #region Save
     public void SavePurchasedInfo()
     {
-        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken.UserId))
+        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken?.UserId))
             return;
 
         string item = string.Empty;
@@ -61,7 +61,7 @@ public partial class PlaytomicLeaderboard : SingletonMonoBehaviour<PlaytomicLead
 
     public void SyncPurchasedInfo(System.Action<bool> callback = null)
     {
-        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken.UserId))
+        if (string.IsNullOrEmpty(AccessToken.CurrentAccessToken?.UserId))
             return;
 
         string table = "purchase";
