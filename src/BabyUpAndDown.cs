@@ -28,8 +28,7 @@ public class BabyUpAndDown : MonoBehaviour
         if (seq2 != null) { seq2.Kill(); }
 
         transform.localPosition = orgPos + Vector3.up * 8.5f;
-        // All four components are zero here, which is not the identity rotation.
-        baby.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        baby.transform.localRotation = Quaternion.identity;
 
         StartCoroutine("CoAnimateUpAndDown");
     }
@@ -38,6 +37,7 @@ public class BabyUpAndDown : MonoBehaviour
     {
         if (seq != null) { seq.Kill(); }
         if (seq2 != null) { seq2.Kill(); }
+        HOTween.Kill(transform);
 
         StopCoroutine("CoAnimateUpAndDown");
     }
@@ -64,7 +64,7 @@ public class BabyUpAndDown : MonoBehaviour
         TweenParms parms = new TweenParms()
             .Prop("localPosition", orgPos)
             .Ease(EaseType.EaseOutBack, 0.5f);
-        // This drop tween is kept in no field, so OnDisable does not kill it.
+        // This drop tween is kept in no field; OnDisable kills it by its target.
         HOTween.To(transform, 1f, parms);
 
         // Waits for the 1-second drop to finish before bobbing starts.

@@ -410,14 +410,15 @@ public class BubbleGrid : MonoBehaviour
                     else if (grid[i, j].bubbleInfo.t == BubbleType.kCloud)
                     {
                         linkBubbles.Add(grid[i, j]);
-                        grid[i, j].state = BubbleState.Link;
+                        if (grid[i, j].state == BubbleState.Stay)
+                            grid[i, j].state = BubbleState.Link;
                     }
                     else
                     {
-                        if (grid[i, j].state == BubbleState.Match)
+                        if (grid[i, j].state != BubbleState.Stay)
                         {
-                            // Match bubbles keep their state and are neither anchors nor linked,
-                            // so they break connections in the fill.
+                            // Match and blast states are kept; such bubbles are neither anchors
+                            // nor linked, so they break connections in the fill.
                             continue;
                         }
                         else

@@ -262,6 +262,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 		if (spineAnimator != null)
 		{
 			Destroy(spineAnimator.gameObject);
+			spineAnimator = null;
 		}
 	}
 
@@ -283,6 +284,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 		if (spriteAnimator != null)
 		{
 			Destroy(spriteAnimator.gameObject);
+			spriteAnimator = null;
 		}
 	}
 
@@ -292,6 +294,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 		if (iceShine != null)
 		{
 			Destroy(iceShine.gameObject);
+			iceShine = null;
 		}
 	}
 

@@ -51,8 +51,9 @@ public class ComboProgress : MonoBehaviour
 		// The gauge only advances while isMinLevel is true.
 		if(popCombo > 2 && popCombo < 6 && isMinLevel != false)
 		{
-			// Finishes earlier tweens first so the new ones start from their end values.
-			HOTween.Complete(gaugeRoot);
+			// Finishes earlier tweens first so the new ones start from their end values; a pending
+			// slide-out is found by its id.
+			HOTween.Complete(gaugeRoot.GetInstanceID().ToString());
 			HOTween.Complete(gaugeImg);
 			HOTween.Complete(comboRoot);
 				
@@ -149,7 +150,7 @@ public class ComboProgress : MonoBehaviour
 				comboDown.SetActive(false);
 			});
 			
-			Sequence hSequence = new Sequence();
+			Sequence hSequence = new Sequence(new SequenceParms().Id(gaugeRoot.GetInstanceID().ToString()));
 			// The gauge waits 1 s before sliding out, so the drop effect stays visible.
 			hSequence.AppendInterval(1f);
 			hSequence.Append(HOTween.To(gaugeRoot.transform, 0.3f, parm));
@@ -166,7 +167,7 @@ public class ComboProgress : MonoBehaviour
 		HOTween.To(comboRoot.transform, 0.3f, new TweenParms().Prop("localScale", Vector3.one));
 		HOTween.Complete(gaugeRoot);
 		HOTween.Complete(gaugeImg);
-		HOTween.Complete(comboRoot);			
+		HOTween.Complete(comboRoot.transform);
 		comboRoot.transform.localScale = Vector3.zero;
 		
 		Vector3 pos = gaugeRoot.transform.localPosition;

@@ -1739,9 +1739,9 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int n = 0; n < currentLevel.clearCondition.wolfBubbleCount; n++)
 		{
 			int index;
-			// Random.Range with int bounds excludes the upper bound, so Count - 1 never picks the
-			// last empty point. An empty list throws an error here.
-			Point item = emptyPoints[index = UnityEngine.Random.Range(0, emptyPoints.Count - 1)];
+			// Random.Range with int bounds excludes the upper bound, so any empty point can be
+			// picked. An empty list throws an error here.
+			Point item = emptyPoints[index = UnityEngine.Random.Range(0, emptyPoints.Count)];
 			aniPoints.Add(item);
 			Data.Bubble bubble = new Data.Bubble();
 			bubble.x = item.x;
@@ -2283,8 +2283,7 @@ public class PuzzleCtrl : MonoBehaviour
 		List<Point> list = new List<Point>();
 		if (bubbleInfo.t == 5)
 		{
-			// Starting at -1 also marks the cell left of column 0 on the row.
-			for (int i = -1; i < Coordinate.width; i++)
+			for (int i = 0; i < Coordinate.width; i++)
 			{
 				list.Add(new Point(i, point.y));
 			}

@@ -271,7 +271,8 @@ public class ReadyPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
     private IEnumerator CoShowCoinAnimation(Dictionary<string, object> parm)
     {
         // Coins are taken and saved before the animation, so the charge does not depend on the
-        // tween finishing.
+        // tween finishing; Play is locked until the popup closes, so they are taken once.
+        isClickable = false;
         Wallet.Use("bunnycoin", addMoveCount * 5, "READY_ADDMOVE");
         Wallet.Save();
         coinRoot.transform.position = coinIcon.transform.position + Vector3.back * 10;

@@ -73,6 +73,21 @@ public class MapTests
 	}
 
 	[Fact]
+	public void PlayTappedTwiceWithAnExtraMoveChargesItOnce()
+	{
+		BootToMap();
+		D.packages[0].levels[1].levelNumber = 430; // level 431 and on sell extra moves
+		Wallet.Gain("bunnycoin", 10);
+		ClickLevel(430);
+		Btn("ReadyPopup", "OnClickMoveUp");
+		Btn("ReadyPopup", "OnClickPlay");
+		Btn("ReadyPopup", "OnClickPlay"); // within the coins' two-second flight
+		TestGame.Until(() => TestGame.Active("PlayScene"), "PlayScene not entered");
+		Assert.Equal(5, Wallet.GetItemCount("bunnycoin"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void EditOpensTheEditSceneAndItsBackKeyReturns()
 	{
 		TestGame.BootToMain();

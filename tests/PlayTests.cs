@@ -78,6 +78,7 @@ public class PlayTests
 		Assert.True(Root.packages[0].levels[6].record.locked);
 		Shoot(0f);
 		TestGame.Until(() => Popup == "ClearPopup", "clear popup");
+		Assert.Equal(Vector3.zero, Ctrl.comboProgress.comboRoot.transform.localScale); // the cleared gauge's combo text stays hidden
 		var record = Root.packages[0].levels[5].record;
 		Assert.True(record.isClear);
 		Assert.Equal(3, record.starCount); // 29 moves left become 500 points each
@@ -118,6 +119,30 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void ABabyBubbleSetAgainKeepsItsAnimation()
+	{
+		Play(5, 0, (4, 0, 0, 0), (5, 0, 1, BubbleType.Baby));
+		At(5, 0).SetData(At(5, 0).bubbleInfo);
+		EngineHost.RunFrames(1);
+		Assert.True(At(5, 0).spineAnimator != null);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AComboRightAfterAShortStreakKeepsTheGaugeShown()
+	{
+		Play(5);
+		var combo = Ctrl.comboProgress;
+		combo.SetGauge(2, new Data.Bubble(), true); // under 3: the gauge slides out after a second
+		EngineHost.RunFrames(30);
+		combo.SetGauge(3, new Data.Bubble(), true);
+		EngineHost.RunFrames(120);
+		Assert.True(combo.gaugeRoot.activeSelf);
+		Assert.Equal(0.7f, combo.gaugeRoot.transform.localPosition.x, 3); // not slid out
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void StarsAreTheHighestThresholdReached()
 	{
 		Play(5); // thresholds 270, 430, 590
@@ -136,6 +161,9 @@ public class PlayTests
 		// (5,0) holds (5,1) holds (5,2) and (6,2); (9,0) holds (9,1)
 		Play(5, 0, (5, 0, 0), (5, 1, 1), (5, 2, 2), (6, 2, 0), (9, 0, 1), (9, 1, 2));
 		Assert.Empty(Ctrl.grid.GetUnLinkBubble());
+		At(5, 1).state = BubbleState.FireMatch; // hit by a blast: keeps its state and holds nothing up
+		Assert.Equal(new[] { (5, 2), (6, 2) }, Ctrl.grid.GetUnLinkBubble().Select(b => (b.bubbleInfo.x, b.bubbleInfo.y)).OrderBy(p => p));
+		Assert.Equal(BubbleState.FireMatch, At(5, 1).state);
 		Ctrl.grid.Destroy(new Point(5, 1));
 		Assert.Equal(new[] { (5, 2), (6, 2) }, Ctrl.grid.GetUnLinkBubble().Select(b => (b.bubbleInfo.x, b.bubbleInfo.y)).OrderBy(p => p));
 	}
