@@ -253,7 +253,8 @@ namespace Holoville.HOTween
                 var tw = i.tween;
                 if (tw.destroyed || (i.at > t && !tw.started)) continue;
                 if (tw.TargetDestroyed) { tw.Kill(); continue; }
-                float local = Mathf.Clamp(t - i.at, 0f, tw.fullDuration);
+                // At the sequence's end every part is at its end, whatever float rounding gives t - i.at.
+                float local = t >= duration ? tw.fullDuration : Mathf.Clamp(t - i.at, 0f, tw.fullDuration);
                 if (local == tw.lastLocal) continue;
                 tw.lastLocal = local;
                 tw.GoTo(local);
