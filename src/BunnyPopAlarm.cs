@@ -7,6 +7,7 @@
  */
 using UnityEngine;
 using System;
+using System.Globalization;
 
 using Data;
 using Data.Options;
@@ -27,7 +28,7 @@ public static class BunnyPopAlarm
 		// REWARD_TIME is at least one full day old, otherwise -1; a missing key gives 0. Example:
 		// start 3.5 days ago and REWARD_TIME 1.2 days ago give 3, but 0.5 days ago gives -1.
 		// DateTime.Parse throws FormatException on an unparsable stored string.
-		TimeSpan balance = DateTime.Now - DateTime.Parse(REWARD_START);
+		TimeSpan balance = DateTime.Now - (DateTime.TryParseExact(REWARD_START, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : DateTime.Parse(REWARD_START));
 		if (balance.Days < 7) {
 			TimeSpan balance_today = DateTime.Now - DateTime.Parse(REWARD_TIME);
 			if (balance_today.Days > 0) {
@@ -67,12 +68,13 @@ public static class BunnyPopAlarm
 			return;
 		}
 
-		TimeSpan balance = DateTime.Now - DateTime.Parse (REWARD_START);
+		TimeSpan balance = DateTime.Now - (DateTime.TryParseExact(REWARD_START, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : DateTime.Parse(REWARD_START));
 		// The expiry check above rejects more than 6 full days, so this day number runs from 1 to
-		// 7; example: started 4.2 days ago gives day 5 and "Only 2 days left!".
+		// 7: tomorrow's day counted from 0, when the alarm fires; example: started 4.2 days ago
+		// gives day 5 and "Only 2 days left!". On day 7 the reward has ended by then, so no alarm.
 		int currentRewardDay = balance.Days + 1;
 
-		if (currentRewardDay > -1) {
+		if (currentRewardDay < 7) {
 			string title = "Bunny Pop!";
 			string text = string.Empty;
 
@@ -131,7 +133,7 @@ public static class BunnyPopAlarm
 			return false;
 		}
 
-		TimeSpan balance = DateTime.Now - DateTime.Parse (REWARD_START);
+		TimeSpan balance = DateTime.Now - (DateTime.TryParseExact(REWARD_START, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : DateTime.Parse(REWARD_START));
 
 		// Expired means at least seven full days since the start; a missing start counts as not
 		// expired, which also makes RegisterRewardDailyAlarm skip, so no alarm is set at all.

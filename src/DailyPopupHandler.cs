@@ -3,6 +3,7 @@ using Holoville.HOTween;
 using PriveLio;
 using PriveLio.Diagnostics;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Seven-day login calendar. Day index = whole days since the first time this popup opened, and
@@ -40,15 +41,16 @@ public class DailyPopupHandler : MonoBehaviour, IPopupWnd,IHandlerBase
         // cell matches today, so nothing more is granted.
         if(PlayerPrefs.GetString("REWARD_START", "NONE").Equals("NONE"))
         {
-            PlayerPrefs.SetString("REWARD_START", DateTime.Now.ToString());
+            PlayerPrefs.SetString("REWARD_START", DateTime.Now.ToString("s", CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
 
         string rewardStart = PlayerPrefs.GetString("REWARD_START", "NONE");
 
-        // Parse must read the same culture format that ToString wrote. TimeSpan.Days truncates,
-        // e.g. 1 day 23 h counts as day 1.
-        TimeSpan timePass = DateTime.Now-DateTime.Parse(rewardStart);
+        // The start is written in one fixed format, so a change of the device language does not
+        // change how it reads; a start stored before in the device's own format is read as before.
+        // TimeSpan.Days truncates, e.g. 1 day 23 h counts as day 1.
+        TimeSpan timePass = DateTime.Now-(DateTime.TryParseExact(rewardStart, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : DateTime.Parse(rewardStart));
 
         for(int i =0;i<7;i++)
         {

@@ -106,12 +106,10 @@ public class JellyButtonTween : tk2dUIBaseItemControl
     }
     private void ButtonUp()
     {
+        // Release goes back to the normal size in both modes, as the tween below does.
         if (tweenDuration <= 0)
         {
-            if (isDownScale)
-                SetUpScale();
-            else
-                SetDownScale();
+            SetUpScale();
         }
         else
         {

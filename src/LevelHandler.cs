@@ -41,11 +41,13 @@ public class LevelHandler : BMRecycler {
 		if (level.num == 0 &&
 			package.record.locked && 
 			level.record.locked) {
-			// With zero or fewer required stars the sign is left as it was, so a reused button may
-			// still show an old sign.
+			// With zero or fewer required stars the sign is hidden, so a reused button shows no old
+			// sign.
 			if (package.unLockStarCount > 0) {
 				sign.gameObject.SetActive(true);
 				signText.text = string.Format("{0}", package.unLockStarCount);
+			} else {
+				sign.gameObject.SetActive(false);
 			}
 		} else {
 			sign.gameObject.SetActive(false);
@@ -122,9 +124,7 @@ public class LevelHandler : BMRecycler {
 			}
 		}
 
-		if (!level.record.locked && !level.record.isClear) {
-			shadow.SetActive(true);
-		}
+		shadow.SetActive(!level.record.locked && !level.record.isClear);
 	}
 	
 	/// <summary>

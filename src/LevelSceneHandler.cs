@@ -786,7 +786,9 @@ public class LevelSceneHandler : MonoBehaviour, IGameScene
 		Data.Package lockedPackage = null;
 		for (int i = 0, count = DataContainer<Data.Root>.Data.packages.Length; i < count; ++i) {
 			if (DataContainer<Data.Root>.Data.packages[i].record.isClear == false) {
-				lockedPackage = DataContainer<Data.Root>.Data.packages[i];
+				if (lockedPackage == null) {
+					lockedPackage = DataContainer<Data.Root>.Data.packages[i];
+				}
 
 				DataContainer<Data.Root>.Data.packages[i].record.isClear = true;
 				DataContainer<Data.Root>.Data.packages[i].SaveContext();

@@ -187,6 +187,16 @@ public class UScrollPage : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
 		
 		RectTransform removedRT = pages[index];
 		pages.RemoveAt(index);
+		// The removed page leaves the visible set, and the indices after it shift down one, so the
+		// next InvalidatePages compares the same pages.
+		if (visiblePages.Remove(index) && onDisappearPage != null) {
+			onDisappearPage(index, removedRT);
+		}
+		for (int i = 0; i < visiblePages.Count; ++i) {
+			if (visiblePages[i] > index) {
+				--visiblePages[i];
+			}
+		}
 		// The removed page is detached and returned, and the caller owns it from then on.
 		removedRT.SetParent(null, false);
 		ArrangePages();
@@ -452,12 +462,12 @@ public class UScrollPage : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
 			}
 		}
 		
-		// Dots are spaced exactly indicatorSize.x apart: three dots 20 wide sit at -30, -10 and
-		// 10.
-		float curPosX = indicators.Count * indicatorSize.x * -0.5f;
+		// Dots are spaced indicatorSize.x plus indicatorGap apart: three dots 20 wide with no gap
+		// sit at -30, -10 and 10.
+		float curPosX = (indicators.Count * indicatorSize.x + (indicators.Count - 1) * indicatorGap) * -0.5f;
 		for (int i = 0; i < indicators.Count; ++i) {
 			RectTransform rt = indicators[i].transform as RectTransform;
-			rt.anchoredPosition = new Vector2(curPosX + i * indicatorSize.x, 0f);
+			rt.anchoredPosition = new Vector2(curPosX + i * (indicatorSize.x + indicatorGap), 0f);
 		}
 	}
 	

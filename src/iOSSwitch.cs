@@ -165,7 +165,9 @@ public class IOSSwitch : tk2dUIBaseItemControl
 
     private void ButtonDown()
     {
-        isPressed = true;
+        // Without ButtonUp hooked nothing would end the press, so only a switch that may be held
+        // down tracks the pointer for a drag.
+        isPressed = canButtonBeHeldDown;
         _handlerScaleTweenSec = handlerScaleTweenSec;
         if (_handlerScaleTweenSec <= 0)
         {
@@ -234,8 +236,10 @@ public class IOSSwitch : tk2dUIBaseItemControl
 
     public void InitWithOnState(bool enable = false)
     {
-        // Setting isOn to the opposite value first makes the IsOn setter see a change and animate.
+        // A running handler move is completed first, else the IsOn setter would drop the request.
+        // Setting isOn to the opposite value then makes the setter see a change and animate.
         // Completing the tweens with id iOSSwitch then jumps them to their end state.
+        HOTween.Complete("iOSSwitch");
         isOn = !enable;
         IsOn = enable;
         AnimateBgFrontToDownSize(enable);

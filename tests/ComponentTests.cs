@@ -32,6 +32,33 @@ public class ComponentTests
 	}
 
 	[Fact]
+	public void ASwitchThatCannotBeHeldDownIgnoresThePointerAfterATap()
+	{
+		TestGame.BootToMain();
+		var go = new GameObject("switch");
+		go.SetActive(false);
+		var sw = go.AddComponent<IOSSwitch>();
+		sw.uiItem = go.AddComponent<tk2dUIItem>();
+		sw.bgFront = new GameObject("front").AddComponent<tk2dSprite>();
+		sw.bgBack = new GameObject("back").AddComponent<tk2dSprite>();
+		var handler = new GameObject("handler");
+		handler.AddComponent<MeshRenderer>();
+		handler.AddComponent<BoxCollider>();
+		handler.AddComponent<tk2dUIItem>();
+		sw.handler = handler.AddComponent<tk2dSlicedSprite>();
+		foreach (var part in new[] { sw.bgFront.gameObject, sw.bgBack.gameObject, handler }) part.transform.SetParent(go.transform, false);
+		sw.canButtonBeHeldDown = false;
+		go.SetActive(true);
+		EngineHost.RunFrames(2);
+		sw.uiItem.SimulateClick();
+		EngineHost.RunFrames(30);
+		EngineHost.Move(new Vector2(700, 640));
+		EngineHost.RunFrames(30);
+		Assert.False(sw.IsOn);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TheBottomBarSitsOnTheBannerUnlessAdFree()
 	{
 		TestGame.BootToMain();

@@ -84,6 +84,21 @@ public class LayoutTests
 	}
 
 	[Fact]
+	public void ACalendarDayClaimTheNextMorningGrantsTheNextDay()
+	{
+		TestGame.Fresh();
+		PriveLio.DailyReward.timeType = PriveLio.DailyReward.TIME_TYPE.DAY_1;
+		PriveLio.DailyReward.MarkTodayReward();
+		// Day 1 claimed yesterday at 23:59, less than 24 hours ago.
+		PlayerPrefs.SetString("PriveLioDailyRewardDateTime", DateTime.Now.Date.AddMinutes(-1).ToString("yyyy/MM/dd HH:mm:ss"));
+		bool due = PriveLio.DailyReward.IsRewardDay();
+		int day = PriveLio.DailyReward.GetRewardDay();
+		PriveLio.DailyReward.timeType = PriveLio.DailyReward.TIME_TYPE.HOUR_24;
+		Assert.True(due);
+		Assert.Equal(2, day);
+	}
+
+	[Fact]
 	public void Level2sMarkerOpensItsReadyPopupWhichSellsNoExtraMoves()
 	{
 		TestGame.ToMap();

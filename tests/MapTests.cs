@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using PriveLio;
 using UnityEngine;
@@ -123,6 +124,30 @@ public class MapTests
 		Assert.Null(Scene.CurrentPopup());
 		Assert.Equal(5, Wallet.GetItemCount("bunnycoin"));
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheDailyCalendarReadsItsStartAfterTheLanguageChanges()
+	{
+		var culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			BootToMap(dailyPaid: false);
+			TestGame.Until(() => Scene.CurrentPopup()?.name == "DailySubPopup", "no daily gift");
+			Btn("DailySubPopup", "OnClickClose");
+			Btn("DailyPopup", "OnClosePopup");
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Scene.ShowPopup("DailyPopup");
+			EngineHost.RunFrames(60);
+			Assert.True(GameObject.Find("DailyPopup").GetComponent<DailyPopupHandler>().today[0].activeSelf);
+			Assert.False(BunnyPopAlarm.IsExpiredSevenDaysDailyReward());
+			Assert.Empty(EngineHost.Exceptions);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

@@ -69,4 +69,22 @@ public class OverlayTests
 		Assert.Equal(new[] { false, true, false }, Array.ConvertAll(dots, d => d.isOn));
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void RemovingTheShownLastPageShowsThePageBefore()
+	{
+		TestGame.ToMap();
+		var pager = GameObject.Find(Overlay + "news/view").GetComponent<UScrollPage>();
+		pager.CurrentIndex = 2;
+		EngineHost.RunFrames(3);
+		var gone = new System.Collections.Generic.List<int>();
+		pager.onDisappearPage += (i, page) => gone.Add(i);
+		pager.RemovePage(2);
+		EngineHost.RunFrames(60);
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Equal(1, pager.CurrentIndex);
+		Assert.Equal(new[] { 2 }, gone);
+		var dots = GameObject.Find(Overlay + "news/Indicators").GetComponentsInChildren<UnityEngine.UI.Toggle>();
+		Assert.Equal(new[] { false, true }, Array.ConvertAll(dots, d => d.isOn));
+	}
 }

@@ -156,9 +156,10 @@ namespace PriveLio {
 						rewardDay = i;
 					}
 				}
-				// ts.Days counts whole elapsed days. With day 3 claimed 2 days and 5 hours ago,
-				// the result is day 5, and the days missed in between stay unclaimed.
-				TimeSpan ts = nowDateTime - rewardDateTime;
+				// ts.Days counts whole elapsed days, by calendar date in DAY_1 mode. With day 3
+				// claimed 2 days and 5 hours ago, the result is day 5, and the days missed in between
+				// stay unclaimed; in DAY_1 mode a claim at 20:00 and one the next morning are a day apart.
+				TimeSpan ts = timeType == TIME_TYPE.DAY_1 ? nowDateTime.Date - rewardDateTime.Date : nowDateTime - rewardDateTime;
 				
 				rewardDay = rewardDay + ts.Days;
 				
