@@ -27,10 +27,11 @@ public static class BunnyPopAlarm
 		// Returns the days since REWARD_START (0 to 6) only while fewer than seven have passed and
 		// REWARD_TIME is at least one full day old, otherwise -1; a missing key gives 0. Example:
 		// start 3.5 days ago and REWARD_TIME 1.2 days ago give 3, but 0.5 days ago gives -1.
-		// DateTime.Parse throws FormatException on an unparsable stored string.
+		// Each time is read in the fixed sortable format, else in the device's own format;
+		// DateTime.Parse throws FormatException on a string that is neither.
 		TimeSpan balance = DateTime.Now - (DateTime.TryParseExact(REWARD_START, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : DateTime.Parse(REWARD_START));
 		if (balance.Days < 7) {
-			TimeSpan balance_today = DateTime.Now - DateTime.Parse(REWARD_TIME);
+			TimeSpan balance_today = DateTime.Now - (DateTime.TryParseExact(REWARD_TIME, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime time) ? time : DateTime.Parse(REWARD_TIME));
 			if (balance_today.Days > 0) {
 				return balance.Days;
 			} else {
