@@ -117,8 +117,8 @@ public class DailySubPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		// Hides the coin root so the OK button's activeSelf guard lets the first tap through.
 		coinRoot.SetActive(value: false);
 		// The reward time and the wallet gain are saved on entry, so closing without pressing OK
-		// still counts as claimed.
-		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.ToString());
+		// still counts as claimed; the time is in the one fixed format that BunnyPopAlarm reads first.
+		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.ToString("s", System.Globalization.CultureInfo.InvariantCulture));
 		PlayerPrefs.Save();
 		Wallet.Gain(item, rewardCount, "attend");
 		Wallet.Save();
