@@ -27,11 +27,9 @@ public static class BunnyPopAlarm
 		// Returns the days since REWARD_START (0 to 6) only while fewer than seven have passed and
 		// REWARD_TIME is at least one full day old, otherwise -1; a missing key gives 0. Example:
 		// start 3.5 days ago and REWARD_TIME 1.2 days ago give 3, but 0.5 days ago gives -1.
-		// Each time is read in the fixed sortable format, else in the device's own format;
-		// DateTime.Parse throws FormatException on a string that is neither.
-		TimeSpan balance = DateTime.Now - (DateTime.TryParseExact(REWARD_START, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : DateTime.Parse(REWARD_START));
+		TimeSpan balance = DateTime.Now - ParseRewardTime(REWARD_START);
 		if (balance.Days < 7) {
-			TimeSpan balance_today = DateTime.Now - (DateTime.TryParseExact(REWARD_TIME, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime time) ? time : DateTime.Parse(REWARD_TIME));
+			TimeSpan balance_today = DateTime.Now - ParseRewardTime(REWARD_TIME);
 			if (balance_today.Days > 0) {
 				return balance.Days;
 			} else {
@@ -69,7 +67,7 @@ public static class BunnyPopAlarm
 			return;
 		}
 
-		TimeSpan balance = DateTime.Now - (DateTime.TryParseExact(REWARD_START, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : DateTime.Parse(REWARD_START));
+		TimeSpan balance = DateTime.Now - ParseRewardTime(REWARD_START);
 		// The expiry check above rejects more than 6 full days, so this day number runs from 1 to
 		// 7: tomorrow's day counted from 0, when the alarm fires; example: started 4.2 days ago
 		// gives day 5 and "Only 2 days left!". On day 7 the reward has ended by then, so no alarm.
@@ -125,6 +123,13 @@ public static class BunnyPopAlarm
 		PriveLio.Alarm.Register("Daily" + 14, title, "Bunny says, \"Let's hit the road again with me save for baby bunnies!\"", GetFireTickAfterDays(14));
 	}
 
+	// Reward times are written in the fixed sortable format; one stored before in the device's own
+	// format is still read. DateTime.Parse throws FormatException on a string that is neither.
+	public static DateTime ParseRewardTime(string value)
+	{
+		return DateTime.TryParseExact(value, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime time) ? time : DateTime.Parse(value);
+	}
+
 	public static bool IsExpiredSevenDaysDailyReward()
 	{
 		bool expired = false;
@@ -134,7 +139,7 @@ public static class BunnyPopAlarm
 			return false;
 		}
 
-		TimeSpan balance = DateTime.Now - (DateTime.TryParseExact(REWARD_START, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : DateTime.Parse(REWARD_START));
+		TimeSpan balance = DateTime.Now - ParseRewardTime(REWARD_START);
 
 		// Expired means at least seven full days since the start; a missing start counts as not
 		// expired, which also makes RegisterRewardDailyAlarm skip, so no alarm is set at all.

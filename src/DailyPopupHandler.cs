@@ -50,7 +50,7 @@ public class DailyPopupHandler : MonoBehaviour, IPopupWnd,IHandlerBase
         // The start is written in one fixed format, so a change of the device language does not
         // change how it reads; a start stored before in the device's own format is read as before.
         // TimeSpan.Days truncates, e.g. 1 day 23 h counts as day 1.
-        TimeSpan timePass = DateTime.Now-(DateTime.TryParseExact(rewardStart, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : DateTime.Parse(rewardStart));
+        TimeSpan timePass = DateTime.Now-BunnyPopAlarm.ParseRewardTime(rewardStart);
 
         for(int i =0;i<7;i++)
         {
