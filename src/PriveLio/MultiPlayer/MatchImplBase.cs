@@ -35,7 +35,7 @@ namespace PriveLio.MultiPlayer
 		{
 			public override Type BindToType(string assemblyName, string typeName)
 			{
-				Type type = Type.GetType(typeName) ?? typeof(MatchImplBase).Assembly.GetType(typeName);
+				Type type = Type.GetType(typeName); // this assembly and the core library, the only ones allowed
 				if (type == null || !(type.IsPrimitive || type == typeof(string) || (type.Assembly == typeof(MatchImplBase).Assembly && type.IsSerializable)))
 					throw new SerializationException("Match packet type not allowed : " + typeName);
 				return type;
