@@ -101,32 +101,32 @@ namespace ZENTANIX.SimpleJSON
 			jSONData.AsInt = this.AsInt;
 			if (jSONData.m_Data == this.m_Data)
 			{
-				aWriter.Write((byte)4);
+				aWriter.Write((byte)JSONBinaryTag.IntValue);
 				aWriter.Write(this.AsInt);
 				return;
 			}
 			jSONData.AsFloat = this.AsFloat;
 			if (jSONData.m_Data == this.m_Data)
 			{
-				aWriter.Write((byte)7);
+				aWriter.Write((byte)JSONBinaryTag.FloatValue);
 				aWriter.Write(this.AsFloat);
 				return;
 			}
 			jSONData.AsDouble = this.AsDouble;
 			if (jSONData.m_Data == this.m_Data)
 			{
-				aWriter.Write((byte)5);
+				aWriter.Write((byte)JSONBinaryTag.DoubleValue);
 				aWriter.Write(this.AsDouble);
 				return;
 			}
 			jSONData.AsBool = this.AsBool;
 			if (jSONData.m_Data == this.m_Data)
 			{
-				aWriter.Write((byte)6);
+				aWriter.Write((byte)JSONBinaryTag.BoolValue);
 				aWriter.Write(this.AsBool);
 				return;
 			}
-			aWriter.Write((byte)3);
+			aWriter.Write((byte)JSONBinaryTag.Value);
 			aWriter.Write(this.m_Data);
 		}
 	}
