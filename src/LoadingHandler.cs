@@ -50,7 +50,7 @@ public class LoadingHandler : MonoBehaviour {
         Texture tex = GetComponent<Renderer>().sharedMaterial.mainTexture;
         Rect screenRect = cam.ScreenExtents;
 
-        float ratio = (float)tex.width / (float)tex.height;
+        float ratio = (float)tex.width / tex.height;
         float screenRatio = screenRect.width / screenRect.height;
 
         // A texture wider than the screen fills the height and overflows the sides, e.g. ratio 2

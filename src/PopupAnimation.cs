@@ -124,23 +124,23 @@ public class PopupAnimation : MonoBehaviour, IAnimationHandler
             case DIRECTION.UP:
                 // From tweens from this position to the current one, which is originalPos. With a
                 // height of 10, the popup slides from (0, -10, 0) to its resting place.
-                tp.Prop("localPosition", Vector3.down * screenSize.y).Ease(showEase, (float)0.8f, AdjustedShowTime); 
+                tp.Prop("localPosition", Vector3.down * screenSize.y).Ease(showEase, 0.8f, AdjustedShowTime); 
                 seq.Append(HOTween.From(target.transform, showDuration, tp));
                 break;
             case DIRECTION.DOWN:
-                tp.Prop("localPosition", Vector3.up * screenSize.y).Ease(showEase, (float)0.8f, AdjustedShowTime);
+                tp.Prop("localPosition", Vector3.up * screenSize.y).Ease(showEase, 0.8f, AdjustedShowTime);
                 seq.Append(HOTween.From(target.transform, showDuration, tp));
                 break;
             case DIRECTION.LEFT:
-                tp.Prop("localPosition", Vector3.right * screenSize.x).Ease(showEase, (float)0.8f, AdjustedShowTime);
+                tp.Prop("localPosition", Vector3.right * screenSize.x).Ease(showEase, 0.8f, AdjustedShowTime);
                 seq.Append(HOTween.From(target.transform, showDuration, tp));
                 break;
             case DIRECTION.RIGHT:
-                tp.Prop("localPosition", Vector3.left * screenSize.x).Ease(showEase, (float)0.8f, AdjustedShowTime);
+                tp.Prop("localPosition", Vector3.left * screenSize.x).Ease(showEase, 0.8f, AdjustedShowTime);
                 seq.Append(HOTween.From(target.transform, showDuration, tp));
                 break;
             case DIRECTION.RANDOM:
-                tp.Prop("localPosition", GetRandomDestination()).Ease(showEase, (float)0.8f, AdjustedShowTime);
+                tp.Prop("localPosition", GetRandomDestination()).Ease(showEase, 0.8f, AdjustedShowTime);
                 seq.Append(HOTween.From(target.transform, showDuration, tp));
                 break;
             default:
@@ -180,25 +180,25 @@ public class PopupAnimation : MonoBehaviour, IAnimationHandler
             case DIRECTION.NONE:
                 break;
             case DIRECTION.UP:
-                tp.Prop("localPosition", Vector3.up * screenSize.y).Ease(closeEase, (float)0.8f, AdjustedCloseTime);
+                tp.Prop("localPosition", Vector3.up * screenSize.y).Ease(closeEase, 0.8f, AdjustedCloseTime);
                 // To moves the popup to the absolute offset and leaves it there. Only the next
                 // AnimateShow puts it back at originalPos.
                 seq.Append(HOTween.To(target.transform, closeDuration, tp));
                 break;
             case DIRECTION.DOWN:
-                tp.Prop("localPosition", Vector3.down * screenSize.y).Ease(closeEase, (float)0.8f, AdjustedCloseTime);
+                tp.Prop("localPosition", Vector3.down * screenSize.y).Ease(closeEase, 0.8f, AdjustedCloseTime);
                 seq.Append(HOTween.To(target.transform, closeDuration, tp));
                 break;
             case DIRECTION.LEFT:
-                tp.Prop("localPosition", Vector3.left * screenSize.x).Ease(closeEase, (float)0.8f, AdjustedCloseTime);
+                tp.Prop("localPosition", Vector3.left * screenSize.x).Ease(closeEase, 0.8f, AdjustedCloseTime);
                 seq.Append(HOTween.To(target.transform, closeDuration, tp));
                 break;
             case DIRECTION.RIGHT:
-                tp.Prop("localPosition", Vector3.right * screenSize.x).Ease(closeEase, (float)0.8f, AdjustedCloseTime);
+                tp.Prop("localPosition", Vector3.right * screenSize.x).Ease(closeEase, 0.8f, AdjustedCloseTime);
                 seq.Append(HOTween.To(target.transform, closeDuration, tp));
                 break;
             case DIRECTION.RANDOM:
-                tp.Prop("localPosition", GetRandomDestination()).Ease(closeEase,(float)0.8f, AdjustedCloseTime);
+                tp.Prop("localPosition", GetRandomDestination()).Ease(closeEase,0.8f, AdjustedCloseTime);
                 seq.Append(HOTween.To(target.transform, closeDuration, tp));
                 break;
             default:

@@ -1428,7 +1428,7 @@ public static class Scene
                 if (blurReplacement == null)
                 {
                     GameObject res = Resources.Load("messageBlock") as GameObject;
-                    blurReplacement = (GameObject)GameObject.Instantiate(res);
+                    blurReplacement = GameObject.Instantiate(res);
                     blurReplacement.name = "blurReplacement";
                 }
                 blurReplacement.SetActive(true);

@@ -18,7 +18,7 @@ public class tk2dStretch : MonoBehaviour
 		Bounds bg_bound = GetRenderBound(gameObject);
 		Rect screen_rect = cam.ScreenExtents;
 		float bg_ratio;
-		bg_ratio = (float)bg_bound.size.x / (float)bg_bound.size.y;
+		bg_ratio = bg_bound.size.x / bg_bound.size.y;
 		float screen_ratio = screen_rect.width / screen_rect.height;
 		// Wider art fits screen height and a narrower one fits width, so the background always
 		// covers the screen.

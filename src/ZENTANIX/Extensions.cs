@@ -14,7 +14,7 @@ namespace ZENTANIX
 			
 			if( t == null )
 			{
-				t = g.AddComponent<T>() as T;
+				t = g.AddComponent<T>();
 			}
 			
 			return t;

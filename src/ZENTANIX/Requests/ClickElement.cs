@@ -24,7 +24,7 @@ namespace ZENTANIX.Requests
 		{
 			get
 			{
-				return (float)Data["x"].AsFloat;
+				return Data["x"].AsFloat;
 			}
 		}
 		
@@ -32,7 +32,7 @@ namespace ZENTANIX.Requests
 		{
 			get
 			{
-				return (float)Data["y"].AsFloat;
+				return Data["y"].AsFloat;
 			}
 		}
 

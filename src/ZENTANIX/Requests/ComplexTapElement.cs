@@ -16,7 +16,7 @@ namespace ZENTANIX.Requests
 		{
 			get
 			{
-				return (float)Data["x"].AsFloat;
+				return Data["x"].AsFloat;
 			}
 		}
 		
@@ -24,7 +24,7 @@ namespace ZENTANIX.Requests
 		{
 			get
 			{
-				return (float)Data["y"].AsFloat;
+				return Data["y"].AsFloat;
 			}
 		}
 

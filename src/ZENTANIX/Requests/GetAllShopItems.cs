@@ -42,7 +42,7 @@ namespace ZENTANIX.Requests
 		
 		private string getAllItemsToString()
 		{
-			PriveLio.ShopItem[] commandList = (PriveLio.ShopItem[])Context.UncleBill.shopItems;
+			PriveLio.ShopItem[] commandList = Context.UncleBill.shopItems;
 
 			if (builder == null)
 			{
