@@ -99,12 +99,12 @@ public class CoinRoulettePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
     /// </summary>
     private int GetRandomElement(ref int ElementIdx, out float Angle)
     {
-        int Random = 0;
+        int roll = 0;
         // Until the first spin has saved DAILY_SPIN_TIME, the roll is fixed at 56. With weights
         // 6,15,20,15,2,... the running sums are 6,21,41,56,58, so 56 lands in slot 4 (50 coins).
         if ((PlayerPrefs.HasKey("DAILY_SPIN_TIME") == false))
         {
-            Random = 56;
+            roll = 56;
         }
         else
         {
@@ -115,7 +115,7 @@ public class CoinRoulettePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
                 probabilitieSum += probabilities[i];
             }
             // The weights sum to 100, so the roll covers every slot in proportion to its weight.
-            Random = SeltaVex.BMTool.Rand(0, probabilitieSum);
+            roll = SeltaVex.BMTool.Rand(0, probabilitieSum);
         }
 
         Angle = 0;
@@ -126,7 +126,7 @@ public class CoinRoulettePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
         for (int i = 0; i < probabilities.Length; ++i)
         {
             howmuch += probabilities[i];
-            if (Random < howmuch)
+            if (roll < howmuch)
             {
                 ElementIdx = i;
                 Angle = degree * i;
@@ -572,22 +572,22 @@ public class CoinRoulettePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
     private void SetText()
     {
-        int num2 = PriveLio.Wallet.GetItemCount("bunnycoin");
+        int bunnycoinCount = PriveLio.Wallet.GetItemCount("bunnycoin");
         // The "#,###" format prints nothing for zero, so zero is written out explicitly.
-        coincount.text = (num2 != 0) ? string.Format("{0:#,###}", num2) : "0";
+        coincount.text = (bunnycoinCount != 0) ? string.Format("{0:#,###}", bunnycoinCount) : "0";
     }
 
     private void UpdateSetText()
     {
-        int num2 = PriveLio.Wallet.GetItemCount("bunnycoin");
+        int bunnycoinCount = PriveLio.Wallet.GetItemCount("bunnycoin");
 
-        Director.textMeshEx.IncreaseNumberWithAnimation(coincount, num2, 0.5f);
+        Director.textMeshEx.IncreaseNumberWithAnimation(coincount, bunnycoinCount, 0.5f);
     }
 
     private void SetStarCount()
     {
-        int num = DataContainer<Data.Root>.Data.StarCount();
-        starcount.text = (num != 0) ? string.Format("{0:#,###}", num) : "0";
+        int starCount = DataContainer<Data.Root>.Data.StarCount();
+        starcount.text = (starCount != 0) ? string.Format("{0:#,###}", starCount) : "0";
     }
 
 

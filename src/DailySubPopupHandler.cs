@@ -64,10 +64,10 @@ public class DailySubPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 	{
 		// The param must be an object array of (item id string, reward count int, day int); any
 		// other shape throws an invalid cast.
-		object[] array = (object[])param;
-		item = (string)array[0];
-		rewardCount = (int)array[1];
-		day = (int)array[2];
+		object[] args = (object[])param;
+		item = (string)args[0];
+		rewardCount = (int)args[1];
+		day = (int)args[2];
 		// Resets the count label's x to 0.47 first, because only days 2 and 5 move it and the
 		// popup instance is reused.
 		message2.transform.localPosition = new Vector3(0.47f, message2.transform.localPosition.y, message2.transform.localPosition.z);
@@ -102,11 +102,11 @@ public class DailySubPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		{
 			icon.spriteName = "img_treasure";
 		}
-		InventoryItem inventoryItemByID = Context.UncleBill.GetInventoryItemByID(item);
+		InventoryItem inventoryItem = Context.UncleBill.GetInventoryItemByID(item);
 		// Both branches of the count check pick the same name, so singular and plural text are
 		// identical.
-		message.text = string.Format("你获得         {0}", (rewardCount <= 1) ? inventoryItemByID.name : inventoryItemByID.name);
-		Debug.Log("dev--获得的类型是：" + inventoryItemByID.name);
+		message.text = string.Format("你获得         {0}", (rewardCount <= 1) ? inventoryItem.name : inventoryItem.name);
+		Debug.Log("dev--获得的类型是：" + inventoryItem.name);
 		message2.text = string.Format("{0}", rewardCount);
 		// The coin label is set before the reward is granted below, so it shows the old balance
 		// until the coin animation updates it.

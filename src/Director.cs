@@ -235,14 +235,14 @@ public class Director : SingletonMonoBehaviour<Director>
 	{
 		if( !item.consumable )
 		{
-			Action<bool> initFbDel = (sync) =>
+			Action<bool> onSynced = (sync) =>
 			{	
 				if ( sync ) {
 					FacebookSync.SavePurchasedInfo();
 				}
 			};
 			
-			FacebookSync.SyncPurchasedInfo(initFbDel);
+			FacebookSync.SyncPurchasedInfo(onSynced);
 		}
 
 		// Buying adfree or becoming a payer removes the banner and hides its anchor.

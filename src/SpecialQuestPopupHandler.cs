@@ -238,11 +238,11 @@ public class SpecialQuestPopupHandler : MonoBehaviour, IPopupWnd
             //变成第二天的0点
             tomorrow = new DateTime(tomorrow.Year, tomorrow.Month, tomorrow.Day, 0, 0, 0);
             //经过或过去的时间
-            TimeSpan olap = tomorrow - day;
+            TimeSpan remain = tomorrow - day;
 
             // Hours never exceed 23 here because the target is at most one day away, e.g. 22:15:30
             // gives 01:44:30.
-            remainTime.text = string.Format("{0:00}:{1:00}:{2:00}", olap.Hours, olap.Minutes, olap.Seconds);
+            remainTime.text = string.Format("{0:00}:{1:00}:{2:00}", remain.Hours, remain.Minutes, remain.Seconds);
 
             yield return new WaitForSeconds(1.0f);
         }

@@ -42,7 +42,7 @@ namespace ZENTANIX.Requests
 		
 		private string getAllItemsToString()
 		{
-			PriveLio.ShopItem[] commandList = Context.UncleBill.shopItems;
+			PriveLio.ShopItem[] shopItems = Context.UncleBill.shopItems;
 
 			if (builder == null)
 			{
@@ -53,9 +53,9 @@ namespace ZENTANIX.Requests
 				builder.Length = 0;
 			}
 
-			foreach (PriveLio.ShopItem command in commandList)
+			foreach (PriveLio.ShopItem shopItem in shopItems)
 			{
-				builder.Append(command.name);
+				builder.Append(shopItem.name);
 				builder.Append(',');
 			}
 

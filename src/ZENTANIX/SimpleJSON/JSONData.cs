@@ -97,30 +97,30 @@ namespace ZENTANIX.SimpleJSON
 		/// </summary>
 		public override void Serialize(BinaryWriter aWriter)
 		{
-			JSONData jSONData = new JSONData(string.Empty);
-			jSONData.AsInt = this.AsInt;
-			if (jSONData.m_Data == this.m_Data)
+			JSONData scratch = new JSONData(string.Empty);
+			scratch.AsInt = this.AsInt;
+			if (scratch.m_Data == this.m_Data)
 			{
 				aWriter.Write((byte)JSONBinaryTag.IntValue);
 				aWriter.Write(this.AsInt);
 				return;
 			}
-			jSONData.AsFloat = this.AsFloat;
-			if (jSONData.m_Data == this.m_Data)
+			scratch.AsFloat = this.AsFloat;
+			if (scratch.m_Data == this.m_Data)
 			{
 				aWriter.Write((byte)JSONBinaryTag.FloatValue);
 				aWriter.Write(this.AsFloat);
 				return;
 			}
-			jSONData.AsDouble = this.AsDouble;
-			if (jSONData.m_Data == this.m_Data)
+			scratch.AsDouble = this.AsDouble;
+			if (scratch.m_Data == this.m_Data)
 			{
 				aWriter.Write((byte)JSONBinaryTag.DoubleValue);
 				aWriter.Write(this.AsDouble);
 				return;
 			}
-			jSONData.AsBool = this.AsBool;
-			if (jSONData.m_Data == this.m_Data)
+			scratch.AsBool = this.AsBool;
+			if (scratch.m_Data == this.m_Data)
 			{
 				aWriter.Write((byte)JSONBinaryTag.BoolValue);
 				aWriter.Write(this.AsBool);
