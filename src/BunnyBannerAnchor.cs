@@ -8,27 +8,27 @@ using UnityEngine;
 
 public static class BunnyBannerAnchor {
 	private static bool isSet = false;
-	private static Vector2 totalpoint = Vector2.zero;
+	private static Vector2 fullScreenSize = Vector2.zero;
 	private static float bannerHeightToWorldPointY = 0f;
 
 	public static float GetBannerPositionY()
 	{
 		if (!isSet)
 		{
-			totalpoint = GetScreenSize2 ();
+			fullScreenSize = GetFullScreenSize ();
 			int height = AdManager.GetBannerHeightInPixel ();
 			// ScreenToWorldPoint gives the world Y of the banner's top pixel row; adding half the
 			// view height turns it into a height above the bottom edge when the camera is centred
 			// on Y 0.
-			bannerHeightToWorldPointY = Camera.main.ScreenToWorldPoint (new Vector3 (0f, height, 0f)).y + (totalpoint.y / 2f);
+			bannerHeightToWorldPointY = Camera.main.ScreenToWorldPoint (new Vector3 (0f, height, 0f)).y + (fullScreenSize.y / 2f);
 			isSet = true;
 		}
 		// Example: a 10-unit-tall view returns -5 for ad-free players and -4 when the banner is 1
 		// unit tall.
 		if (PriveLio.Store.UncleBill.IsRich || PriveLio.Wallet.GetItemCount ("adfree") > 0) {
-			return -Mathf.Abs (totalpoint.y) / 2f;
+			return -Mathf.Abs (fullScreenSize.y) / 2f;
 		} else {
-			return -Mathf.Abs (totalpoint.y) / 2f + bannerHeightToWorldPointY;
+			return -Mathf.Abs (fullScreenSize.y) / 2f + bannerHeightToWorldPointY;
 		}
 	}
 
@@ -40,7 +40,7 @@ public static class BunnyBannerAnchor {
 		return new Vector2 (max.x - min.x, max.y - min.y);
 	}
 
-	public static Vector2 GetScreenSize2()
+	public static Vector2 GetFullScreenSize()
 	{
 		Vector3 min = Camera.main.ViewportToWorldPoint (new Vector3 (0f, 0f, Camera.main.nearClipPlane));
 		Vector3 max = Camera.main.ViewportToWorldPoint (new Vector3 (1f, 1f, Camera.main.nearClipPlane));

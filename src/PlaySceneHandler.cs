@@ -224,7 +224,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
     }
 
     private void SetBgPosition() {
-        Vector2 screensize = BunnyBannerAnchor.GetScreenSize2();
+        Vector2 screensize = BunnyBannerAnchor.GetFullScreenSize();
         
         Vector3 pos = bottombg.transform.position;
         // The ground strip is placed 1.5 units below the shooter, which must already be positioned
