@@ -461,8 +461,8 @@ public class LevelSceneHandler : MonoBehaviour, IGameScene
 
 		// Scrolls back to the character with the same formula as ScrollMoveToCharacter, using a 7
 		// offset.
-		float value2 = Mathf.Abs(bunny.transform.localPosition.y - 7f) / (scroll.ContentLength - scroll.VisibleAreaLength);
-		HOTween.To(scroll, 0.5f, new TweenParms().Prop("Value", value2));
+		float bunnyScrollValue = Mathf.Abs(bunny.transform.localPosition.y - 7f) / (scroll.ContentLength - scroll.VisibleAreaLength);
+		HOTween.To(scroll, 0.5f, new TweenParms().Prop("Value", bunnyScrollValue));
 		yield return new WaitForSeconds(0.5f);
 	}
 

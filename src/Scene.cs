@@ -519,9 +519,9 @@ public static class Scene
             // callback finish. A popup that was already showing underneath is not shown again.
             if (_popupStack.Count > 0)
             {
-                PopupItem item2 = _popupStack.Peek();
-                if (!item2.hasShown)
-                    ShowPopupInternal(item2, prevPopup);
+                PopupItem topItem = _popupStack.Peek();
+                if (!topItem.hasShown)
+                    ShowPopupInternal(topItem, prevPopup);
             }
         });
 

@@ -26,18 +26,18 @@ namespace ZENTANIX.Requests
 
 			Text text = hit.GetComponent<Text>();
 			InputField input = hit.GetComponent<InputField>();
-			string temp = string.Empty;
+			string result = string.Empty;
 			
 			if(text != null)
 			{
-				temp = text.text;
+				result = text.text;
 			}
 			else if(input != null)
 			{
-				temp = input.text;
+				result = input.text;
 			}
 
-			return new ZENTANIX.Responses.StringResponse(temp);
+			return new ZENTANIX.Responses.StringResponse(result);
 		}
 	}
 }
