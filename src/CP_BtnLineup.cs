@@ -26,7 +26,7 @@ public class CP_BtnLineup : CrossPromotionButton
 	{
 		// Divides by the current scale so the world size stays at colliderSize, e.g. 110 * 1 / 0.9
 		// = 122.2 at a 0.9 press scale.
-		float num = this.colliderSize * this.onUpScale.x / base.transform.localScale.x;
-		this.boxCollider.size = new Vector2(num, num);
+		float size = this.colliderSize * this.onUpScale.x / base.transform.localScale.x;
+		this.boxCollider.size = new Vector2(size, size);
 	}
 }

@@ -45,20 +45,20 @@ public class CP_FrameLineup : CrossPromotionFrame
 	/// </summary>
 	private int CountCornersVisibleFrom(RectTransform rectTransform, Camera camera)
 	{
-		Vector3[] array = new Vector3[4];
-		rectTransform.GetWorldCorners(array);
-		int num = 0;
-		Vector3[] array2 = array;
+		Vector3[] corners = new Vector3[4];
+		rectTransform.GetWorldCorners(corners);
+		int count = 0;
+		Vector3[] array2 = corners;
 		for (int i = 0; i < array2.Length; i++)
 		{
-			Vector3 v = array2[i];
-			Vector3 v2 = camera.WorldToScreenPoint(v);
-			if (this.ScreenBounds.Contains(v2))
+			Vector3 corner = array2[i];
+			Vector3 screenPoint = camera.WorldToScreenPoint(corner);
+			if (this.ScreenBounds.Contains(screenPoint))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	private bool IsFullyVisibleFrom(RectTransform rectTransform, Camera camera)

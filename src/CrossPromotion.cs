@@ -102,15 +102,15 @@ public class CrossPromotion : MonoBehaviour
 	/// </summary>
 	private string GetDigitString(string _str)
 	{
-		string text = string.Empty;
+		string digits = string.Empty;
 		foreach (char c in _str)
 		{
 			if (c >= '0' && c <= '9')
 			{
-				text += c;
+				digits += c;
 			}
 		}
-		return text;
+		return digits;
 	}
 
 	public string Store_Url
@@ -125,17 +125,17 @@ public class CrossPromotion : MonoBehaviour
 		set
 		{
 			this.store_url = value;
-			int num = Math.Max(this.store_url.LastIndexOf("com."), 0);
-			int num2 = this.store_url.IndexOf("&", num);
-			if (num2 == -1)
+			int start = Math.Max(this.store_url.LastIndexOf("com."), 0);
+			int end = this.store_url.IndexOf("&", start);
+			if (end == -1)
 			{
-				this.App_id = this.store_url.Substring(num, this.store_url.Length - num);
+				this.App_id = this.store_url.Substring(start, this.store_url.Length - start);
 			}
 			else
 			{
-				this.App_id = this.store_url.Substring(num, num2 - num);
+				this.App_id = this.store_url.Substring(start, end - start);
 			}
-			this.store_url.Substring(num);
+			this.store_url.Substring(start);
 		}
 	}
 

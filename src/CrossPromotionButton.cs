@@ -190,8 +190,8 @@ public class CrossPromotionButton : MonoBehaviour
 	/// </summary>
 	protected virtual void OnUpdateTweenButton()
 	{
-		float num = this.onUpScale.x / base.transform.localScale.x * this.onUpScale.x;
-		this.boxCollider.size = new Vector2(num, num);
+		float size = this.onUpScale.x / base.transform.localScale.x * this.onUpScale.x;
+		this.boxCollider.size = new Vector2(size, size);
 	}
 
 	private void OnCompleteTweenButton()
@@ -234,15 +234,15 @@ public class CrossPromotionButton : MonoBehaviour
 			this.RevokeClick();
 			return;
 		}
-		bool flag = this.CheckMouseOver();
-		if (this.isMouseover && !flag)
+		bool isOver = this.CheckMouseOver();
+		if (this.isMouseover && !isOver)
 		{
 			this.ButtonUp();
 		}
-		else if (!this.isMouseover && flag)
+		else if (!this.isMouseover && isOver)
 		{
 			this.ButtonDown();
 		}
-		this.isMouseover = flag;
+		this.isMouseover = isOver;
 	}
 }
