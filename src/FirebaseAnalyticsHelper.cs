@@ -95,12 +95,12 @@ public class FirebaseAnalyticsHelper : MonoBehaviour
         if (quitFunctions != null)
             quitFunctions();
         if (Platform.CheckAndFixedFirebase) {
-            if (aue == null)
+            if (tokenReceivedHandler == null)
             {
-                aue = new System.EventHandler<Firebase.Messaging.TokenReceivedEventArgs>(PriveLio.Platform.OnFIRTokenReceived);
+                tokenReceivedHandler = new System.EventHandler<Firebase.Messaging.TokenReceivedEventArgs>(PriveLio.Platform.OnFIRTokenReceived);
             }
             // The token handler is removed before the default app is disposed.
-            Firebase.Messaging.FirebaseMessaging.TokenReceived -= aue;
+            Firebase.Messaging.FirebaseMessaging.TokenReceived -= tokenReceivedHandler;
             Firebase.FirebaseApp.DefaultInstance.Dispose();
         }
     }
@@ -268,5 +268,5 @@ public class FirebaseAnalyticsHelper : MonoBehaviour
         );
     }
     private static event System.Action quitFunctions;
-    private static System.EventHandler<Firebase.Messaging.TokenReceivedEventArgs> aue;
+    private static System.EventHandler<Firebase.Messaging.TokenReceivedEventArgs> tokenReceivedHandler;
 }

@@ -11,16 +11,16 @@ namespace PriveLio
         /// <summary>
         /// Holds the single registered instance so that later calls do not register it twice.
         /// </summary>
-        private static MemoryReporter mr;
+        private static MemoryReporter instance;
 
         public MemoryReporter() : base("com.privelio.privelioext.MemoryListener")
         {
 
         }
         public static void StartReporting() {
-            if (mr == null)
+            if (instance == null)
             {
-                mr = new MemoryReporter();
+                instance = new MemoryReporter();
 
                 // Needs the Android player and its current activity, and the application object
                 // must expose SetListener.
@@ -28,7 +28,7 @@ namespace PriveLio
                 AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
                 AndroidJavaObject application = activity.Call<AndroidJavaObject>("getApplication");
 
-                application.Call("SetListener", mr);
+                application.Call("SetListener", instance);
             }
             else {
                 Debug.LogWarning("MemoryReporter aleady running...");

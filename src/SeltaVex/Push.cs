@@ -97,8 +97,8 @@ namespace SeltaVex
 			}
 		}
 
-		private static EventHandler<Firebase.Messaging.TokenReceivedEventArgs> ev1 = null;
-		private static EventHandler<Firebase.Messaging.MessageReceivedEventArgs> ev2 = null;
+		private static EventHandler<Firebase.Messaging.TokenReceivedEventArgs> tokenReceivedHandler = null;
+		private static EventHandler<Firebase.Messaging.MessageReceivedEventArgs> messageReceivedHandler = null;
 		private static void OnFIRMessageReceived(object sender, Firebase.Messaging.MessageReceivedEventArgs args)
 		{
 			// Messages without a data payload are ignored.
@@ -114,22 +114,23 @@ namespace SeltaVex
 		}
 
 		/// <summary>
-		/// Runs once, before the first access to any Push member. The handlers are kept in ev1 and
-		/// ev2 so the same delegate instances stay available.
+		/// Runs once, before the first access to any Push member. The handlers are kept in
+		/// tokenReceivedHandler and messageReceivedHandler so the same delegate instances stay
+		/// available.
 		/// </summary>
 		static Push()
 		{
 			if (null == impl) {
 				impl = FIRMImpl.Create();
-				if (null == ev1) {
-					ev1 = OnFIRTokenReceived;
+				if (null == tokenReceivedHandler) {
+					tokenReceivedHandler = OnFIRTokenReceived;
 				}
-				impl.AddTokenReceivedEvent(ev1);
+				impl.AddTokenReceivedEvent(tokenReceivedHandler);
 
-				if (null == ev2) {
-					ev2 = OnFIRMessageReceived;
+				if (null == messageReceivedHandler) {
+					messageReceivedHandler = OnFIRMessageReceived;
 				}
-				impl.AddMessageHandler(ev2);
+				impl.AddMessageHandler(messageReceivedHandler);
 			}
 
 			int iEnable = PlayerPrefs.GetInt("push_noti", 0);
