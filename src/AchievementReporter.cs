@@ -215,21 +215,21 @@ public static class AchievementReporter
 
         // Ends as the levelNumber of the last cleared level in package and level order, not the
         // largest; stays 0 when nothing is cleared.
-        int cleartage = 0;
+        int lastClearedLevel = 0;
         for (int i = 0; i < DataContainer<Root>.Data.packages.Length; i++)
         {
             for (int j = 0; j < DataContainer<Root>.Data.packages[i].levels.Length; j++)
             {
                 if (DataContainer<Root>.Data.packages[i].levels[j].record.isClear)
                 {
-                    cleartage = DataContainer<Root>.Data.packages[i].levels[j].levelNumber;
+                    lastClearedLevel = DataContainer<Root>.Data.packages[i].levels[j].levelNumber;
                 }
             }
         }
 
         // Reports one past the last cleared level, e.g. last cleared levelNumber 12 gives 13, and
         // 1 with nothing cleared.
-        Social.ReportScore(cleartage + 1, PriveLio.Context.SocialPlatformBase.GetSocialKey("com.privelio.ap.bunnypopbubble.leaderboard.clearlevels"), (bool success) => {
+        Social.ReportScore(lastClearedLevel + 1, PriveLio.Context.SocialPlatformBase.GetSocialKey("com.privelio.ap.bunnypopbubble.leaderboard.clearlevels"), (bool success) => {
         });
     }
 }

@@ -131,16 +131,16 @@ public class RemoteConfigDataModel : MonoBehaviour {
                 {
                 //             check local resource binary file
                    
-                    string file_pathh = dataFilePath;
+                    string filePath = dataFilePath;
 
-                    if (System.IO.File.Exists(file_pathh))
+                    if (System.IO.File.Exists(filePath))
                     {
                         Debug.Log("file already exist");
-                        string mdr = CalculateMD5(file_pathh);
-                        Debug.Log("download file md5 checksum : " + mdr);
+                        string localChecksum = CalculateMD5(filePath);
+                        Debug.Log("download file md5 checksum : " + localChecksum);
                         // A match means the stored file is current: DataVersion is appended to
                         // DWATTHelper.Version, success is reported and no download starts.
-                        if (mdr == Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("checksum").StringValue)
+                        if (localChecksum == Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("checksum").StringValue)
                         {
                         DWATTHelper.Version += Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("DataVersion").StringValue;
                         if (OnFetchComplete != null) PriveLio.Platform.SafeCallback(OnFetchComplete, true);
@@ -277,14 +277,14 @@ public class RemoteConfigDataModel : MonoBehaviour {
 	public void DownloadFileAsync()
     {
         // The download writes to the same path that FetchComplete checksums.
-        string local_url = dataFilePath;
+        string localPath = dataFilePath;
 
 		Firebase.Storage.FirebaseStorage firebaseStorage = Firebase.Storage.FirebaseStorage.DefaultInstance;
 		// The source is the AndroidURL value; DataURL is only logged in this class.
 		Firebase.Storage.StorageReference storageReference = firebaseStorage.GetReferenceFromUrl
 			(Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("AndroidURL").StringValue);
 
-		Task task = storageReference.GetFileAsync(local_url,
+		Task task = storageReference.GetFileAsync(localPath,
 		new Firebase.Storage.StorageProgress<Firebase.Storage.DownloadState>(
 		(Firebase.Storage.DownloadState state) =>
 		{                
@@ -301,7 +301,7 @@ public class RemoteConfigDataModel : MonoBehaviour {
 			if (!resultTask.IsFaulted && !resultTask.IsCanceled)
 			{
 				Debug.Log("Download finished.");
-				if (System.IO.File.Exists(local_url))
+				if (System.IO.File.Exists(localPath))
 				{
 					Debug.Log("Data Download Test Succeed");
 					PriveLio.Platform.SafeCallback(this.OnDownloadComplete, true);
