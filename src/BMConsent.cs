@@ -152,7 +152,7 @@ public class BMConsent : MonoBehaviour
             // is only read when the screen is first created, so later calls reuse the first
             // layout.
             string resourceName = "ConsentEU_" + orientation.ToString();
-            consentEU = Instantiate(Resources.Load<ConsentEU>(resourceName), transform, false) as ConsentEU;
+            consentEU = Instantiate(Resources.Load<ConsentEU>(resourceName), transform, false);
             consentEU.Initialize(_settingInstance);
         }
 
@@ -167,7 +167,7 @@ public class BMConsent : MonoBehaviour
         if (consentKR == null) 
         {
             string resourceName = "ConsentKR_" + orientation.ToString();
-            consentKR = Instantiate(Resources.Load<ConsentKR>(resourceName), transform, false) as ConsentKR;
+            consentKR = Instantiate(Resources.Load<ConsentKR>(resourceName), transform, false);
             consentKR.Initialize(_settingInstance);
         }
 

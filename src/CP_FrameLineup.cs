@@ -19,7 +19,7 @@ public class CP_FrameLineup : CrossPromotionFrame
 		{
 			if (CP_FrameLineup._screenBounds == Rect.zero)
 			{
-				CP_FrameLineup._screenBounds = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+				CP_FrameLineup._screenBounds = new Rect(0f, 0f, Screen.width, Screen.height);
 			}
 			return CP_FrameLineup._screenBounds;
 		}

@@ -139,8 +139,7 @@ public class CrossPromotionManagerV2 : MonoBehaviour {
 			cpBtn_main = cpBtn_main_object.GetComponent<CP_BtnMain>();
 			frame_main = frame_main_object.GetComponent<CP_FrameMain>();
 
-			GameObject obj = Instantiate (cpMain_prefab, Vector3.zero, Quaternion.identity)
-				as GameObject;
+			GameObject obj = Instantiate (cpMain_prefab, Vector3.zero, Quaternion.identity);
 			obj.transform.parent = transform;
 			cp_main = obj.GetComponent<CrossPromotion> ();
 			CrossPromotionInfo cpInfo = cpInfoList_main[0];
@@ -174,8 +173,7 @@ public class CrossPromotionManagerV2 : MonoBehaviour {
 		// Each lineup button is created inactive and is switched on only by Show. Its frame and
 		// bundle asset are parented under it, so they share its scale.
 		for (int i = 0; i < LineupCount; i++) {
-			GameObject cpBtnObj = Instantiate (cpBtn_lineup_prefab, Vector3.zero, Quaternion.identity)
-				as GameObject;
+			GameObject cpBtnObj = Instantiate (cpBtn_lineup_prefab, Vector3.zero, Quaternion.identity);
 			cpBtnObj.transform.parent = content.transform;
 			cpBtnObj.transform.localScale = Vector3.one;
 			cpBtnObj.transform.localPosition = Vector3.zero;
@@ -184,8 +182,7 @@ public class CrossPromotionManagerV2 : MonoBehaviour {
 			cpBtn.gameObject.SetActive (false);
 			cpBtn_lineupList.Add (cpBtn);
 
-			GameObject frameObj = Instantiate (frame_lineup_prefab, Vector3.zero, Quaternion.identity)
-				as GameObject;
+			GameObject frameObj = Instantiate (frame_lineup_prefab, Vector3.zero, Quaternion.identity);
 			frameObj.transform.parent = cpBtnObj.transform;
 			frameObj.transform.localScale = Vector3.one;
 			frameObj.transform.localPosition = Vector3.zero;
@@ -200,8 +197,7 @@ public class CrossPromotionManagerV2 : MonoBehaviour {
 			// is instantiated, and the bundle is never unloaded.
 			AssetBundle bundle = AssetBundle.LoadFromFile (file_path);
 			string assetName = bundle.GetAllAssetNames () [0];
-			GameObject asset = Instantiate (bundle.LoadAsset (assetName) as GameObject, Vector3.zero, Quaternion.identity)
-				as GameObject;
+			GameObject asset = Instantiate (bundle.LoadAsset (assetName) as GameObject, Vector3.zero, Quaternion.identity);
 			asset.transform.parent = cpBtnObj.transform;
 
 			// A bundle prefab may lack a CrossPromotion component, so one is added to carry the

@@ -197,7 +197,7 @@ public class FirebaseAnalyticsHelper : MonoBehaviour
                 "-1",
                 PlayerPrefs.GetFloat("FirebaseAnalytics.cielp").ToString(),
                 Profile.LastStageName,
-                ((int)-1).ToString());
+                (-1).ToString());
             
             PlayerPrefs.DeleteKey("FirebaseAnalytics.cielp");
         }

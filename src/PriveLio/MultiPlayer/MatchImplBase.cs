@@ -131,7 +131,7 @@ namespace PriveLio.MultiPlayer
 				State = STATE.PLAY;
 				TaskManager.DoNextFrame(()=>
 				{
-					readyCallback((Match.User)Match.Opponent, opponentReadyMessage);
+					readyCallback(Match.Opponent, opponentReadyMessage);
 					readyCallback = null;
 				}, 1);
 			}
@@ -221,7 +221,7 @@ namespace PriveLio.MultiPlayer
 					{
 						Debugger.Assert(readyCallback != null, "OnRealTimeMessageReceived.readycallback is null");
 						State = STATE.PLAY;
-						readyCallback((Match.User)Match.Opponent, pkt.message);
+						readyCallback(Match.Opponent, pkt.message);
 						readyCallback = null;
 					}
 				}
