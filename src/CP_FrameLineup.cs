@@ -48,11 +48,9 @@ public class CP_FrameLineup : CrossPromotionFrame
 		Vector3[] corners = new Vector3[4];
 		rectTransform.GetWorldCorners(corners);
 		int count = 0;
-		Vector3[] array2 = corners;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < corners.Length; i++)
 		{
-			Vector3 corner = array2[i];
-			Vector3 screenPoint = camera.WorldToScreenPoint(corner);
+			Vector3 screenPoint = camera.WorldToScreenPoint(corners[i]);
 			if (this.ScreenBounds.Contains(screenPoint))
 			{
 				count++;

@@ -21,9 +21,8 @@ public static class FlurryLogSender {
 	}
 	
 	private static void Post(List<string> wordlist) {
-		string eventName = null;
 		// All words except the last are joined with underscores to form the event name.
-		eventName = string.Join("_", wordlist.GetRange(0, wordlist.Count - 1).ToArray());
+		string eventName = string.Join("_", wordlist.GetRange(0, wordlist.Count - 1).ToArray());
 		string stringValue = wordlist[wordlist.Count - 1];
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
 		dictionary.Clear();

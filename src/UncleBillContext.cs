@@ -13,9 +13,7 @@ public class UncleBillContext : MonoBehaviour
 
     public ShopItem GetShopItemByID(string id)
 	{
-        ShopItem[] inventoryItems = shopItems;
-
-        foreach (var item in inventoryItems)
+        foreach (var item in shopItems)
         {
             if (item.id == id)
                 return item;
@@ -25,9 +23,7 @@ public class UncleBillContext : MonoBehaviour
 
     public ShopItem GetShopItemByPriceID(string id)
     {
-        ShopItem[] inventoryItems = shopItems;
-
-        foreach (var item in inventoryItems)
+        foreach (var item in shopItems)
         {
             if (item.GetPriceID() == id)
                 return item;

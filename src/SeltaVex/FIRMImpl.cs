@@ -14,9 +14,7 @@ namespace SeltaVex
 
 		public static FIRMImpl Create()
 		{
-			FIRMImpl firm = null;
-			firm = new FIRMRuntimeImpl();
-			return firm;
+			return new FIRMRuntimeImpl();
 		}
 
 		public virtual void Subscribe(string topic) {}
