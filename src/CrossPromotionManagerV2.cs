@@ -401,25 +401,25 @@ public class CrossPromotionManagerV2 : MonoBehaviour {
 		}
 		Debugger.Log ("CoDownloadFile... " + outputName);
 
-		UnityWebRequest db = UnityWebRequest.Get(downloadUrl);
-		db.Send ();
+		UnityWebRequest request = UnityWebRequest.Get(downloadUrl);
+		request.Send ();
 
 		// Send finishing is not enough. The handler must also be done before its data can be read
 		// in full.
-		while (!(db.isDone && db.downloadHandler.isDone)) {
+		while (!(request.isDone && request.downloadHandler.isDone)) {
 			yield return null;  //need this to wait for download to be completely done
 		}
 
 
-		if (db.isError || db.responseCode >= 400) {
-			Debugger.Log (db.error);
+		if (request.isError || request.responseCode >= 400) {
+			Debugger.Log (request.error);
 			isValid = false;
-			db.Dispose ();
+			request.Dispose ();
 			yield break;
 		} else {
-			File.WriteAllBytes (GetLocalFilePath (outputName), db.downloadHandler.data);
+			File.WriteAllBytes (GetLocalFilePath (outputName), request.downloadHandler.data);
 		}
-		db.Dispose ();
+		request.Dispose ();
 
 		Debugger.Log ("Download Complete..." + outputName);
 
@@ -609,10 +609,10 @@ public class CrossPromotionManagerV2 : MonoBehaviour {
 			return;
 		}
 		while (cnt-- > 0) {
-			CrossPromotionButton temp = cpBtn_lineupList [0];
-			temp.transform.SetAsLastSibling ();
-			cpBtn_lineupList.Remove (temp);
-			cpBtn_lineupList.Add (temp);
+			CrossPromotionButton first = cpBtn_lineupList [0];
+			first.transform.SetAsLastSibling ();
+			cpBtn_lineupList.Remove (first);
+			cpBtn_lineupList.Add (first);
 		}
 	}
 }
