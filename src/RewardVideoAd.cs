@@ -44,14 +44,13 @@ public static class RewardVideoAd
 	}
 	
 	/// <summary>
-	/// Uses the same key as rewardCountKey; each call adds one watched video for the current day.
+	/// Each call adds one watched video for the current day.
 	/// </summary>
 	public static void SetRewardCount()
 	{
-		string key = "REWARD_COUNT";
-		int count = PlayerPrefs.GetInt( key, 0 );
+		int count = PlayerPrefs.GetInt( rewardCountKey, 0 );
 		count += 1;
-		PlayerPrefs.SetInt( key, count );
+		PlayerPrefs.SetInt( rewardCountKey, count );
 		PlayerPrefs.Save();
 	}
 	
