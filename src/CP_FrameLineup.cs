@@ -19,7 +19,7 @@ public class CP_FrameLineup : CrossPromotionFrame
 		{
 			if (CP_FrameLineup._screenBounds == Rect.zero)
 			{
-				CP_FrameLineup._screenBounds = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+				CP_FrameLineup._screenBounds = new Rect(0f, 0f, Screen.width, Screen.height);
 			}
 			return CP_FrameLineup._screenBounds;
 		}
@@ -45,20 +45,18 @@ public class CP_FrameLineup : CrossPromotionFrame
 	/// </summary>
 	private int CountCornersVisibleFrom(RectTransform rectTransform, Camera camera)
 	{
-		Vector3[] array = new Vector3[4];
-		rectTransform.GetWorldCorners(array);
-		int num = 0;
-		Vector3[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		Vector3[] corners = new Vector3[4];
+		rectTransform.GetWorldCorners(corners);
+		int count = 0;
+		for (int i = 0; i < corners.Length; i++)
 		{
-			Vector3 v = array2[i];
-			Vector3 v2 = camera.WorldToScreenPoint(v);
-			if (this.ScreenBounds.Contains(v2))
+			Vector3 screenPoint = camera.WorldToScreenPoint(corners[i]);
+			if (this.ScreenBounds.Contains(screenPoint))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	private bool IsFullyVisibleFrom(RectTransform rectTransform, Camera camera)
