@@ -186,12 +186,12 @@ public class EditCtrl : MonoBehaviour
 		bubble.c = currentBubble.c;
 		bubble.t = currentBubble.t;
 
-		if (bubble.t == 0 && grid[point.x, point.y] != null && grid[point.x, point.y].bubbleInfo.t == 0)
+		if (bubble.t == BubbleType.None && grid[point.x, point.y] != null && grid[point.x, point.y].bubbleInfo.t == BubbleType.None)
         {
 			// The cell is left unchanged when the brush colour is 99, when the cell already holds
 			// a two-digit stacked code, or when the cell already has the brush colour. This caps a
 			// stack at two colours.
-			if (bubble.c == 99 || grid[point.x, point.y].bubbleInfo.c > 9 || grid[point.x, point.y].bubbleInfo.c == bubble.c)
+			if (bubble.c == (int) BubbleColor.Random || grid[point.x, point.y].bubbleInfo.c > 9 || grid[point.x, point.y].bubbleInfo.c == bubble.c)
 				return;
 
 			if (grid[point.x, point.y].bubbleInfo.c > bubble.c)
@@ -211,7 +211,7 @@ public class EditCtrl : MonoBehaviour
 		{
 			// A type-1100 bubble needs a full ring of free cells. It must sit one cell in from
 			// every edge, and every neighbour must be empty before anything is created.
-			if(bubble.t == 1100)
+			if(bubble.t == BubbleType.Wolf)
             {
 				if (point.x < 1 || point.x > (Coordinate.width - 2))
 					return;
@@ -244,7 +244,7 @@ public class EditCtrl : MonoBehaviour
 
 			// Each neighbour of a type-1100 bubble gets a type-1101 cover with colour 0. These
 			// covers overwrite grid entries that the earlier neighbour check proved empty.
-			if (bubble.t == 1100)
+			if (bubble.t == BubbleType.Wolf)
             {
 				var neighbors = Coordinate.GetNeighborPoints(new Point(point.x, point.y));
 				for (int i = 0; i < neighbors.Count; i++)
@@ -253,7 +253,7 @@ public class EditCtrl : MonoBehaviour
 					neighborBubble.x = neighbors[i].x;
 					neighborBubble.y = neighbors[i].y;
 					neighborBubble.c = 0;
-					neighborBubble.t = 1101;
+					neighborBubble.t = BubbleType.WolfNeighbor;
 
 					Vector3 vector2 = Coordinate.PuzzleToWorld(neighborBubble.x, neighborBubble.y);
 					vector2.z = 0;
@@ -284,9 +284,9 @@ public class EditCtrl : MonoBehaviour
 
 		// Type-1101 covers cannot be erased alone. Erasing their type-1100 centre removes them
 		// together with every other occupied neighbour.
-		if (grid[point.x, point.y] != null && grid[point.x, point.y].bubbleInfo.t != 1101)
+		if (grid[point.x, point.y] != null && grid[point.x, point.y].bubbleInfo.t != BubbleType.WolfNeighbor)
         {
-			if(grid[point.x, point.y].bubbleInfo.t == 1100)
+			if(grid[point.x, point.y].bubbleInfo.t == BubbleType.Wolf)
             {
 				var neighbors = Coordinate.GetNeighborPoints(new Point(point.x, point.y));
 				for (int i = 0; i < neighbors.Count; i++)
