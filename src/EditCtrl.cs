@@ -22,20 +22,11 @@ public class EditCtrl : MonoBehaviour
         // Mouse buttons pick the action; painting and erasing both take the position from the mouse.
         if (Input.GetKey(KeyCode.Mouse0))
 		{
-			Vector3 mousePos = Vector3.zero;
-
-			mousePos = Input.mousePosition;
-
-			OnMouseLeftDrag(mousePos);
-
+			OnMouseLeftDrag(Input.mousePosition);
 		}
         else if (Input.GetKey(KeyCode.Mouse1))
         {
-			Vector3 mousePos = Vector3.zero;
-
-            mousePos = Input.mousePosition;
-
-			OnMouseRightDrag(mousePos);
+			OnMouseRightDrag(Input.mousePosition);
 		}
 
         // Down and Up scroll the board by one unit per frame. Left and Right zoom it in 0.1 steps,

@@ -289,10 +289,7 @@ public static class LevelFileManager
 
     private static string GetSplitRootFilepathForJson()
     {
-        string postfix = string.Empty;
-        postfix = "/split/";
-
-        return postfix;
+        return "/split/";
     }
 
     private static string GetPackageFilepath(int index)
