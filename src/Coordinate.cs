@@ -128,11 +128,11 @@ public class Coordinate {
 
 	public static float GetDistancePointToLine(Vector2 vPoint, Vector2 vStart, Vector2 vEnd)
 	{
-		float lenght_squared = (vEnd - vStart).magnitude;
+		float length = (vEnd - vStart).magnitude;
 		// R is the projection of the point onto the segment as a fraction of its length, and a
 		// foot outside the segment yields the 999 sentinel. Example: point (1,1) and segment (0,0)
 		// to (2,0) give R 0.5, foot (1,0), distance 1.
-		float R = (((vPoint.x - vStart.x) * (vEnd.x - vStart.x)) + ((vPoint.y - vStart.y) * (vEnd.y - vStart.y))) / (lenght_squared*lenght_squared);
+		float R = (((vPoint.x - vStart.x) * (vEnd.x - vStart.x)) + ((vPoint.y - vStart.y) * (vEnd.y - vStart.y))) / (length*length);
 		if(R < 0f || R > 1.0f)
 			return 999f;
 		Vector2 s;
@@ -145,18 +145,18 @@ public class Coordinate {
 	public static Vector3 GetIntersectPoint(Vector2 AP1, Vector2 AP2, Vector2 BP1, Vector2 BP2)
 	{
 		float Ua, Ub;
-		// tmp is the cross product of the two directions, zero for parallel lines; Ua and Ub
+		// denominator is the cross product of the two directions, zero for parallel lines; Ua and Ub
 		// locate the crossing along each segment and must lie in 0..1, with Vector3.zero standing
-		// for no intersection. Example: (0,0)-(2,2) against (0,2)-(2,0) gives tmp -8, Ua 0.5,
+		// for no intersection. Example: (0,0)-(2,2) against (0,2)-(2,0) gives denominator -8, Ua 0.5,
 		// point (1,1).
-		float tmp = ((BP2.y - BP1.y) * (AP2.x - AP1.x)) - ((BP2.x - BP1.x) * (AP2.y - AP1.y));
-		if (tmp == 0) {
+		float denominator = ((BP2.y - BP1.y) * (AP2.x - AP1.x)) - ((BP2.x - BP1.x) * (AP2.y - AP1.y));
+		if (denominator == 0) {
 			return Vector3.zero;
 		}
 		float UaTop = ((BP2.x - BP1.x) * (AP1.y - BP1.y)) - ((BP2.y - BP1.y) * (AP1.x - BP1.x));
 		float UbTop = ((AP2.x - AP1.x) * (AP1.y - BP1.y)) - ((AP2.y - AP1.y) * (AP1.x - BP1.x));
-		Ua = UaTop / tmp;
-		Ub = UbTop / tmp;
+		Ua = UaTop / denominator;
+		Ub = UbTop / denominator;
 		if (Ua < 0d || Ua > 1d || Ub < 0d || Ub > 1d) {
 			return Vector3.zero;
 		}
