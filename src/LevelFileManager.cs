@@ -228,12 +228,12 @@ public static class LevelFileManager
             string serialized_level = JsonWriter.Serialize(levels[i]);
 
             // Files are named by position in the package array, starting at 0.
-            string filepath2 = string.Format("{0}/{1}.txt", folderpath, i);
-            StreamWriter w = new StreamWriter(filepath2);
+            string levelFilepath = string.Format("{0}/{1}.txt", folderpath, i);
+            StreamWriter w = new StreamWriter(levelFilepath);
             w.Write(serialized_level);
             w.Close();
 
-            Debug.Log(filepath2 + " 생성완료");
+            Debug.Log(levelFilepath + " 생성완료");
         }
     }
 
@@ -247,17 +247,17 @@ public static class LevelFileManager
         string[] files = Directory.GetFiles(folderpath, "*.txt");
 
         Data.Level[] levels = new Data.Level[files.Length];
-        foreach (string level in files)
+        foreach (string file in files)
         {
             int num;
-            string filename = Path.GetFileName(level);
+            string filename = Path.GetFileName(file);
             filename = filename.Substring(0, filename.IndexOf(".txt"));
 
             // A name that is not a number is skipped, leaving that slot null, and a number at or
             // above the file count throws.
             if (int.TryParse(filename, out num))
             {
-                StreamReader reader = new StreamReader(level);
+                StreamReader reader = new StreamReader(file);
                 string level_str = reader.ReadToEnd();
                 reader.Close();
 
@@ -335,9 +335,9 @@ public static class LevelFileManager
     private static int GetPackageIndexFromPackageName(string packageName)
     {
         // Strips the "episode" prefix; a name that does not parse leaves num at 0 and gives -1.
-        string packageName2 = packageName.Substring("episode".Length);
+        string numberText = packageName.Substring("episode".Length);
         int num;
-        int.TryParse(packageName2, out num);
+        int.TryParse(numberText, out num);
 
         return num - 1;
     }
