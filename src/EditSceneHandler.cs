@@ -1199,7 +1199,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 string C_fileString = File.ReadAllText("Assets/Data/text/C/Episode25_package.txt");
                 Data.Level[] C_BigLevelArray = JsonReader.Deserialize<Data.Level[]>(C_fileString);
 
-                var J = new List<Data.Level>();
+                var pickedLevels = new List<Data.Level>();
 
                 Debug.Log("bLevelArray.Count : " + B_BigLevelArray.Length + " cLevelArray.Count : " + C_BigLevelArray.Length);
 
@@ -1219,39 +1219,39 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                                 temp = C_BigLevelArray[levelNumber[i] - 611];
                         }
 
-                        J.Add(temp);
+                        pickedLevels.Add(temp);
                 }
 
-                Debug.Log("sumLevelArray : " + J.Count);
+                Debug.Log("sumLevelArray : " + pickedLevels.Count);
 
-                string sumSrting = "";
-                for (int i = 0, j = J.Count; i < j; i++)
+                string result = "";
+                for (int i = 0, j = pickedLevels.Count; i < j; i++)
                 {
-                        Data.Level k = J[i];
-                        Data.Level l;
+                        Data.Level picked = pickedLevels[i];
+                        Data.Level original;
                         if (target[i] == "B")
                         {
-                                l = B_BigLevelArray[levelNumber[i] - 611];
+                                original = B_BigLevelArray[levelNumber[i] - 611];
                         }
                         else
                         {
-                                l = C_BigLevelArray[levelNumber[i] - 611];
+                                original = C_BigLevelArray[levelNumber[i] - 611];
                         }
 
                         // Each picked level is compared with its source level by serialised text,
                         // and the result is logged.
-                        sumSrting = JsonWriter.Serialize(k).Equals(JsonWriter.Serialize(l)).ToString();
+                        result = JsonWriter.Serialize(picked).Equals(JsonWriter.Serialize(original)).ToString();
 
-                        Debug.Log("levelNumber : " + levelNumber[i] + " result : " + sumSrting);
+                        Debug.Log("levelNumber : " + levelNumber[i] + " result : " + result);
                 }
 
                 // Levels are renumbered by their position in the new list before it is written.
-                for (int i = 0; i < J.Count; i++)
+                for (int i = 0; i < pickedLevels.Count; i++)
                 {
-                        J[i].num = i;
+                        pickedLevels[i].num = i;
                 }
 
-                var editLevelString = JsonWriter.Serialize(J);
+                var editLevelString = JsonWriter.Serialize(pickedLevels);
                 Debug.Log("write : Assets/Data/text/A/Episode26_package.txt");
                 File.WriteAllText("Assets/Data/text/A/Episode26_package.txt", editLevelString);
         }
