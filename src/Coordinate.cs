@@ -67,9 +67,9 @@ public class Coordinate {
 		if (y % 2 == 0) {
 			// Columns are centred on X 0: with width 11, column 0 sits at -5 on even rows and -4.5
 			// on odd rows.
-			position.x = ((float)x - width/2f + 0.5f) * sizeX;
+			position.x = (x - width/2f + 0.5f) * sizeX;
 		} else {
-			position.x = ((float)x - width/2f + 0.5f) * sizeX + (sizeX/2f);
+			position.x = (x - width/2f + 0.5f) * sizeX + (sizeX/2f);
 		}
 		position.z = 0f;
 
