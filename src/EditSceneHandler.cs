@@ -608,8 +608,8 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 level.boardCondition.starScore = conditions.starCount;
 
                 // The four clear flags come from one enum value, so at most one of them is true.
-                level.clearCondition.isAllBurst = conditions.clearType == EditClearType.AllBurst ? true : false;
-                level.clearCondition.isGetBaby = conditions.clearType == EditClearType.GetBaby ? true : false;
+                level.clearCondition.isAllBurst = conditions.clearType == EditClearType.AllBurst;
+                level.clearCondition.isGetBaby = conditions.clearType == EditClearType.GetBaby;
 
                 if (level.clearCondition.isGetBaby)
                 {
@@ -620,7 +620,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                         level.clearCondition.getBabyCount = 0;
                 }
 
-                level.clearCondition.isKillWolf = conditions.clearType == EditClearType.KillWolf ? true : false;
+                level.clearCondition.isKillWolf = conditions.clearType == EditClearType.KillWolf;
 
                 if (level.clearCondition.isKillWolf)
                 {
@@ -632,7 +632,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                         level.clearCondition.wolfTurn = 0;
                         level.clearCondition.wolfBubbleCount = 0;
                 }
-                level.clearCondition.isGetCarrot = conditions.clearType == EditClearType.GetCarrot ? true : false;
+                level.clearCondition.isGetCarrot = conditions.clearType == EditClearType.GetCarrot;
 
                 if (level.clearCondition.isGetCarrot)
                 {
