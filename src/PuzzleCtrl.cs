@@ -149,7 +149,7 @@ public class PuzzleCtrl : MonoBehaviour
 
 	private void Update()
 	{
-		if (grid.GetRemainCount() <= 0 || playCurtain.activeSelf || ballChangeState != 0)
+		if (grid.GetRemainCount() <= 0 || playCurtain.activeSelf || ballChangeState != BallChangeState.None)
 		{
 			return;
 		}
@@ -609,7 +609,7 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Recolors only plain (t == 0) shooters whose color has left the board. Special and item
+	/// Recolors only plain (Normal) shooters whose color has left the board. Special and item
 	/// bubbles keep their type.
 	/// </summary>
 	private void CheckRemainShooter()
@@ -626,7 +626,7 @@ public class PuzzleCtrl : MonoBehaviour
 				remainColor.Add(currentLevel.boardCondition.color[i]);
 			}
 		}
-		if (shooter.bubbleInfo.t == 0 && remainColor.FindIndex((int c) => c == shooter.bubbleInfo.c) < 0)
+		if (shooter.bubbleInfo.t == BubbleType.Normal && remainColor.FindIndex((int c) => c == shooter.bubbleInfo.c) < 0)
 		{
 			Data.Bubble bubble = new Data.Bubble();
 			bubble.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
@@ -637,7 +637,7 @@ public class PuzzleCtrl : MonoBehaviour
 			}
 			shooter.SetData(bubble, BubbleState.Stay);
 		}
-		if (nextShooter.bubbleInfo.t == 0 && remainColor.FindIndex((int c) => c == nextShooter.bubbleInfo.c) < 0)
+		if (nextShooter.bubbleInfo.t == BubbleType.Normal && remainColor.FindIndex((int c) => c == nextShooter.bubbleInfo.c) < 0)
 		{
 			Data.Bubble bubble2 = new Data.Bubble();
 			bubble2.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
@@ -653,22 +653,23 @@ public class PuzzleCtrl : MonoBehaviour
 	private void CheckComboShooter()
 	{
 		// Grants a special bubble when the pop streak reaches 5, only from level minComboLevel - 1
-		// upward. Random.Range(0, 99) gives 0..98: 0-42 gives 7, 43-86 gives 6, and 87-98 gives 5.
+		// upward. Random.Range(0, 99) gives 0..98: 0-42 gives Fire, 43-86 Firecracker, and 87-98
+		// Lightning.
 		if (grid.GetRemainCount() > 0 && scoreInfo.popCombo == 5 && currentLevel.levelNumber >= minComboLevel - 1)
 		{
 			Data.Bubble bubble = new Data.Bubble();
 			int num = UnityEngine.Random.Range(0, 99);
 			if (num < 43)
 			{
-				bubble.t = 7;
+				bubble.t = BubbleType.Fire;
 			}
 			else if (num < 87)
 			{
-				bubble.t = 6;
+				bubble.t = BubbleType.Firecracker;
 			}
 			else
 			{
-				bubble.t = 5;
+				bubble.t = BubbleType.Lightning;
 			}
 			shooter.SetData(bubble, BubbleState.Stay);
 			shooter.isComboBubble = true;
@@ -678,8 +679,8 @@ public class PuzzleCtrl : MonoBehaviour
 
 	private void MouseTouch()
 	{
-		// ShooterState 0 is Stay. Input is read only while waiting to aim.
-		if (shooterState != 0)
+		// Input is read only while waiting to aim.
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
@@ -714,7 +715,7 @@ public class PuzzleCtrl : MonoBehaviour
 			shooterState = ShooterState.Move;
 			// Special shooters already had their path set by DirectionMove's SetDestPosition. Only
 			// plain bubbles set it here.
-			if (shooter.bubbleInfo.t == 0)
+			if (shooter.bubbleInfo.t == BubbleType.Normal)
 			{
 				SetDestPosition();
 			}
@@ -770,7 +771,7 @@ public class PuzzleCtrl : MonoBehaviour
 		BMSoundHelper.Play("bubble_shoot");
 		changeShine.StopAnimation();
 		moveShooter = shooter;
-		if ((IsSpecialBubble(moveShooter.bubbleInfo.t) || moveShooter.bubbleInfo.t == 8) && !moveShooter.isComboBubble && onUseItem != null)
+		if ((IsSpecialBubble(moveShooter.bubbleInfo.t) || moveShooter.bubbleInfo.t == BubbleType.Rainbow) && !moveShooter.isComboBubble && onUseItem != null)
 		{
 			onUseItem(((BubbleType)moveShooter.bubbleInfo.t).ToString(), arg2: false);
 		}
@@ -862,8 +863,8 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			return;
 		}
-		// Type 8 matches every color group touching it and also takes adjacent type 2 bubbles.
-		if (moveShooter.bubbleInfo.t == 8)
+		// A rainbow matches every color group touching it and also takes adjacent ice bubbles.
+		if (moveShooter.bubbleInfo.t == BubbleType.Rainbow)
 		{
 			List<BubbleHandler> list = new List<BubbleHandler>();
 			list.Add(moveShooter);
@@ -875,7 +876,7 @@ public class PuzzleCtrl : MonoBehaviour
 				{
 					continue;
 				}
-				if (bubbleHandler.bubbleInfo.t == 2)
+				if (bubbleHandler.bubbleInfo.t == BubbleType.Ice)
 				{
 					list.Add(bubbleHandler);
 					continue;
@@ -885,7 +886,7 @@ public class PuzzleCtrl : MonoBehaviour
 					List<int> list2 = new List<int>();
 					// Plain bubbles with c > 9 hold two colors, tens and units. For example, c =
 					// 35 matches colors 3 and 5.
-					if (bubbleHandler.bubbleInfo.t == 0 && bubbleHandler.bubbleInfo.c > 9)
+					if (bubbleHandler.bubbleInfo.t == BubbleType.Normal && bubbleHandler.bubbleInfo.c > 9)
 					{
 						list2.Add(bubbleHandler.bubbleInfo.c / 10);
 						list2.Add(bubbleHandler.bubbleInfo.c % 10);
@@ -928,7 +929,7 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		Data.Bubble bubbleInfo = targetBubble.bubbleInfo;
 		bool result = false;
-		if (bubbleInfo.t == 0)
+		if (bubbleInfo.t == BubbleType.Normal)
 		{
 			if (bubbleInfo.c > 9)
 			{
@@ -973,7 +974,7 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A type 1200 neighbor is matched along with the shot. A special shot removes itself here
+	/// A carrot neighbor is matched along with the shot. A special shot removes itself here
 	/// because its blast handles it.
 	/// </summary>
 	private void SetCarrotState()
@@ -984,7 +985,7 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int i = 0; i < neighborPoints.Count; i++)
 		{
 			BubbleHandler targetBubble = grid.Get(neighborPoints[i]);
-			if (!(targetBubble == null) && list.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t == 1200)
+			if (!(targetBubble == null) && list.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t == BubbleType.Carrot)
 			{
 				list.Add(targetBubble);
 			}
@@ -993,7 +994,7 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			list.RemoveAt(0);
 		}
-		if (list.FindIndex((BubbleHandler item) => item.bubbleInfo.t == 1200) >= 0)
+		if (list.FindIndex((BubbleHandler item) => item.bubbleInfo.t == BubbleType.Carrot) >= 0)
 		{
 			for (int j = 0; j < list.Count; j++)
 			{
@@ -1009,12 +1010,12 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int i = 0; i < neighborPoints.Count; i++)
 		{
 			BubbleHandler targetBubble = grid.Get(neighborPoints[i]);
-			if (!(targetBubble == null) && list.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t == 9)
+			if (!(targetBubble == null) && list.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t == BubbleType.Cloud)
 			{
 				list.Add(targetBubble);
 			}
 		}
-		if (list.FindIndex((BubbleHandler item) => item.bubbleInfo.t == 9) >= 0)
+		if (list.FindIndex((BubbleHandler item) => item.bubbleInfo.t == BubbleType.Cloud) >= 0)
 		{
 			for (int j = 0; j < list.Count; j++)
 			{
@@ -1048,7 +1049,7 @@ public class PuzzleCtrl : MonoBehaviour
 		List<BubbleHandler> list3 = new List<BubbleHandler>();
 		for (int j = 0; j < list.Count; j++)
 		{
-			if (list[j].bubbleInfo.t == 7)
+			if (list[j].bubbleInfo.t == BubbleType.Fire)
 			{
 				list[j].state = BubbleState.Fire;
 				List<Point> neighbor2Points = Coordinate.GetNeighbor2Points(new Point(list[j].bubbleInfo.x, list[j].bubbleInfo.y), 2);
@@ -1056,8 +1057,9 @@ public class PuzzleCtrl : MonoBehaviour
 				for (int k = 0; k < neighbor2Points.Count; k++)
 				{
 					BubbleHandler targetBubble = grid.Get(neighbor2Points[k]);
-					// Types 1, 3, 30, 31, 1100, 1101 and 21 are never hit by a blast.
-					if (!(targetBubble == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != 1 && targetBubble.bubbleInfo.t != 3 && targetBubble.bubbleInfo.t != 30 && targetBubble.bubbleInfo.t != 31 && targetBubble.bubbleInfo.t != 1100 && targetBubble.bubbleInfo.t != 1101 && targetBubble.bubbleInfo.t != 21)
+					// Metal, Spike, SpikeEnable, SpikeDisable, Wolf, WolfNeighbor and Ghost are never hit
+					// by a blast.
+					if (!(targetBubble == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
 					{
 						if (IsSpecialBubble(targetBubble.bubbleInfo.t))
 						{
@@ -1070,7 +1072,7 @@ public class PuzzleCtrl : MonoBehaviour
 					}
 				}
 			}
-			if (list[j].bubbleInfo.t == 6)
+			if (list[j].bubbleInfo.t == BubbleType.Firecracker)
 			{
 				list[j].state = BubbleState.Firecracker;
 				// Delays for each step of the six-cell path, so targets higher up the column pop
@@ -1083,7 +1085,7 @@ public class PuzzleCtrl : MonoBehaviour
 					// by 1 on every other step.
 					int x = ((list[j].bubbleInfo.y % 2 != 0) ? ((l % 2 != 0) ? (list[j].bubbleInfo.x + 1) : list[j].bubbleInfo.x) : list[j].bubbleInfo.x);
 					BubbleHandler targetBubble2 = grid.Get(new Point(x, y));
-					if (!(targetBubble2 == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble2.gameObject) < 0 && targetBubble2.bubbleInfo.t != 1 && targetBubble2.bubbleInfo.t != 3 && targetBubble2.bubbleInfo.t != 30 && targetBubble2.bubbleInfo.t != 31 && targetBubble2.bubbleInfo.t != 1100 && targetBubble2.bubbleInfo.t != 1101 && targetBubble2.bubbleInfo.t != 21)
+					if (!(targetBubble2 == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble2.gameObject) < 0 && targetBubble2.bubbleInfo.t != BubbleType.Metal && targetBubble2.bubbleInfo.t != BubbleType.Spike && targetBubble2.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble2.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble2.bubbleInfo.t != BubbleType.Wolf && targetBubble2.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble2.bubbleInfo.t != BubbleType.Ghost)
 					{
 						if (IsSpecialBubble(targetBubble2.bubbleInfo.t))
 						{
@@ -1097,7 +1099,7 @@ public class PuzzleCtrl : MonoBehaviour
 					}
 				}
 			}
-			if (list[j].bubbleInfo.t != 5)
+			if (list[j].bubbleInfo.t != BubbleType.Lightning)
 			{
 				continue;
 			}
@@ -1106,7 +1108,7 @@ public class PuzzleCtrl : MonoBehaviour
 			for (int m = 0; m < Coordinate.width; m++)
 			{
 				BubbleHandler targetBubble3 = grid.Get(new Point(m, list[j].bubbleInfo.y));
-				if (!(targetBubble3 == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble3.gameObject) < 0 && targetBubble3.bubbleInfo.t != 1 && targetBubble3.bubbleInfo.t != 3 && targetBubble3.bubbleInfo.t != 30 && targetBubble3.bubbleInfo.t != 31 && targetBubble3.bubbleInfo.t != 1100 && targetBubble3.bubbleInfo.t != 1101 && targetBubble3.bubbleInfo.t != 21)
+				if (!(targetBubble3 == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble3.gameObject) < 0 && targetBubble3.bubbleInfo.t != BubbleType.Metal && targetBubble3.bubbleInfo.t != BubbleType.Spike && targetBubble3.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble3.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble3.bubbleInfo.t != BubbleType.Wolf && targetBubble3.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble3.bubbleInfo.t != BubbleType.Ghost)
 				{
 					if (IsSpecialBubble(targetBubble3.bubbleInfo.t))
 					{
@@ -1263,7 +1265,7 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int n = 0; n < neighborPoints.Count; n++)
 		{
 			BubbleHandler bubbleHandler = grid.Get(neighborPoints[n]);
-			if (bubbleHandler != null && bubbleHandler.bubbleInfo.t == 10 && bubbleHandler.state == BubbleState.Stay)
+			if (bubbleHandler != null && bubbleHandler.bubbleInfo.t == BubbleType.Wood && bubbleHandler.state == BubbleState.Stay)
 			{
 				if (bubbleHandler.bubbleInfo.c > 0)
 				{
@@ -1338,7 +1340,7 @@ public class PuzzleCtrl : MonoBehaviour
 			grid.Destroy(new Point(x, y));
 			StartCoroutine(cloudBubbles[i].CoAnimationCloud(offestTime, new Point(x, y), 1, delegate(BubbleHandler handler, int _score)
 			{
-				if (handler.bubbleInfo.t == 1000 || handler.bubbleInfo.t == 1100 || handler.bubbleInfo.t == 1200)
+				if (handler.bubbleInfo.t == BubbleType.Baby || handler.bubbleInfo.t == BubbleType.Wolf || handler.bubbleInfo.t == BubbleType.Carrot)
 				{
 					missionCtrl.SetMission(handler);
 					bunnyAnimator.AnimationName = "happy";
@@ -1406,13 +1408,13 @@ public class PuzzleCtrl : MonoBehaviour
 				popBubbles.Add(prevBubbles[j]);
 				int x = prevBubbles[j].bubbleInfo.x;
 				int y = prevBubbles[j].bubbleInfo.y;
-				if (prevBubbles[j].bubbleInfo.t == 1000)
+				if (prevBubbles[j].bubbleInfo.t == BubbleType.Baby)
 				{
 					missionCtrl.LandingBaby(prevBubbles[j], babyPosition);
 				}
 				scoreInfo.popScore += prevBubbles[j].GetPopScore();
 				scoreInfo.popComboPositions.Add(prevBubbles[j].transform.position);
-				if (prevBubbles[j].bubbleInfo.t == 0)
+				if (prevBubbles[j].bubbleInfo.t == BubbleType.Normal)
 				{
 					if (prevBubbles[j].bubbleInfo.c > 9)
 					{
@@ -1435,25 +1437,25 @@ public class PuzzleCtrl : MonoBehaviour
 				{
 					returnPopTime = effectTime + 0.5f;
 				}
-				if (prevBubbles[j].bubbleInfo.t == 61)
+				if (prevBubbles[j].bubbleInfo.t == BubbleType.Minus)
 				{
-					// Type 61 takes away 2 moves and type 60 gives 2.
+					// Minus takes away 2 moves and Plus gives 2.
 					remainCount -= 2;
 				}
-				else if (prevBubbles[j].bubbleInfo.t == 60)
+				else if (prevBubbles[j].bubbleInfo.t == BubbleType.Plus)
 				{
 					remainCount += 2;
 				}
-				else if (prevBubbles[j].bubbleInfo.t == 62)
+				else if (prevBubbles[j].bubbleInfo.t == BubbleType.Paint)
 				{
 					List<Point> neighborPoints = Coordinate.GetNeighborPoints(new Point(x, y));
-					List<int> remainColor = grid.GetRemainColor(10);
-					// Type 62 repaints the plain neighbors that are not popping, using colors from
+					List<int> remainColor = grid.GetRemainColor(calculateColorLineCount);
+					// Paint repaints the plain neighbors that are not popping, using colors from
 					// the remaining bubbles.
 					for (int l = 0; l < neighborPoints.Count; l++)
 					{
 						BubbleHandler bubbleHandler = grid.Get(neighborPoints[l]);
-						if (bubbleHandler == null || bubbleHandler.bubbleInfo.t != 0 || bubbleHandler.state == BubbleState.Match)
+						if (bubbleHandler == null || bubbleHandler.bubbleInfo.t != BubbleType.Normal || bubbleHandler.state == BubbleState.Match)
 						{
 							continue;
 						}
@@ -1473,7 +1475,7 @@ public class PuzzleCtrl : MonoBehaviour
 				{
 					StartCoroutine(prevBubbles[j].CoAnimationMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), count2, isScore: true, delegate(BubbleHandler handler, int _score)
 					{
-						if (handler.bubbleInfo.t == 1000 || handler.bubbleInfo.t == 1100 || handler.bubbleInfo.t == 1200)
+						if (handler.bubbleInfo.t == BubbleType.Baby || handler.bubbleInfo.t == BubbleType.Wolf || handler.bubbleInfo.t == BubbleType.Carrot)
 						{
 							missionCtrl.SetMission(handler);
 							bunnyAnimator.AnimationName = "happy";
@@ -1565,7 +1567,7 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			int x = specialBubbles[i].bubbleInfo.x;
 			int y = specialBubbles[i].bubbleInfo.y;
-			if (specialBubbles[i].bubbleInfo.t == 1000)
+			if (specialBubbles[i].bubbleInfo.t == BubbleType.Baby)
 			{
 				missionCtrl.LandingBaby(specialBubbles[i], babyPosition);
 			}
@@ -1576,17 +1578,17 @@ public class PuzzleCtrl : MonoBehaviour
 			}
 			scoreInfo.popScore += specialBubbles[i].GetPopScore();
 			scoreInfo.popComboPositions.Add(specialBubbles[i].transform.position);
-			if (specialBubbles[i].bubbleInfo.t == 61)
+			if (specialBubbles[i].bubbleInfo.t == BubbleType.Minus)
 			{
 				remainCount -= 2;
 			}
-			else if (specialBubbles[i].bubbleInfo.t == 60)
+			else if (specialBubbles[i].bubbleInfo.t == BubbleType.Plus)
 			{
 				remainCount += 2;
 			}
 			StartCoroutine(specialBubbles[i].CoAnimationSpecialMatch(specialBubbles[i].effectTime, new Point(x, y), delegate(BubbleHandler handler, int _score)
 			{
-				if (handler.bubbleInfo.t == 1000 || handler.bubbleInfo.t == 1100 || handler.bubbleInfo.t == 1200)
+				if (handler.bubbleInfo.t == BubbleType.Baby || handler.bubbleInfo.t == BubbleType.Wolf || handler.bubbleInfo.t == BubbleType.Carrot)
 				{
 					missionCtrl.SetMission(handler);
 					bunnyAnimator.AnimationName = "happy";
@@ -1673,12 +1675,12 @@ public class PuzzleCtrl : MonoBehaviour
 			Vector3 vector = new Vector3(Mathf.Clamp(UnityEngine.Random.Range(position.x - 3f, position.x + 3f), minX, maxX), this.dropPosition.transform.position.y, 0f);
 			float value = UnityEngine.Random.Range(0f, 0.5f);
 			vector.y += value;
-			if (dropBubbles[i].bubbleInfo.t == 1000)
+			if (dropBubbles[i].bubbleInfo.t == BubbleType.Baby)
 			{
 				missionCtrl.LandingBaby(dropBubbles[i], babyPosition);
 			}
 			// During the clear sequence, mission bubbles that drop are not counted again.
-			if ((dropBubbles[i].bubbleInfo.t == 1000 || dropBubbles[i].bubbleInfo.t == 1100 || dropBubbles[i].bubbleInfo.t == 1200) && !isClear)
+			if ((dropBubbles[i].bubbleInfo.t == BubbleType.Baby || dropBubbles[i].bubbleInfo.t == BubbleType.Wolf || dropBubbles[i].bubbleInfo.t == BubbleType.Carrot) && !isClear)
 			{
 				if (dropBubbles[i].spineAnimator != null)
 				{
@@ -1746,7 +1748,7 @@ public class PuzzleCtrl : MonoBehaviour
 			Data.Bubble bubble = new Data.Bubble();
 			bubble.x = item.x;
 			bubble.y = item.y;
-			bubble.t = 0;
+			bubble.t = BubbleType.Normal;
 			// Places bubbles of color 99 created by the wolf.
 			bubble.c = 99;
 			emptyPoints.RemoveAt(index);
@@ -1804,7 +1806,7 @@ public class PuzzleCtrl : MonoBehaviour
 			clearBubbleData.x = 0;
 			clearBubbleData.y = 0;
 			clearBubbleData.c = currentLevel.boardCondition.color[UnityEngine.Random.Range(0, currentLevel.boardCondition.color.Length)];
-			clearBubbleData.t = 0;
+			clearBubbleData.t = BubbleType.Normal;
 			BubbleHandler clearBubble = Widget.Create<BubbleHandler>();
 			clearBubble.transform.parent = base.transform;
 			clearBubble.transform.position = nextPosition.transform.position;
@@ -1850,13 +1852,13 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Types 5, 6 and 7 are the special bubbles: lightning, firecracker and fire.
+	/// Lightning, Firecracker and Fire are the special bubbles.
 	/// </summary>
 	private bool IsSpecialBubble(int type)
 	{
-		if (type != 5 && type != 6)
+		if (type != BubbleType.Lightning && type != BubbleType.Firecracker)
 		{
-			return type == 7;
+			return type == BubbleType.Fire;
 		}
 		return true;
 	}
@@ -1881,12 +1883,12 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns true and marks the shot as Spike when the shot touches a type 3 or 30 bubble. This
-	/// changes moveShooter's state as a side effect.
+	/// Returns true and marks the shot as Spike when the shot touches a Spike or SpikeEnable bubble.
+	/// This changes moveShooter's state as a side effect.
 	/// </summary>
 	private bool IsSpikeBubble()
 	{
-		if (moveShooter == null || moveShooter.state != 0)
+		if (moveShooter == null || moveShooter.state != BubbleState.Stay)
 		{
 			return false;
 		}
@@ -1894,7 +1896,7 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int i = 0; i < neighborPoints.Count; i++)
 		{
 			BubbleHandler bubbleHandler = grid.Get(neighborPoints[i]);
-			if (bubbleHandler != null && (bubbleHandler.bubbleInfo.t == 3 || bubbleHandler.bubbleInfo.t == 30))
+			if (bubbleHandler != null && (bubbleHandler.bubbleInfo.t == BubbleType.Spike || bubbleHandler.bubbleInfo.t == BubbleType.SpikeEnable))
 			{
 				moveShooter.state = BubbleState.Spike;
 				return true;
@@ -1904,7 +1906,7 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Turns an adjacent type 2 bubble into a plain bubble of the matched color. A type 1200 match
+	/// Turns an adjacent ice bubble into a plain bubble of the matched color. A carrot match
 	/// gives a random remaining color instead. Only the first thaw plays the sound.
 	/// </summary>
 	private void SetIceBubble(List<BubbleHandler> matchBubbles)
@@ -1918,7 +1920,7 @@ public class PuzzleCtrl : MonoBehaviour
 			for (int j = 0; j < neighborPoints.Count; j++)
 			{
 				BubbleHandler bubbleHandler = grid.Get(neighborPoints[j]);
-				if (!(bubbleHandler != null) || bubbleHandler.bubbleInfo.t != 2 || bubbleHandler.state == BubbleState.Match)
+				if (!(bubbleHandler != null) || bubbleHandler.bubbleInfo.t != BubbleType.Ice || bubbleHandler.state == BubbleState.Match)
 				{
 					continue;
 				}
@@ -1928,9 +1930,9 @@ public class PuzzleCtrl : MonoBehaviour
 					flag = true;
 				}
 				Data.Bubble bubble = bubbleHandler.bubbleInfo;
-				bubble.t = 0;
+				bubble.t = BubbleType.Normal;
 				bubble.c = matchBubbles[i].bubbleInfo.c;
-				if (matchBubbles[i].bubbleInfo.t == 1200)
+				if (matchBubbles[i].bubbleInfo.t == BubbleType.Carrot)
 				{
 					bubble.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
 				}
@@ -2018,19 +2020,19 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		for (int i = 0; i < directionCount; i++)
 		{
-			if (shooter.bubbleInfo.t == 5)
+			if (shooter.bubbleInfo.t == BubbleType.Lightning)
 			{
 				directions[i].GetComponent<tk2dSprite>().spriteName = "dots_guide-thunder";
 			}
-			else if (shooter.bubbleInfo.t == 6)
+			else if (shooter.bubbleInfo.t == BubbleType.Firecracker)
 			{
 				directions[i].GetComponent<tk2dSprite>().spriteName = "dots_guide-fire-cracker";
 			}
-			else if (shooter.bubbleInfo.t == 7)
+			else if (shooter.bubbleInfo.t == BubbleType.Fire)
 			{
 				directions[i].GetComponent<tk2dSprite>().spriteName = "dots_guide-fire";
 			}
-			else if (shooter.bubbleInfo.t == 8)
+			else if (shooter.bubbleInfo.t == BubbleType.Rainbow)
 			{
 				if (isFullGuide)
 				{
@@ -2045,11 +2047,11 @@ public class PuzzleCtrl : MonoBehaviour
 			{
 				// Assumes c is 0..5 for plain shooters. Other values are out of range for the
 				// sprite name arrays.
-				directions[i].GetComponent<tk2dSprite>().spriteName = ((shooter.bubbleInfo.t == 0) ? superGuideSpriteNames[shooter.bubbleInfo.c] : "guide");
+				directions[i].GetComponent<tk2dSprite>().spriteName = ((shooter.bubbleInfo.t == BubbleType.Normal) ? superGuideSpriteNames[shooter.bubbleInfo.c] : "guide");
 			}
 			else
 			{
-				directions[i].GetComponent<tk2dSprite>().spriteName = ((shooter.bubbleInfo.t == 0) ? normalSpriteNames[shooter.bubbleInfo.c] : "guide");
+				directions[i].GetComponent<tk2dSprite>().spriteName = ((shooter.bubbleInfo.t == BubbleType.Normal) ? normalSpriteNames[shooter.bubbleInfo.c] : "guide");
 			}
 			directions[i].gameObject.SetActive(isActive);
 		}
@@ -2085,7 +2087,7 @@ public class PuzzleCtrl : MonoBehaviour
 	/// <summary>
 	/// Traces the shot in half-cell steps and bounces off the side walls. The trace stops at the
 	/// top, at a bubble, or after 20 bounces. The landing cell is the last traced cell that is
-	/// empty or type 21, and the path is cut back to end there.
+	/// empty or a see-through Ghost, and the path is cut back to end there.
 	/// </summary>
 	private void SetDestPosition()
 	{
@@ -2136,7 +2138,7 @@ public class PuzzleCtrl : MonoBehaviour
 			{
 				for (int num = list.Count - 1; num >= 0; num--)
 				{
-					if (grid.Get(list[num]) == null || grid.Get(list[num]).bubbleInfo.t == 21)
+					if (grid.Get(list[num]) == null || grid.Get(list[num]).bubbleInfo.t == BubbleType.Ghost)
 					{
 						parkingStateInfo.destPoint = list[num];
 						break;
@@ -2179,7 +2181,7 @@ public class PuzzleCtrl : MonoBehaviour
 		if (offset > 1f)
 		{
 			offset = 0f;
-			if (shooter.bubbleInfo.t == 8)
+			if (shooter.bubbleInfo.t == BubbleType.Rainbow)
 			{
 				directionCount++;
 			}
@@ -2195,7 +2197,7 @@ public class PuzzleCtrl : MonoBehaviour
 		int num = 0;
 		bool flag2 = false;
 		float item = 1f;
-		bool flag3 = shooter.bubbleInfo.t != 0;
+		bool flag3 = shooter.bubbleInfo.t != BubbleType.Normal;
 		int i = 0;
 		for (; i < directions.Count; i++)
 		{
@@ -2281,14 +2283,14 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
 		List<Point> list = new List<Point>();
-		if (bubbleInfo.t == 5)
+		if (bubbleInfo.t == BubbleType.Lightning)
 		{
 			for (int i = 0; i < Coordinate.width; i++)
 			{
 				list.Add(new Point(i, point.y));
 			}
 		}
-		else if (bubbleInfo.t == 6)
+		else if (bubbleInfo.t == BubbleType.Firecracker)
 		{
 			for (int j = 0; j < 6; j++)
 			{
@@ -2297,11 +2299,11 @@ public class PuzzleCtrl : MonoBehaviour
 				list.Add(new Point(x, y));
 			}
 		}
-		else if (bubbleInfo.t == 7)
+		else if (bubbleInfo.t == BubbleType.Fire)
 		{
 			list = Coordinate.GetNeighbor2Points(point, 2);
 		}
-		else if (bubbleInfo.t == 8)
+		else if (bubbleInfo.t == BubbleType.Rainbow)
 		{
 			List<BubbleHandler> list2 = new List<BubbleHandler>();
 			List<Point> neighborPoints = Coordinate.GetNeighborPoints(point);
@@ -2312,7 +2314,7 @@ public class PuzzleCtrl : MonoBehaviour
 				{
 					continue;
 				}
-				if (bubbleHandler.bubbleInfo.t == 2)
+				if (bubbleHandler.bubbleInfo.t == BubbleType.Ice)
 				{
 					list2.Add(bubbleHandler);
 					list.Add(neighborPoints[k]);
@@ -2324,7 +2326,7 @@ public class PuzzleCtrl : MonoBehaviour
 						continue;
 					}
 					List<int> list3 = new List<int>();
-					if (bubbleHandler.bubbleInfo.t == 0 && bubbleHandler.bubbleInfo.c > 9)
+					if (bubbleHandler.bubbleInfo.t == BubbleType.Normal && bubbleHandler.bubbleInfo.c > 9)
 					{
 						list3.Add(bubbleHandler.bubbleInfo.c / 10);
 						list3.Add(bubbleHandler.bubbleInfo.c % 10);
@@ -2382,11 +2384,11 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Colors match for bubble types 0, 4, 20, 50, 60, 61, 62 and 1000 only.
+	/// Colors match for Normal, Morph, GhostNormal, Event, Plus, Minus, Paint and Baby bubbles only.
 	/// </summary>
 	private bool IsMatchType(int type)
 	{
-		if (type == 0 || type == 4 || type == 20 || type == 50 || type == 60 || type == 61 || type == 62 || type == 1000)
+		if (type == BubbleType.Normal || type == BubbleType.Morph || type == BubbleType.GhostNormal || type == BubbleType.Event || type == BubbleType.Plus || type == BubbleType.Minus || type == BubbleType.Paint || type == BubbleType.Baby)
 		{
 			return true;
 		}
@@ -2421,7 +2423,7 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	public void AddMove(int addMoveCount)
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
@@ -2442,13 +2444,13 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	public void BallChange()
 	{
-		if (shooterState != 0 || ballChangeState != 0 || remainCount < 2)
+		if (shooterState != ShooterState.Stay || ballChangeState != BallChangeState.None || remainCount < 2)
 		{
 			return;
 		}
 		BMSoundHelper.Play("bubble_switch");
 		int t = shooter.bubbleInfo.t;
-		shooter.bubbleInfo.t = 0;
+		shooter.bubbleInfo.t = BubbleType.Normal;
 		bool isComboBubble = shooter.isComboBubble;
 		shooter.isComboBubble = false;
 		shooter.SetData(shooter.bubbleInfo, BubbleState.Stay);
@@ -2484,72 +2486,72 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	public void BallNormal()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 0;
+		bubbleInfo.t = BubbleType.Normal;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void BallHorizontal()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 5;
+		bubbleInfo.t = BubbleType.Lightning;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void BallVertical()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 6;
+		bubbleInfo.t = BubbleType.Firecracker;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void BallFire()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 7;
+		bubbleInfo.t = BubbleType.Fire;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void BallRainbow()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 8;
+		bubbleInfo.t = BubbleType.Rainbow;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void FullGuide()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
@@ -2559,7 +2561,7 @@ public class PuzzleCtrl : MonoBehaviour
 
 	public void DisableFullGuide()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
@@ -2571,7 +2573,7 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		if (shooter == null)
 		{
-			return 0;
+			return BubbleType.Normal;
 		}
 		return shooter.bubbleInfo.t;
 	}
