@@ -506,12 +506,12 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			while (true)
 			{
-				int num = remainColor.FindIndex((int item) => item == colorList[0]);
-				if (num < 0 || remainColor.Count <= 1)
+				int index = remainColor.FindIndex((int item) => item == colorList[0]);
+				if (index < 0 || remainColor.Count <= 1)
 				{
 					break;
 				}
-				remainColor.RemoveAt(num);
+				remainColor.RemoveAt(index);
 			}
 		}
 		if (startGame)
@@ -559,15 +559,15 @@ public class PuzzleCtrl : MonoBehaviour
 			sequence.Insert(0f, HOTween.To(shooter.gameObject.transform, 0.3f, new TweenParms().Prop("position", new PlugVector3Path(wayPoints, PathType.Curved))));
 			sequence.Play();
 		}
-		Data.Bubble bubble2 = new Data.Bubble();
+		Data.Bubble nextBubble = new Data.Bubble();
 		if (currentLevel.boardCondition.startColor != null && shooterBubbleCreateCount < currentLevel.boardCondition.startColor.Length)
 		{
-			bubble2.c = currentLevel.boardCondition.startColor[shooterBubbleCreateCount++];
+			nextBubble.c = currentLevel.boardCondition.startColor[shooterBubbleCreateCount++];
 		}
 		else
 		{
-			bubble2.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
-			colorList.Add(bubble2.c);
+			nextBubble.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
+			colorList.Add(nextBubble.c);
 			if (colorList.Count > 2)
 			{
 				colorList.RemoveAt(0);
@@ -587,7 +587,7 @@ public class PuzzleCtrl : MonoBehaviour
 			HOTween.To(nextShooter.gameObject.transform, 0.15f, new TweenParms().Prop("localScale", Vector3.one * Coordinate.sizeX));
 		}
 		nextShooter.name = "shooter";
-		nextShooter.SetData(bubble2, BubbleState.Stay);
+		nextShooter.SetData(nextBubble, BubbleState.Stay);
 		// Hides the shooters the player has no moves for: the shooter at 0 moves left, and the
 		// next bubble at 1 or fewer.
 		if (remainCount <= 0)
@@ -639,14 +639,14 @@ public class PuzzleCtrl : MonoBehaviour
 		}
 		if (nextShooter.bubbleInfo.t == BubbleType.Normal && remainColor.FindIndex((int c) => c == nextShooter.bubbleInfo.c) < 0)
 		{
-			Data.Bubble bubble2 = new Data.Bubble();
-			bubble2.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
-			colorList.Add(bubble2.c);
+			Data.Bubble nextBubble = new Data.Bubble();
+			nextBubble.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
+			colorList.Add(nextBubble.c);
 			if (colorList.Count > 2)
 			{
 				colorList.RemoveAt(0);
 			}
-			nextShooter.SetData(bubble2, BubbleState.Stay);
+			nextShooter.SetData(nextBubble, BubbleState.Stay);
 		}
 	}
 
@@ -658,12 +658,12 @@ public class PuzzleCtrl : MonoBehaviour
 		if (grid.GetRemainCount() > 0 && scoreInfo.popCombo == 5 && currentLevel.levelNumber >= minComboLevel - 1)
 		{
 			Data.Bubble bubble = new Data.Bubble();
-			int num = UnityEngine.Random.Range(0, 99);
-			if (num < 43)
+			int roll = UnityEngine.Random.Range(0, 99);
+			if (roll < 43)
 			{
 				bubble.t = BubbleType.Fire;
 			}
-			else if (num < 87)
+			else if (roll < 87)
 			{
 				bubble.t = BubbleType.Firecracker;
 			}
@@ -684,9 +684,9 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			return;
 		}
-		RaycastHit[] array = Physics.RaycastAll(viewCamera.ScreenPointToRay(Input.mousePosition), 200f);
+		RaycastHit[] hits = Physics.RaycastAll(viewCamera.ScreenPointToRay(Input.mousePosition), 200f);
 		// Only the first hit is checked. Dragging outside the touch area cancels the aim.
-		if (array.Length > 0 && array[0].collider.gameObject.CompareTag("_PlayTouchArea"))
+		if (hits.Length > 0 && hits[0].collider.gameObject.CompareTag("_PlayTouchArea"))
 		{
 			if (!directions[0].activeSelf && Input.GetMouseButton(0))
 			{
@@ -782,9 +782,9 @@ public class PuzzleCtrl : MonoBehaviour
 		}
 		// Flight time grows with path length at 60 steps per second. For example, 30 path points
 		// take 0.5s.
-		float num = (float)movePaths.Count / 60f;
+		float duration = (float)movePaths.Count / 60f;
 		shooterState = ShooterState.None;
-		HOTween.To(moveShooter.transform, num, new TweenParms().Prop("position", new PlugVector3Path(movePaths.ToArray(), PathType.Curved)).Ease(EaseType.Linear).OnComplete(delegate
+		HOTween.To(moveShooter.transform, duration, new TweenParms().Prop("position", new PlugVector3Path(movePaths.ToArray(), PathType.Curved)).Ease(EaseType.Linear).OnComplete(delegate
 		{
 			BMSoundHelper.Play("bubble_join");
 			moveShooter.StopTail();
@@ -883,21 +883,21 @@ public class PuzzleCtrl : MonoBehaviour
 				}
 				if (IsMatchType(bubbleHandler.bubbleInfo.t))
 				{
-					List<int> list2 = new List<int>();
+					List<int> colors = new List<int>();
 					// Plain bubbles with c > 9 hold two colors, tens and units. For example, c =
 					// 35 matches colors 3 and 5.
 					if (bubbleHandler.bubbleInfo.t == BubbleType.Normal && bubbleHandler.bubbleInfo.c > 9)
 					{
-						list2.Add(bubbleHandler.bubbleInfo.c / 10);
-						list2.Add(bubbleHandler.bubbleInfo.c % 10);
+						colors.Add(bubbleHandler.bubbleInfo.c / 10);
+						colors.Add(bubbleHandler.bubbleInfo.c % 10);
 					}
 					else
 					{
-						list2.Add(bubbleHandler.bubbleInfo.c);
+						colors.Add(bubbleHandler.bubbleInfo.c);
 					}
-					for (int j = 0; j < list2.Count; j++)
+					for (int j = 0; j < colors.Count; j++)
 					{
-						List<BubbleHandler> matchBubble = GetMatchBubble(bubbleHandler, list2[j]);
+						List<BubbleHandler> matchBubble = GetMatchBubble(bubbleHandler, colors[j]);
 						for (int k = 0; k < matchBubble.Count; k++)
 						{
 							if (!list.Contains(matchBubble[k]))
@@ -915,12 +915,12 @@ public class PuzzleCtrl : MonoBehaviour
 			return;
 		}
 		// A normal shot needs a connected group of at least 3, including the shot itself.
-		List<BubbleHandler> matchBubble2 = GetMatchBubble(moveShooter, moveShooter.bubbleInfo.c);
-		if (matchBubble2.Count >= 3)
+		List<BubbleHandler> matchGroup = GetMatchBubble(moveShooter, moveShooter.bubbleInfo.c);
+		if (matchGroup.Count >= 3)
 		{
-			for (int m = 0; m < matchBubble2.Count; m++)
+			for (int m = 0; m < matchGroup.Count; m++)
 			{
-				matchBubble2[m].state = BubbleState.Match;
+				matchGroup[m].state = BubbleState.Match;
 			}
 		}
 	}
@@ -1041,12 +1041,12 @@ public class PuzzleCtrl : MonoBehaviour
 	private List<BubbleHandler> SetSpecialState(List<BubbleHandler> _specialBubbles)
 	{
 		List<BubbleHandler> list = _specialBubbles;
-		List<BubbleHandler> list2 = new List<BubbleHandler>();
+		List<BubbleHandler> sources = new List<BubbleHandler>();
 		for (int i = 0; i < list.Count; i++)
 		{
-			list2.Add(list[i]);
+			sources.Add(list[i]);
 		}
-		List<BubbleHandler> list3 = new List<BubbleHandler>();
+		List<BubbleHandler> nextSpecialBubbles = new List<BubbleHandler>();
 		for (int j = 0; j < list.Count; j++)
 		{
 			if (list[j].bubbleInfo.t == BubbleType.Fire)
@@ -1059,11 +1059,11 @@ public class PuzzleCtrl : MonoBehaviour
 					BubbleHandler targetBubble = grid.Get(neighbor2Points[k]);
 					// Metal, Spike, SpikeEnable, SpikeDisable, Wolf, WolfNeighbor and Ghost are never hit
 					// by a blast.
-					if (!(targetBubble == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
+					if (!(targetBubble == null) && sources.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
 					{
 						if (IsSpecialBubble(targetBubble.bubbleInfo.t))
 						{
-							list3.Add(targetBubble);
+							nextSpecialBubbles.Add(targetBubble);
 						}
 						else
 						{
@@ -1077,24 +1077,24 @@ public class PuzzleCtrl : MonoBehaviour
 				list[j].state = BubbleState.Firecracker;
 				// Delays for each step of the six-cell path, so targets higher up the column pop
 				// later.
-				float[] array = new float[6] { 0f, 0.267f, 0.533f, 0.733f, 0.933f, 1.55f };
+				float[] delays = new float[6] { 0f, 0.267f, 0.533f, 0.733f, 0.933f, 1.55f };
 				for (int l = 0; l < 6; l++)
 				{
 					int y = list[j].bubbleInfo.y - l;
 					// The column zigzags on odd rows because alternate rows are offset: x shifts
 					// by 1 on every other step.
 					int x = ((list[j].bubbleInfo.y % 2 != 0) ? ((l % 2 != 0) ? (list[j].bubbleInfo.x + 1) : list[j].bubbleInfo.x) : list[j].bubbleInfo.x);
-					BubbleHandler targetBubble2 = grid.Get(new Point(x, y));
-					if (!(targetBubble2 == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble2.gameObject) < 0 && targetBubble2.bubbleInfo.t != BubbleType.Metal && targetBubble2.bubbleInfo.t != BubbleType.Spike && targetBubble2.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble2.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble2.bubbleInfo.t != BubbleType.Wolf && targetBubble2.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble2.bubbleInfo.t != BubbleType.Ghost)
+					BubbleHandler targetBubble = grid.Get(new Point(x, y));
+					if (!(targetBubble == null) && sources.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
 					{
-						if (IsSpecialBubble(targetBubble2.bubbleInfo.t))
+						if (IsSpecialBubble(targetBubble.bubbleInfo.t))
 						{
-							list3.Add(targetBubble2);
+							nextSpecialBubbles.Add(targetBubble);
 						}
 						else
 						{
-							targetBubble2.state = BubbleState.FirecrackerMatch;
-							targetBubble2.effectTime = array[l];
+							targetBubble.state = BubbleState.FirecrackerMatch;
+							targetBubble.effectTime = delays[l];
 						}
 					}
 				}
@@ -1107,21 +1107,21 @@ public class PuzzleCtrl : MonoBehaviour
 			// Sweeps the whole row of the lightning bubble, from x = 0 to width - 1.
 			for (int m = 0; m < Coordinate.width; m++)
 			{
-				BubbleHandler targetBubble3 = grid.Get(new Point(m, list[j].bubbleInfo.y));
-				if (!(targetBubble3 == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble3.gameObject) < 0 && targetBubble3.bubbleInfo.t != BubbleType.Metal && targetBubble3.bubbleInfo.t != BubbleType.Spike && targetBubble3.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble3.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble3.bubbleInfo.t != BubbleType.Wolf && targetBubble3.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble3.bubbleInfo.t != BubbleType.Ghost)
+				BubbleHandler targetBubble = grid.Get(new Point(m, list[j].bubbleInfo.y));
+				if (!(targetBubble == null) && sources.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
 				{
-					if (IsSpecialBubble(targetBubble3.bubbleInfo.t))
+					if (IsSpecialBubble(targetBubble.bubbleInfo.t))
 					{
-						list3.Add(targetBubble3);
+						nextSpecialBubbles.Add(targetBubble);
 					}
 					else
 					{
-						targetBubble3.state = BubbleState.LightningMatch;
+						targetBubble.state = BubbleState.LightningMatch;
 					}
 				}
 			}
 		}
-		return list3;
+		return nextSpecialBubbles;
 	}
 
 	private void SetRemainGhost()
@@ -1156,18 +1156,18 @@ public class PuzzleCtrl : MonoBehaviour
 			{
 				continue;
 			}
-			Vector3 a = Vector3.Normalize(bubbleHandler.transform.position - parkingStateInfo.destPosition);
-			float num = Mathf.Abs(Vector3.Distance(bubbleHandler.transform.position, parkingStateInfo.destPosition));
-			a = a * (Coordinate.sizeX / num) / 1.5f;
+			Vector3 push = Vector3.Normalize(bubbleHandler.transform.position - parkingStateInfo.destPosition);
+			float distance = Mathf.Abs(Vector3.Distance(bubbleHandler.transform.position, parkingStateInfo.destPosition));
+			push = push * (Coordinate.sizeX / distance) / 1.5f;
 			if (bubbleHandler == moveShooter)
 			{
-				a = -a;
+				push = -push;
 			}
 			// A distance of zero means the bubble is at the landing spot itself, so it is skipped.
 			// Otherwise the division above would give an infinite push.
-			if (num > 0f)
+			if (distance > 0f)
 			{
-				Bounce(bubbleHandler.gameObject, a, 1, 0.1f, num);
+				Bounce(bubbleHandler.gameObject, push, 1, 0.1f, distance);
 			}
 		}
 	}
@@ -1189,12 +1189,12 @@ public class PuzzleCtrl : MonoBehaviour
 				new Vector3(localPosition.x + offset.x * offsetFloat / 2.1f, localPosition.y + offset.y * offsetFloat / 2.1f, localPosition.z),
 				localPosition
 			};
-			TweenParms p2 = new TweenParms().Prop("localPosition", new PlugVector3Path(wayPoints, PathType.Curved)).Ease(EaseType.EaseOutQuad);
+			TweenParms settleParms = new TweenParms().Prop("localPosition", new PlugVector3Path(wayPoints, PathType.Curved)).Ease(EaseType.EaseOutQuad);
 			Sequence sequence = new Sequence(new SequenceParms().Id(go.GetInstanceID().ToString()));
 			// The start delay is distance / 20, so farther bubbles react a bit later, like a wave.
 			sequence.AppendInterval(distance / 20f);
 			sequence.Append(HOTween.To(go.transform, 0.1f, new TweenParms().Prop("localPosition", new Vector3(localPosition.x + offset.x * offsetFloat, localPosition.y + offset.y * offsetFloat, localPosition.z)).Ease(EaseType.EaseOutQuad)));
-			sequence.Append(HOTween.To(go.transform, 2.5f, p2));
+			sequence.Append(HOTween.To(go.transform, 2.5f, settleParms));
 			sequence.Play();
 		}
 	}
@@ -1223,11 +1223,11 @@ public class PuzzleCtrl : MonoBehaviour
 		float boardMoveTime = Vector3.Distance(grid.transform.localPosition, pos) / 10f;
 		if (isStart)
 		{
-			Vector3 pos2 = shooterBoard.transform.position;
+			Vector3 shooterBoardPos = shooterBoard.transform.position;
 			Vector3 position = grid.transform.position;
 			position.y -= Coordinate.sizeY * (float)(highY + 8);
 			shooterBoard.transform.position = new Vector3(shooterBoard.transform.position.x, position.y, shooterBoard.transform.position.z);
-			HOTween.To(shooterBoard.transform, boardMoveTime, new TweenParms().Prop("position", pos2));
+			HOTween.To(shooterBoard.transform, boardMoveTime, new TweenParms().Prop("position", shooterBoardPos));
 		}
 		HOTween.To(grid.transform, boardMoveTime, new TweenParms().Prop("localPosition", pos));
 		// Long moves trigger onPuzzleReady 0.5s before the end. Short moves trigger it at once.
@@ -1376,23 +1376,23 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			prevBubbles.Add(moveShooter);
 		}
-		int count2 = 0;
+		int ring = 0;
 		float effectTime = 0f;
 		float returnPopTime = 0f;
 		while (prevBubbles.Count > 0)
 		{
-			count2++;
-			List<BubbleHandler> list = new List<BubbleHandler>();
+			ring++;
+			List<BubbleHandler> nextRing = new List<BubbleHandler>();
 			for (int i = 0; i < prevBubbles.Count; i++)
 			{
 				List<BubbleHandler> neighborBubbles = grid.GetNeighborBubbles(prevBubbles[i]);
 				for (int k = 0; k < neighborBubbles.Count; k++)
 				{
-					if (prevBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || list.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || popBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || matchBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) < 0)
+					if (prevBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || nextRing.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || popBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || matchBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) < 0)
 					{
 						continue;
 					}
-					list.Add(neighborBubbles[k]);
+					nextRing.Add(neighborBubbles[k]);
 				}
 			}
 			// Pops the bubbles of the current ring. Only bubbles still in Match state pop.
@@ -1403,7 +1403,7 @@ public class PuzzleCtrl : MonoBehaviour
 				{
 					continue;
 				}
-				bool flag = false;
+				bool isDuo = false;
 				prevBubbles[j].effectTime = effectTime;
 				popBubbles.Add(prevBubbles[j]);
 				int x = prevBubbles[j].bubbleInfo.x;
@@ -1420,7 +1420,7 @@ public class PuzzleCtrl : MonoBehaviour
 					{
 						// A two-color bubble loses the matched color and stays on the board
 						// instead of being removed.
-						flag = true;
+						isDuo = true;
 						prevBubbles[j].state = BubbleState.Stay;
 					}
 					else
@@ -1433,7 +1433,7 @@ public class PuzzleCtrl : MonoBehaviour
 					grid.Destroy(new Point(x, y));
 				}
 				// The finish time is set when the last bubble of the last ring pops.
-				if (list.Count == 0 && j == prevBubbles.Count - 1)
+				if (nextRing.Count == 0 && j == prevBubbles.Count - 1)
 				{
 					returnPopTime = effectTime + 0.5f;
 				}
@@ -1462,9 +1462,9 @@ public class PuzzleCtrl : MonoBehaviour
 						StartCoroutine(bubbleHandler.CoChangePaintBubble(effectTime, remainColor));
 					}
 				}
-				if (flag)
+				if (isDuo)
 				{
-					StartCoroutine(prevBubbles[j].CoAnimationDuoMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), count2, isScore: true, moveShooter.bubbleInfo.c, delegate(BubbleHandler handler, int _score)
+					StartCoroutine(prevBubbles[j].CoAnimationDuoMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), ring, isScore: true, moveShooter.bubbleInfo.c, delegate(BubbleHandler handler, int _score)
 					{
 						scoreInfo.score += _score;
 						scoreText.text = ((scoreInfo.score != 0) ? $"{scoreInfo.score:#,###}" : "0");
@@ -1473,7 +1473,7 @@ public class PuzzleCtrl : MonoBehaviour
 				}
 				else
 				{
-					StartCoroutine(prevBubbles[j].CoAnimationMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), count2, isScore: true, delegate(BubbleHandler handler, int _score)
+					StartCoroutine(prevBubbles[j].CoAnimationMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), ring, isScore: true, delegate(BubbleHandler handler, int _score)
 					{
 						if (handler.bubbleInfo.t == BubbleType.Baby || handler.bubbleInfo.t == BubbleType.Wolf || handler.bubbleInfo.t == BubbleType.Carrot)
 						{
@@ -1491,16 +1491,16 @@ public class PuzzleCtrl : MonoBehaviour
 					}));
 				}
 			}
-			if (list.Count == 0)
+			if (nextRing.Count == 0)
 			{
 				break;
 			}
 			prevBubbles.Clear();
-			for (int m = 0; m < list.Count; m++)
+			for (int m = 0; m < nextRing.Count; m++)
 			{
-				prevBubbles.Add(list[m]);
+				prevBubbles.Add(nextRing[m]);
 			}
-			list.Clear();
+			nextRing.Clear();
 			effectTime += 0.1f;
 		}
 		if (returnTime != null)
@@ -1519,9 +1519,9 @@ public class PuzzleCtrl : MonoBehaviour
 			{
 				BMSoundHelper.Play("bubble_lightning");
 				LightningFullHandler lightningEffect = BMPool.GetItem<LightningFullHandler>("LightningFull", base.transform);
-				Vector3 mypos = specialBubbles[i].transform.position;
-				mypos.z = -20f;
-				lightningEffect.transform.position = mypos;
+				Vector3 lightningPos = specialBubbles[i].transform.position;
+				lightningPos.z = -20f;
+				lightningEffect.transform.position = lightningPos;
 				lightningEffect.transform.localPosition = new Vector3(0f, lightningEffect.transform.localPosition.y, lightningEffect.transform.localPosition.z);
 				lightningEffect.Play();
 				// Lightning effects play one after another, 0.3s apart. Firecracker and fire
@@ -1548,9 +1548,9 @@ public class PuzzleCtrl : MonoBehaviour
 			{
 				BMSoundHelper.Play("bubble_fire");
 				BurningBigHandler burningEffect = BMPool.GetItem<BurningBigHandler>("BurningBig", base.transform);
-				Vector3 mypos3 = specialBubbles[i].transform.position;
-				mypos3.z -= 5f;
-				burningEffect.transform.position = mypos3;
+				Vector3 burningPos = specialBubbles[i].transform.position;
+				burningPos.z -= 5f;
+				burningEffect.transform.position = burningPos;
 				burningEffect.Play();
 			}
 		}
@@ -1616,41 +1616,41 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	private Vector3 GetComboPosition(List<Vector3> positions)
 	{
-		float num = -999f;
-		float num2 = 999f;
-		float item = 999f;
+		float right = -999f;
+		float left = 999f;
+		float bottom = 999f;
 		for (int i = 0; i < positions.Count; i++)
 		{
-			if (positions[i].x > num)
+			if (positions[i].x > right)
 			{
-				num = positions[i].x;
+				right = positions[i].x;
 			}
-			if (positions[i].x < num2)
+			if (positions[i].x < left)
 			{
-				num2 = positions[i].x;
+				left = positions[i].x;
 			}
-			if (positions[i].y < item)
+			if (positions[i].y < bottom)
 			{
-				item = positions[i].y;
+				bottom = positions[i].y;
 			}
 		}
-		return new Vector3((num + num2) / 2f, item - 1.5f, 0f);
+		return new Vector3((right + left) / 2f, bottom - 1.5f, 0f);
 	}
 
 	private IEnumerator CoPopComboAnimation(float returnTime)
 	{
 		yield return new WaitForSeconds(returnTime);
-		string[] array = new string[3] { "score_bonus1", "score_bonus2", "score_bonus3" };
-		BMSoundHelper.Play(array[UnityEngine.Random.Range(0, array.Length)]);
+		string[] sounds = new string[3] { "score_bonus1", "score_bonus2", "score_bonus3" };
+		BMSoundHelper.Play(sounds[UnityEngine.Random.Range(0, sounds.Length)]);
 		Vector3 comboPosition = GetComboPosition(scoreInfo.popComboPositions);
 		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", base.transform.parent);
 		bubbleComboScore.transform.position = comboPosition + Vector3.back * 50f;
 		// popCombo runs 0..6 here. The caller only starts this when popCombo > 0.
-		int num = scoreInfo.popScore * scoreInfo.popComboMultiple[scoreInfo.popCombo];
-		string[] array2 = new string[6] { "好!", "很好!", "太酷了!", "非常好!", "极好!", "不可思议!" };
-		string data = $"{num}\n{array2[UnityEngine.Random.Range(0, array2.Length)]}";
+		int comboScore = scoreInfo.popScore * scoreInfo.popComboMultiple[scoreInfo.popCombo];
+		string[] praises = new string[6] { "好!", "很好!", "太酷了!", "非常好!", "极好!", "不可思议!" };
+		string data = $"{comboScore}\n{praises[UnityEngine.Random.Range(0, praises.Length)]}";
 		bubbleComboScore.SetData(data);
-		scoreInfo.score += num;
+		scoreInfo.score += comboScore;
 		scoreProgress.SetProgress(scoreInfo);
 		scoreText.text = ((scoreInfo.score != 0) ? $"{scoreInfo.score:#,###}" : "0");
 	}
@@ -1672,9 +1672,9 @@ public class PuzzleCtrl : MonoBehaviour
 			Vector3 position = dropBubbles[i].transform.position;
 			// Each drop lands at a random x within ±3 of its start, kept between the walls, at the
 			// drop line raised by up to 0.5.
-			Vector3 vector = new Vector3(Mathf.Clamp(UnityEngine.Random.Range(position.x - 3f, position.x + 3f), minX, maxX), this.dropPosition.transform.position.y, 0f);
-			float value = UnityEngine.Random.Range(0f, 0.5f);
-			vector.y += value;
+			Vector3 dropPoint = new Vector3(Mathf.Clamp(UnityEngine.Random.Range(position.x - 3f, position.x + 3f), minX, maxX), this.dropPosition.transform.position.y, 0f);
+			float rise = UnityEngine.Random.Range(0f, 0.5f);
+			dropPoint.y += rise;
 			if (dropBubbles[i].bubbleInfo.t == BubbleType.Baby)
 			{
 				missionCtrl.LandingBaby(dropBubbles[i], babyPosition);
@@ -1693,16 +1693,16 @@ public class PuzzleCtrl : MonoBehaviour
 			// Fall time = height / 6.5, kept between 0 and 1, with 0.7 when the bubble falls
 			// upward or not at all. Then ±0.05 of jitter is added. For example, a fall of 3.25
 			// takes about 0.5s.
-			float num = (position.y - vector.y) / 6.5f;
-			num = ((!(num <= 0f)) ? ((!(num > 1f)) ? num : 1f) : 0.7f);
-			num += UnityEngine.Random.Range(-0.05f, 0.05f);
-			if (returnDropTime < num + 0.3f + effectTime)
+			float fallTime = (position.y - dropPoint.y) / 6.5f;
+			fallTime = ((!(fallTime <= 0f)) ? ((!(fallTime > 1f)) ? fallTime : 1f) : 0.7f);
+			fallTime += UnityEngine.Random.Range(-0.05f, 0.05f);
+			if (returnDropTime < fallTime + 0.3f + effectTime)
 			{
-				returnDropTime = num + 0.3f + effectTime;
+				returnDropTime = fallTime + 0.3f + effectTime;
 			}
 			scoreInfo.dropScore += dropBubbles[i].GetDropScore();
-			scoreInfo.dropComboPositions.Add(vector);
-			StartCoroutine(dropBubbles[i].CoAnimationDrop(effectTime, num, position, vector, new Point(x, y), delegate(BubbleHandler handler, int _score)
+			scoreInfo.dropComboPositions.Add(dropPoint);
+			StartCoroutine(dropBubbles[i].CoAnimationDrop(effectTime, fallTime, position, dropPoint, new Point(x, y), delegate(BubbleHandler handler, int _score)
 			{
 				scoreInfo.score += _score;
 				scoreText.text = ((scoreInfo.score != 0) ? $"{scoreInfo.score:#,###}" : "0");
@@ -1725,11 +1725,11 @@ public class PuzzleCtrl : MonoBehaviour
 		Vector3 comboPosition = GetComboPosition(scoreInfo.dropComboPositions);
 		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", base.transform.parent);
 		bubbleComboScore.transform.position = comboPosition + Vector3.back * 50f;
-		int num = scoreInfo.dropScore * scoreInfo.dropComboMultiple[scoreInfo.dropCombo];
-		string[] array = new string[6] { "好!", "很好!", "太酷了!", "非常好!", "极好!", "不可思议!" };
-		string data = $"{num}\n{array[UnityEngine.Random.Range(0, array.Length)]}";
+		int comboScore = scoreInfo.dropScore * scoreInfo.dropComboMultiple[scoreInfo.dropCombo];
+		string[] praises = new string[6] { "好!", "很好!", "太酷了!", "非常好!", "极好!", "不可思议!" };
+		string data = $"{comboScore}\n{praises[UnityEngine.Random.Range(0, praises.Length)]}";
 		bubbleComboScore.SetData(data);
-		scoreInfo.score += num;
+		scoreInfo.score += comboScore;
 		scoreProgress.SetProgress(scoreInfo);
 		scoreText.text = ((scoreInfo.score != 0) ? $"{scoreInfo.score:#,###}" : "0");
 	}
@@ -1758,8 +1758,8 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			for (int i = 0; i < aniPoints.Count; i++)
 			{
-				BubbleHandler bubbleHandler2 = grid.Get(aniPoints[i]);
-				bubbleHandler2.PlaySmoke();
+				BubbleHandler droppedBubble = grid.Get(aniPoints[i]);
+				droppedBubble.PlaySmoke();
 			}
 		}));
 		BMSoundHelper.Play("bubble_wolf");
@@ -1912,7 +1912,7 @@ public class PuzzleCtrl : MonoBehaviour
 	private void SetIceBubble(List<BubbleHandler> matchBubbles)
 	{
 		Debugger.Assert(matchBubbles != null, "SetIceBubble matchBubbles != null");
-		bool flag = false;
+		bool isSoundPlayed = false;
 		List<int> remainColor = grid.GetRemainColor(calculateColorLineCount);
 		for (int i = 0; i < matchBubbles.Count; i++)
 		{
@@ -1924,10 +1924,10 @@ public class PuzzleCtrl : MonoBehaviour
 				{
 					continue;
 				}
-				if (!flag)
+				if (!isSoundPlayed)
 				{
 					BMSoundHelper.Play("bubble_ice");
-					flag = true;
+					isSoundPlayed = true;
 				}
 				Data.Bubble bubble = bubbleHandler.bubbleInfo;
 				bubble.t = BubbleType.Normal;
@@ -2068,19 +2068,19 @@ public class PuzzleCtrl : MonoBehaviour
 	private void SetShooterDirection(Vector3 touchPos, Vector3 startPos)
 	{
 		// 57.29578 converts radians to degrees.
-		float num = 57.29578f * Mathf.Atan2(touchPos.y - startPos.y, touchPos.x - startPos.x);
-		if (Mathf.Abs(num) < 10f)
+		float angle = 57.29578f * Mathf.Atan2(touchPos.y - startPos.y, touchPos.x - startPos.x);
+		if (Mathf.Abs(angle) < 10f)
 		{
-			num = 10f;
+			angle = 10f;
 		}
-		if (Mathf.Abs(num) > 170f)
+		if (Mathf.Abs(angle) > 170f)
 		{
-			num = 170f;
+			angle = 170f;
 		}
-		if (!(num < 0f))
+		if (!(angle < 0f))
 		{
-			shooterDirection = new Vector3(Mathf.Cos(Mathf.Deg2Rad * num), Mathf.Sin(Mathf.Deg2Rad * num), 0f);
-			shooterObj.transform.transform.localRotation = Quaternion.Euler(0f, 0f, num - 90f);
+			shooterDirection = new Vector3(Mathf.Cos(Mathf.Deg2Rad * angle), Mathf.Sin(Mathf.Deg2Rad * angle), 0f);
+			shooterObj.transform.transform.localRotation = Quaternion.Euler(0f, 0f, angle - 90f);
 		}
 	}
 
@@ -2095,79 +2095,79 @@ public class PuzzleCtrl : MonoBehaviour
 		movePaths.Clear();
 		moveDirections.Clear();
 		Vector3 startPoint = shooter.transform.position;
-		Vector3 vector = shooterDirection;
-		List<Point> list = new List<Point>();
+		Vector3 direction = shooterDirection;
+		List<Point> cells = new List<Point>();
 		while (true)
 		{
-			Vector3 vector2 = startPoint + vector * (Coordinate.sizeY / 2f);
-			bool flag = false;
+			Vector3 nextPoint = startPoint + direction * (Coordinate.sizeY / 2f);
+			bool isStop = false;
 			if (grid.gameObject.transform.position.y - Coordinate.sizeY / 2f <= startPoint.y)
 			{
-				flag = true;
+				isStop = true;
 			}
 			else
 			{
-				Vector3 intersectPoint = Coordinate.GetIntersectPoint(startPoint, vector2, new Vector3(minX, -10f, 0f), new Vector3(minX, 200f, 0f));
-				Vector3 intersectPoint2 = Coordinate.GetIntersectPoint(startPoint, vector2, new Vector3(maxX, -10f, 0f), new Vector3(maxX, 200f, 0f));
+				Vector3 intersectPoint = Coordinate.GetIntersectPoint(startPoint, nextPoint, new Vector3(minX, -10f, 0f), new Vector3(minX, 200f, 0f));
+				Vector3 intersectPoint2 = Coordinate.GetIntersectPoint(startPoint, nextPoint, new Vector3(maxX, -10f, 0f), new Vector3(maxX, 200f, 0f));
 				if (startPoint != intersectPoint && intersectPoint != Vector3.zero)
 				{
-					if (IsCollidingBubble(startPoint, vector2))
+					if (IsCollidingBubble(startPoint, nextPoint))
 					{
-						flag = true;
+						isStop = true;
 					}
-					vector2 = intersectPoint;
-					vector = Vector3.Reflect(vector, Vector3.right.normalized);
+					nextPoint = intersectPoint;
+					direction = Vector3.Reflect(direction, Vector3.right.normalized);
 					reflectCount++;
 				}
 				else if (startPoint != intersectPoint2 && intersectPoint2 != Vector3.zero)
 				{
-					if (IsCollidingBubble(startPoint, vector2))
+					if (IsCollidingBubble(startPoint, nextPoint))
 					{
-						flag = true;
+						isStop = true;
 					}
-					vector2 = intersectPoint2;
-					vector = Vector3.Reflect(vector, Vector3.right.normalized);
+					nextPoint = intersectPoint2;
+					direction = Vector3.Reflect(direction, Vector3.right.normalized);
 					reflectCount++;
 				}
-				if (IsCollidingBubble(startPoint, vector2))
+				if (IsCollidingBubble(startPoint, nextPoint))
 				{
-					flag = true;
+					isStop = true;
 				}
 			}
-			if (flag || reflectCount > 20)
+			if (isStop || reflectCount > 20)
 			{
-				for (int num = list.Count - 1; num >= 0; num--)
+				for (int index = cells.Count - 1; index >= 0; index--)
 				{
-					if (grid.Get(list[num]) == null || grid.Get(list[num]).bubbleInfo.t == BubbleType.Ghost)
+					if (grid.Get(cells[index]) == null || grid.Get(cells[index]).bubbleInfo.t == BubbleType.Ghost)
 					{
-						parkingStateInfo.destPoint = list[num];
+						parkingStateInfo.destPoint = cells[index];
 						break;
 					}
-					moveDirections.RemoveAt(num);
-					movePaths.RemoveAt(num);
+					moveDirections.RemoveAt(index);
+					movePaths.RemoveAt(index);
 				}
-				parkingStateInfo.destPosition = grid.transform.position + Coordinate.PuzzleToWorld(parkingStateInfo.destPoint) + vector * (Coordinate.sizeY / 2f);
+				parkingStateInfo.destPosition = grid.transform.position + Coordinate.PuzzleToWorld(parkingStateInfo.destPoint) + direction * (Coordinate.sizeY / 2f);
 				break;
 			}
-			startPoint = vector2;
+			startPoint = nextPoint;
 			movePaths.Add(startPoint);
-			moveDirections.Add(vector);
-			Point item = Coordinate.WorldToPuzzle(grid.transform.InverseTransformPoint(startPoint));
+			moveDirections.Add(direction);
+			Point cell = Coordinate.WorldToPuzzle(grid.transform.InverseTransformPoint(startPoint));
 			// Clamps the x cell into the row. Odd rows are one cell shorter, so their largest x is
 			// width - 2.
-			if (item.x < 0)
+			if (cell.x < 0)
 			{
-				item.x = 0;
+				cell.x = 0;
 			}
-			if (item.y % 2 == 0 && item.x > Coordinate.width - 1)
+			if (cell.y % 2 == 0 && cell.x > Coordinate.width - 1)
 			{
-				item.x = Coordinate.width - 1;
+				cell.x = Coordinate.width - 1;
 			}
-			if (item.y % 2 != 0 && item.x > Coordinate.width - 2)
+			if (cell.y % 2 != 0 && cell.x > Coordinate.width - 2)
 			{
-				item.x = Coordinate.width - 2;
+				cell.x = Coordinate.width - 2;
 			}
-			list.Add(item);
+			cells.Add(cell);
 		}
 	}
 
@@ -2190,69 +2190,69 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			offset += 0.04f;
 		}
-		Vector3 vector = Vector3.Normalize(shooterDirection);
-		vector *= 2f / 3f;
-		Vector3 vector2 = shooter.gameObject.transform.position + vector * offset + Vector3.forward * 5f;
-		bool flag = false;
-		int num = 0;
-		bool flag2 = false;
-		float item = 1f;
-		bool flag3 = shooter.bubbleInfo.t != BubbleType.Normal;
+		Vector3 step = Vector3.Normalize(shooterDirection);
+		step *= 2f / 3f;
+		Vector3 dotPoint = shooter.gameObject.transform.position + step * offset + Vector3.forward * 5f;
+		bool isBounced = false;
+		int dotsAfterBounce = 0;
+		bool isAboveBoard = false;
+		float stepScale = 1f;
+		bool isItemShooter = shooter.bubbleInfo.t != BubbleType.Normal;
 		int i = 0;
 		for (; i < directions.Count; i++)
 		{
-			Vector3 vector3 = vector2 + vector * item;
-			Vector3 vector4 = vector2;
-			Vector3 vector5 = vector3;
-			bool flag4 = false;
-			if (grid.gameObject.transform.position.y + Coordinate.sizeY < vector3.y)
+			Vector3 nextDot = dotPoint + step * stepScale;
+			Vector3 segmentStart = dotPoint;
+			Vector3 segmentEnd = nextDot;
+			bool isWallHit = false;
+			if (grid.gameObject.transform.position.y + Coordinate.sizeY < nextDot.y)
 			{
-				flag2 = true;
+				isAboveBoard = true;
 				break;
 			}
-			Vector3 intersectPoint = Coordinate.GetIntersectPoint(vector2, vector3, new Vector3(minX, -100f, 0f), new Vector3(minX, 200f, 0f));
-			Vector3 intersectPoint2 = Coordinate.GetIntersectPoint(vector2, vector3, new Vector3(maxX, -100f, 0f), new Vector3(maxX, 200f, 0f));
-			if (vector2 != intersectPoint && intersectPoint != Vector3.zero)
+			Vector3 intersectPoint = Coordinate.GetIntersectPoint(dotPoint, nextDot, new Vector3(minX, -100f, 0f), new Vector3(minX, 200f, 0f));
+			Vector3 intersectPoint2 = Coordinate.GetIntersectPoint(dotPoint, nextDot, new Vector3(maxX, -100f, 0f), new Vector3(maxX, 200f, 0f));
+			if (dotPoint != intersectPoint && intersectPoint != Vector3.zero)
 			{
-				if (IsCollidingBubble(vector2, vector3))
+				if (IsCollidingBubble(dotPoint, nextDot))
 				{
 					break;
 				}
-				vector2 = intersectPoint;
-				vector = Vector3.Reflect(vector, Vector3.right.normalized);
-				flag4 = true;
-				flag = true;
+				dotPoint = intersectPoint;
+				step = Vector3.Reflect(step, Vector3.right.normalized);
+				isWallHit = true;
+				isBounced = true;
 			}
-			else if (vector2 != intersectPoint2 && intersectPoint2 != Vector3.zero)
+			else if (dotPoint != intersectPoint2 && intersectPoint2 != Vector3.zero)
 			{
-				if (IsCollidingBubble(vector2, vector3))
+				if (IsCollidingBubble(dotPoint, nextDot))
 				{
 					break;
 				}
-				vector2 = intersectPoint2;
-				vector = Vector3.Reflect(vector, Vector3.right.normalized);
-				flag4 = true;
-				flag = true;
+				dotPoint = intersectPoint2;
+				step = Vector3.Reflect(step, Vector3.right.normalized);
+				isWallHit = true;
+				isBounced = true;
 			}
-			if (flag && !flag4)
+			if (isBounced && !isWallHit)
 			{
-				num++;
+				dotsAfterBounce++;
 			}
-			if (IsCollidingBubble(vector2, vector3) || (!flag3 && !isFullGuide && num > 3) || flag2)
+			if (IsCollidingBubble(dotPoint, nextDot) || (!isItemShooter && !isFullGuide && dotsAfterBounce > 3) || isAboveBoard)
 			{
 				break;
 			}
 			// At a bounce the same dot index is tried again with a shortened step, so the dot
 			// spacing stays the same across the wall.
-			if (flag4)
+			if (isWallHit)
 			{
-				item *= Vector2.Distance(vector5, vector2) / Vector2.Distance(vector5, vector4);
+				stepScale *= Vector2.Distance(segmentEnd, dotPoint) / Vector2.Distance(segmentEnd, segmentStart);
 				i--;
 				continue;
 			}
-			item = 1f;
-			directions[i].transform.position = vector3;
-			vector2 = vector3;
+			stepScale = 1f;
+			directions[i].transform.position = nextDot;
+			dotPoint = nextDot;
 		}
 		// The landing cell and guide area are worked out only when the aim changes, not every
 		// frame.
@@ -2260,7 +2260,7 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			prevShooterDirection = shooterDirection;
 			directionCount = i - 1;
-			if (flag3)
+			if (isItemShooter)
 			{
 				SetDestPosition();
 				ShowGuideArea(parkingStateInfo.destPoint);
@@ -2282,12 +2282,12 @@ public class PuzzleCtrl : MonoBehaviour
 	private void ShowGuideArea(Point point)
 	{
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		List<Point> list = new List<Point>();
+		List<Point> points = new List<Point>();
 		if (bubbleInfo.t == BubbleType.Lightning)
 		{
 			for (int i = 0; i < Coordinate.width; i++)
 			{
-				list.Add(new Point(i, point.y));
+				points.Add(new Point(i, point.y));
 			}
 		}
 		else if (bubbleInfo.t == BubbleType.Firecracker)
@@ -2296,16 +2296,16 @@ public class PuzzleCtrl : MonoBehaviour
 			{
 				int y = point.y - j;
 				int x = ((point.y % 2 != 0) ? ((j % 2 != 0) ? (point.x + 1) : point.x) : point.x);
-				list.Add(new Point(x, y));
+				points.Add(new Point(x, y));
 			}
 		}
 		else if (bubbleInfo.t == BubbleType.Fire)
 		{
-			list = Coordinate.GetNeighbor2Points(point, 2);
+			points = Coordinate.GetNeighbor2Points(point, 2);
 		}
 		else if (bubbleInfo.t == BubbleType.Rainbow)
 		{
-			List<BubbleHandler> list2 = new List<BubbleHandler>();
+			List<BubbleHandler> matched = new List<BubbleHandler>();
 			List<Point> neighborPoints = Coordinate.GetNeighborPoints(point);
 			for (int k = 0; k < neighborPoints.Count; k++)
 			{
@@ -2316,8 +2316,8 @@ public class PuzzleCtrl : MonoBehaviour
 				}
 				if (bubbleHandler.bubbleInfo.t == BubbleType.Ice)
 				{
-					list2.Add(bubbleHandler);
-					list.Add(neighborPoints[k]);
+					matched.Add(bubbleHandler);
+					points.Add(neighborPoints[k]);
 				}
 				else
 				{
@@ -2325,25 +2325,25 @@ public class PuzzleCtrl : MonoBehaviour
 					{
 						continue;
 					}
-					List<int> list3 = new List<int>();
+					List<int> colors = new List<int>();
 					if (bubbleHandler.bubbleInfo.t == BubbleType.Normal && bubbleHandler.bubbleInfo.c > 9)
 					{
-						list3.Add(bubbleHandler.bubbleInfo.c / 10);
-						list3.Add(bubbleHandler.bubbleInfo.c % 10);
+						colors.Add(bubbleHandler.bubbleInfo.c / 10);
+						colors.Add(bubbleHandler.bubbleInfo.c % 10);
 					}
 					else
 					{
-						list3.Add(bubbleHandler.bubbleInfo.c);
+						colors.Add(bubbleHandler.bubbleInfo.c);
 					}
-					for (int l = 0; l < list3.Count; l++)
+					for (int l = 0; l < colors.Count; l++)
 					{
-						List<BubbleHandler> matchBubble = GetMatchBubble(bubbleHandler, list3[l]);
+						List<BubbleHandler> matchBubble = GetMatchBubble(bubbleHandler, colors[l]);
 						for (int m = 0; m < matchBubble.Count; m++)
 						{
-							if (!list2.Contains(matchBubble[m]))
+							if (!matched.Contains(matchBubble[m]))
 							{
-								list2.Add(matchBubble[m]);
-								list.Add(new Point(matchBubble[m].bubbleInfo.x, matchBubble[m].bubbleInfo.y));
+								matched.Add(matchBubble[m]);
+								points.Add(new Point(matchBubble[m].bubbleInfo.x, matchBubble[m].bubbleInfo.y));
 							}
 						}
 					}
@@ -2351,27 +2351,27 @@ public class PuzzleCtrl : MonoBehaviour
 			}
 		}
 		// Extra guide markers left from the last aim are destroyed. The rest are reused in order.
-		for (int n = list.Count, guideAreaCount = guideAreas.Count; n < guideAreaCount; n++)
+		for (int n = points.Count, guideAreaCount = guideAreas.Count; n < guideAreaCount; n++)
 		{
 			UnityEngine.Object.Destroy(guideAreas[0].gameObject);
 			guideAreas.RemoveAt(0);
 		}
-		for (int num = 0; num < list.Count; num++)
+		for (int index = 0; index < points.Count; index++)
 		{
-			BubbleHandler bubbleHandler2 = grid.Get(list[num]);
-			Vector3 pos = Coordinate.PuzzleToWorld(list[num]);
+			BubbleHandler target = grid.Get(points[index]);
+			Vector3 pos = Coordinate.PuzzleToWorld(points[index]);
 			GuideArea guideArea;
-			if (guideAreas.Count <= num)
+			if (guideAreas.Count <= index)
 			{
 				guideArea = BMPool.GetItem<GuideArea>("GuideArea", grid.transform);
 				guideAreas.Add(guideArea);
 			}
 			else
 			{
-				guideArea = guideAreas[num];
+				guideArea = guideAreas[index];
 			}
 			guideArea.transform.localPosition = pos;
-			if (bubbleHandler2 != null)
+			if (target != null)
 			{
 				guideArea.ShowGuideArea();
 			}
