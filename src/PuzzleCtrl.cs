@@ -427,8 +427,8 @@ public class PuzzleCtrl : MonoBehaviour
 		SetShooterDirection(new Vector3(0f, 1f, 0f), new Vector3(0f, 0f, 0f));
 		// Walls run through the centers of the outer columns. For example, with sizeX 1 and width
 		// 10 the range is -4.5..4.5.
-		minX = -(Coordinate.sizeX * (float)Coordinate.width / 2f - Coordinate.sizeX / 2f);
-		maxX = Coordinate.sizeX * (float)Coordinate.width / 2f - Coordinate.sizeX / 2f;
+		minX = -(Coordinate.sizeX * Coordinate.width / 2f - Coordinate.sizeX / 2f);
+		maxX = Coordinate.sizeX * Coordinate.width / 2f - Coordinate.sizeX / 2f;
 		GenerateBoard();
 		InitShooter();
 		GenerateShooter(startGame: true);
@@ -731,8 +731,7 @@ public class PuzzleCtrl : MonoBehaviour
 				return;
 			}
 			Vector3 touchPos = viewCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
-			Vector3 position = shooter.gameObject.transform.position;
-			SetShooterDirection(touchPos, position);
+			SetShooterDirection(touchPos, shooter.gameObject.transform.position);
 			// The super guide item is charged on the first drag that uses it, once per activation.
 			if (isFullGuide && !useFullGuide)
 			{
@@ -782,7 +781,7 @@ public class PuzzleCtrl : MonoBehaviour
 		}
 		// Flight time grows with path length at 60 steps per second. For example, 30 path points
 		// take 0.5s.
-		float duration = (float)movePaths.Count / 60f;
+		float duration = movePaths.Count / 60f;
 		shooterState = ShooterState.None;
 		HOTween.To(moveShooter.transform, duration, new TweenParms().Prop("position", new PlugVector3Path(movePaths.ToArray(), PathType.Curved)).Ease(EaseType.Linear).OnComplete(delegate
 		{
@@ -1176,10 +1175,9 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		if (!(go == null))
 		{
-			int instanceID = go.GetInstanceID();
 			// A bubble's earlier bounce is completed before a new one starts, so bounces never
 			// pile up or drift from the base position.
-			HOTween.Complete(instanceID.ToString());
+			HOTween.Complete(go.GetInstanceID().ToString());
 			Vector3 localPosition = go.transform.localPosition;
 			Vector3[] wayPoints = new Vector3[5]
 			{
@@ -1213,7 +1211,7 @@ public class PuzzleCtrl : MonoBehaviour
 		Vector3 pos = Vector3.zero;
 		if (highY >= 7)
 		{
-			pos = Vector3.zero + Vector3.up * (Coordinate.sizeY * (float)(highY - 7));
+			pos = Vector3.zero + Vector3.up * (Coordinate.sizeY * (highY - 7));
 		}
 		grid.SetIceShine(highY);
 		if (isStart)
@@ -1225,7 +1223,7 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			Vector3 shooterBoardPos = shooterBoard.transform.position;
 			Vector3 position = grid.transform.position;
-			position.y -= Coordinate.sizeY * (float)(highY + 8);
+			position.y -= Coordinate.sizeY * (highY + 8);
 			shooterBoard.transform.position = new Vector3(shooterBoard.transform.position.x, position.y, shooterBoard.transform.position.z);
 			HOTween.To(shooterBoard.transform, boardMoveTime, new TweenParms().Prop("position", shooterBoardPos));
 		}
@@ -1539,8 +1537,6 @@ public class PuzzleCtrl : MonoBehaviour
 					positions.Add(Coordinate.PuzzleToWorld(x, y));
 				}
 				RocketHandler rocketEffect = BMPool.GetItem<RocketHandler>("Rocket", grid.transform);
-				Vector3 mypos2 = specialBubbles[i].transform.position;
-				mypos2.z = -20f;
 				rocketEffect.transform.localPosition = positions[0] + Vector3.back * 20f;
 				rocketEffect.Play();
 			}
@@ -1673,8 +1669,7 @@ public class PuzzleCtrl : MonoBehaviour
 			// Each drop lands at a random x within ±3 of its start, kept between the walls, at the
 			// drop line raised by up to 0.5.
 			Vector3 dropPoint = new Vector3(Mathf.Clamp(UnityEngine.Random.Range(position.x - 3f, position.x + 3f), minX, maxX), this.dropPosition.transform.position.y, 0f);
-			float rise = UnityEngine.Random.Range(0f, 0.5f);
-			dropPoint.y += rise;
+			dropPoint.y += UnityEngine.Random.Range(0f, 0.5f);
 			if (dropBubbles[i].bubbleInfo.t == BubbleType.Baby)
 			{
 				missionCtrl.LandingBaby(dropBubbles[i], babyPosition);
