@@ -151,11 +151,11 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 		// sprite, overlay, tint, rotation) so each Set* method starts from one base state.
 		InitBubble();
 
-		if (bubbleInfo.t == (int)BubbleType.Normal)
+		if (bubbleInfo.t == BubbleType.Normal)
         {
 			SetNormal();
         }
-        else if (bubbleInfo.t == (int)BubbleType.Duo)
+        else if (bubbleInfo.t == BubbleType.Duo)
         {
             SetDuo();
         }
@@ -164,7 +164,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 			SetNormal();
 			SetBaby();
 		}
-        else if (bubbleInfo.t == (int)BubbleType.Ghost || bubbleInfo.t == (int)BubbleType.GhostNormal)
+        else if (bubbleInfo.t == BubbleType.Ghost || bubbleInfo.t == BubbleType.GhostNormal)
         {
             SetGhost();
         }
@@ -172,47 +172,47 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 		{
 			SetWolf();
 		}
-        else if (bubbleInfo.t == (int)BubbleType.Morph)
+        else if (bubbleInfo.t == BubbleType.Morph)
         {
             SetMorph();
         }
-        else if (bubbleInfo.t == (int)BubbleType.Plus)
+        else if (bubbleInfo.t == BubbleType.Plus)
         {
             SetPlus();
         }
-        else if (bubbleInfo.t == (int)BubbleType.Minus)
+        else if (bubbleInfo.t == BubbleType.Minus)
         {
             SetMinus();
         }
-        else if (bubbleInfo.t == (int)BubbleType.Paint)
+        else if (bubbleInfo.t == BubbleType.Paint)
         {
             SetPaint();
         }
-		else if (bubbleInfo.t == (int)BubbleType.WolfNeighborBubble)
+		else if (bubbleInfo.t == BubbleType.WolfNeighborBubble)
 		{
 			SetWolfNeighbor();
 		}
-        else if (bubbleInfo.t == (int)BubbleType.Fire)
+        else if (bubbleInfo.t == BubbleType.Fire)
         {
             SetFire();
         }
-        else if (bubbleInfo.t == (int)BubbleType.Lightning)
+        else if (bubbleInfo.t == BubbleType.Lightning)
         {
             SetLightning();
         }
-        else if (bubbleInfo.t == (int)BubbleType.Rainbow)
+        else if (bubbleInfo.t == BubbleType.Rainbow)
         {
             SetRainbow();
         }
-        else if (bubbleInfo.t == (int)BubbleType.Firecracker)
+        else if (bubbleInfo.t == BubbleType.Firecracker)
         {
             SetFirecracker();
         }
-		else if (bubbleInfo.t == (int)BubbleType.Wood)
+		else if (bubbleInfo.t == BubbleType.Wood)
 		{
 			SetWood();
 		}
-		else if (bubbleInfo.t == (int)BubbleType.Cloud)
+		else if (bubbleInfo.t == BubbleType.Cloud)
 		{
 			SetCloud();
 		}
@@ -434,7 +434,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 			sprite.spriteName = bubbleGhostName [bubbleInfo.c];
 		}
 
-		if (bubbleInfo.t == (int)BubbleType.GhostNormal) {
+		if (bubbleInfo.t == BubbleType.GhostNormal) {
 			sprite.color = new Color (1f, 1f, 1f, 1f);
 		} else {
 			// Ghost type is drawn at alpha 120/255; GhostNormal fully opaque. CoChangeGhostBubble
@@ -583,7 +583,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 			Destroy(spineAnimator.gameObject);
 		}
 
-		if (bubbleInfo.t == (int)BubbleType.Paint){
+		if (bubbleInfo.t == BubbleType.Paint){
 			PaintMatchEffectHandler effect = BMPool.GetItem<PaintMatchEffectHandler>("PaintMatchEffect", this.transform);
 			effect.transform.localPosition = Vector3.zero + Vector3.back * 1;
 			effect.StartAnimation();
@@ -617,7 +617,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 		}
 
 
-		if (bubbleInfo.t == (int)BubbleType.Minus || bubbleInfo.t == (int)BubbleType.Plus)
+		if (bubbleInfo.t == BubbleType.Minus || bubbleInfo.t == BubbleType.Plus)
 		{
             PlusMinusHandler plusminus = BMPool.GetItem<PlusMinusHandler>("PlusMinus", this.parent.parent.transform);
 			plusminus.transform.position = this.transform.position + Vector3.back * 50 + Vector3.up * 0.5f;
@@ -867,7 +867,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 			fire.Play();
 		}
 
-		if (bubbleInfo.t == (int)BubbleType.Minus || bubbleInfo.t == (int)BubbleType.Plus)
+		if (bubbleInfo.t == BubbleType.Minus || bubbleInfo.t == BubbleType.Plus)
 		{
             PlusMinusHandler plusminus = BMPool.GetItem<PlusMinusHandler>("PlusMinus", this.parent.parent.transform);
 			plusminus.transform.position = this.transform.position + Vector3.back * 50 + Vector3.up * 0.5f;
@@ -906,7 +906,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 
 		// Ghost bubbles skip the fall and report through CoAnimationGhost; this coroutine ends at
 		// once and reports nothing itself.
-		if (bubbleInfo.t == (int)BubbleType.Ghost || bubbleInfo.t == (int)BubbleType.GhostNormal) {
+		if (bubbleInfo.t == BubbleType.Ghost || bubbleInfo.t == BubbleType.GhostNormal) {
 			StartCoroutine (CoAnimationGhost (returnPoint));
 			yield break;
 		} else {
@@ -1084,7 +1084,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 	{
 		yield return new WaitForSeconds(offsetTime);	
 
-		if (this.bubbleInfo.t == (int)BubbleType.SpikeDisable)
+		if (this.bubbleInfo.t == BubbleType.SpikeDisable)
 		{
 			// Turning on: squeeze to 0.6, bounce to 1.4, then swap the sprite and settle at 1.
 			HOTween.To (this.sprite.transform, .1f, new TweenParms ().Prop ("localScale", Vector3.one * 0.6f));
@@ -1093,18 +1093,18 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 			HOTween.To (this.sprite.transform, .1f, new TweenParms ().Prop ("localScale", Vector3.one * 1.4f));
 			yield return new WaitForSeconds(.1f);
 
-			this.bubbleInfo.t = (int)BubbleType.SpikeEnable;			
+			this.bubbleInfo.t = BubbleType.SpikeEnable;			
 			this.sprite.spriteName = _bubbleName [(BubbleType)this.bubbleInfo.t];
 			HOTween.To (this.sprite.transform, .1f, new TweenParms ().Prop ("localScale", Vector3.one));
 		} 
-		else if (this.bubbleInfo.t == (int)BubbleType.SpikeEnable)
+		else if (this.bubbleInfo.t == BubbleType.SpikeEnable)
 		{
 			// Turning off runs in reverse: bounce to 1.4, swap the sprite, squeeze to 0.6, settle
 			// at 1.
 			HOTween.To (this.sprite.transform, .1f, new TweenParms ().Prop ("localScale", Vector3.one * 1.4f));
 			yield return new WaitForSeconds(.1f);
 
-			this.bubbleInfo.t = (int)BubbleType.SpikeDisable;
+			this.bubbleInfo.t = BubbleType.SpikeDisable;
 			this.sprite.spriteName = _bubbleName [(BubbleType)this.bubbleInfo.t];
 			HOTween.To (this.sprite.transform, .1f, new TweenParms ().Prop ("localScale", Vector3.one * 0.6f));
 			yield return new WaitForSeconds(.1f);
@@ -1117,15 +1117,15 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
     {
         yield return new WaitForSeconds(offsetTime);
 
-        if (this.bubbleInfo.t == (int)BubbleType.GhostNormal)
+        if (this.bubbleInfo.t == BubbleType.GhostNormal)
         {
-            this.bubbleInfo.t = (int)BubbleType.Ghost;
+            this.bubbleInfo.t = BubbleType.Ghost;
 			this.sprite.color = new Color (1f, 1f, 1f);
 			HOTween.To (this.sprite, .3f, new TweenParms ().Prop ("color", new Color(1f, 1f, 1f, 120f / 255f)));
         }
-        else if (this.bubbleInfo.t == (int)BubbleType.Ghost)
+        else if (this.bubbleInfo.t == BubbleType.Ghost)
         {
-            this.bubbleInfo.t = (int)BubbleType.GhostNormal;
+            this.bubbleInfo.t = BubbleType.GhostNormal;
 			this.sprite.color = new Color (1f, 1f, 1f, 120f / 255f);
 			HOTween.To (this.sprite, .3f, new TweenParms ().Prop ("color", new Color(1f, 1f, 1f)));
 		}

@@ -391,7 +391,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         // Pressing the button again while this booster is loaded cancels it and gives the item
         // back to the wallet. Otherwise the item is spent only when the wallet holds at least one,
         // and an empty wallet opens the store instead.
-        if (puzzleCtrl.CurrentBubbleType() == (int)BubbleType.Lightning) {
+        if (puzzleCtrl.CurrentBubbleType() == BubbleType.Lightning) {
             BallNormal();
             PriveLio.Wallet.Gain("lightning", 1, "playscene_itemCancel");
         } else {
@@ -416,7 +416,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
 
         BMSoundHelper.Play("item_firecracker");
 
-        if (puzzleCtrl.CurrentBubbleType() == (int)BubbleType.Firecracker) {
+        if (puzzleCtrl.CurrentBubbleType() == BubbleType.Firecracker) {
             BallNormal();
             PriveLio.Wallet.Gain("firecracker", 1, "playscene_itemCancel");
         } else {
@@ -441,7 +441,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
 
         BMSoundHelper.Play("item_fire");
 
-        if (puzzleCtrl.CurrentBubbleType() == (int)BubbleType.Fire) {
+        if (puzzleCtrl.CurrentBubbleType() == BubbleType.Fire) {
             BallNormal();
             PriveLio.Wallet.Gain("fire", 1, "playscene_itemCancel");
         } else {
@@ -466,7 +466,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
 
         BMSoundHelper.Play("item_rainbow");
 
-        if (puzzleCtrl.CurrentBubbleType() == (int)BubbleType.Rainbow) {
+        if (puzzleCtrl.CurrentBubbleType() == BubbleType.Rainbow) {
             BallNormal();
             PriveLio.Wallet.Gain("rainbow", 1, "playscene_itemCancel");
         } else {
@@ -545,10 +545,10 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
     /// and not even that while the bubble is a combo.
     /// </summary>
     bool IsActive(BubbleType type) {
-        if (puzzleCtrl.CurrentBubbleType() != (int)BubbleType.Lightning &&
-            puzzleCtrl.CurrentBubbleType() != (int)BubbleType.Firecracker &&
-            puzzleCtrl.CurrentBubbleType() != (int)BubbleType.Fire &&
-            puzzleCtrl.CurrentBubbleType() != (int)BubbleType.Rainbow) {
+        if (puzzleCtrl.CurrentBubbleType() != BubbleType.Lightning &&
+            puzzleCtrl.CurrentBubbleType() != BubbleType.Firecracker &&
+            puzzleCtrl.CurrentBubbleType() != BubbleType.Fire &&
+            puzzleCtrl.CurrentBubbleType() != BubbleType.Rainbow) {
 
             return true;
         }
