@@ -159,7 +159,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
         {
             SetDuo();
         }
-        else if (bubbleInfo.t == 1000) // 젖병
+        else if (bubbleInfo.t == BubbleType.Baby) // 젖병
 		{
 			SetNormal();
 			SetBaby();
@@ -168,7 +168,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
         {
             SetGhost();
         }
-		else if (bubbleInfo.t == 1100)
+		else if (bubbleInfo.t == BubbleType.Wolf)
 		{
 			SetWolf();
 		}
@@ -605,7 +605,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 
 			var matchAnimation = BMPool.GetItem<MatchAnimationHandler>("MatchAnimation", this.transform);
 			matchAnimation.transform.localPosition = Vector3.zero + Vector3.back * 1;
-			if (bubbleInfo.t == 1100) {
+			if (bubbleInfo.t == BubbleType.Wolf) {
 				matchAnimation.transform.localScale = Vector3.one * 3;
 			}
 
@@ -912,7 +912,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 		} else {
 			yield return new WaitForSeconds (offsetTime);
 
-			if (bubbleInfo.t == 1100) {
+			if (bubbleInfo.t == BubbleType.Wolf) {
 				if (spineAnimator != null) {
 					Destroy (spineAnimator.gameObject);
 				}
@@ -971,7 +971,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 			bubbleScore.transform.position = this.transform.position + Vector3.back * 50;
 			// A type 0 bubble with a two-color code always shows and reports 50 on a drop,
 			// whatever its table value.
-			if (bubbleInfo.t == 0 && bubbleInfo.c > 9)
+			if (bubbleInfo.t == BubbleType.Normal && bubbleInfo.c > 9)
 			{
 				dropScore = 50;
 			}

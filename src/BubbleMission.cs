@@ -106,20 +106,20 @@ public class BubbleMission : MonoBehaviour
 		missionIcon.name = "missionIcon";
 		missionIcons.Add(missionIcon);
 
-		// Bubble types 1000, 1200 and 1100 pick the icon; any other type still flies, but with the
+		// Baby, Carrot and Wolf bubbles pick the icon; any other type still flies, but with the
 		// prefab's default sprite and no record update.
-		if(bubble.bubbleInfo.t == 1000)
+		if(bubble.bubbleInfo.t == BubbleType.Baby)
 		{
 			missionIcon.sprite.spriteName = "icon_baby";
 			DataContainer<Data.Root>.Data.userdata.record.BubblePopBabyCount++;	
 		}
-		else if(bubble.bubbleInfo.t == 1200)
+		else if(bubble.bubbleInfo.t == BubbleType.Carrot)
 		{
 			BMSoundHelper.Play("mission_carrot");
 			missionIcon.sprite.spriteName = "icon_goal_carrots";
 			DataContainer<Data.Root>.Data.userdata.record.BubblePopCarrotCount++;
 		}
-		else if(bubble.bubbleInfo.t == 1100)
+		else if(bubble.bubbleInfo.t == BubbleType.Wolf)
 		{
 			missionIcon.sprite.spriteName = "icon_goal_wolf";
 			DataContainer<Data.Root>.Data.userdata.record.BubblePopWolfCount++;
@@ -172,7 +172,7 @@ public class BubbleMission : MonoBehaviour
 		hSequence.Play();
 		
 		// Every baby already landed reacts to the newly collected one.
-		if(bubble.bubbleInfo.t == 1000)
+		if(bubble.bubbleInfo.t == BubbleType.Baby)
 		{
 			LandingHappy();
 		}

@@ -71,18 +71,18 @@ public class ComboProgress : MonoBehaviour
 					lightningSpineAnimator.gameObject.SetActive(false);
 					firecrackerSpineAnimator.gameObject.SetActive(false);
 					
-					// The bonus item shown depends on bubble type: 7 fire, 5 lightning, 6
-					// firecracker; other types show no item.
-					if(bubbleInfo.t == 7)
+					// The bonus item shown depends on bubble type: Fire, Lightning or
+					// Firecracker; other types show no item.
+					if(bubbleInfo.t == BubbleType.Fire)
 					{
 						fireAnimator.gameObject.SetActive(true);
 						fireAnimator.Play("Fire");
 	                }
-					else if(bubbleInfo.t == 5)
+					else if(bubbleInfo.t == BubbleType.Lightning)
 					{
 						lightningSpineAnimator.gameObject.SetActive(true);
 	                }
-					else if(bubbleInfo.t == 6)
+					else if(bubbleInfo.t == BubbleType.Firecracker)
 					{
 						firecrackerSpineAnimator.gameObject.SetActive(true);
 	                }

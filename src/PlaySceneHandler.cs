@@ -148,15 +148,15 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
             }
             else {
                 GameObject item = null;
-                if(currentlevel.boardCondition.item[i] == 4)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Lightning)
                     item = lightning.gameObject;
-                if(currentlevel.boardCondition.item[i] == 5)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Firecracker)
                     item = firecracker.gameObject;
-                if(currentlevel.boardCondition.item[i] == 3)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Fire)
                     item = fire.gameObject;
-                if(currentlevel.boardCondition.item[i] == 2)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Superguide)
                     item = superguide.gameObject;
-                if(currentlevel.boardCondition.item[i] == 1)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Rainbow)
                     item = rainbow.gameObject;
                 
                 item.SetActive(true);
