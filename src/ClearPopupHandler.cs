@@ -73,9 +73,9 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd
 
         BMSoundHelper.Play("popup_in");
 
-        var param2 = (object[])param;
-        level = (Level)param2[0];
-        scoreInfo = (ScoreInfo)param2[1];
+        var args = (object[])param;
+        level = (Level)args[0];
+        scoreInfo = (ScoreInfo)args[1];
 
         // The stored level number is zero-based, so level 0 shows as 1.
         levelNumber.text = "关卡 " + (level.levelNumber + 1);

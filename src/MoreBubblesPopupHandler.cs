@@ -92,13 +92,13 @@ public class MoreBubblesPopupHandler : MonoBehaviour, IPopupWnd
 	{
 		// These paths must exist under the popup; Find returns null otherwise and the next line
 		// throws.
-		Transform myTransform = transform.Find("Form/bg/bg-in3/message");
-		TMPro.TextMeshPro myText = myTransform.GetComponent<TMPro.TextMeshPro>();
-		myText.text = "小兔子";
+		Transform messageTransform = transform.Find("Form/bg/bg-in3/message");
+		TMPro.TextMeshPro messageText = messageTransform.GetComponent<TMPro.TextMeshPro>();
+		messageText.text = "小兔子";
 
-		Transform myTransform2 = transform.Find("Form/bg/title-bg/text");
-		TMPro.TextMeshPro myText2 = myTransform2.GetComponent<TMPro.TextMeshPro>();
-		myText2.text = "更多的泡泡!";
+		Transform titleTransform = transform.Find("Form/bg/title-bg/text");
+		TMPro.TextMeshPro titleText = titleTransform.GetComponent<TMPro.TextMeshPro>();
+		titleText.text = "更多的泡泡!";
 	}
 
 }

@@ -720,7 +720,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
     }
 
     void SendLevelQualityLog(bool isWin) {
-        float lpr = 0f;
+        float quality = 0f;
 
         if (isWin) {
             int addCount = 0;
@@ -729,29 +729,29 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
             } else if (puzzleCtrl.tryCount == 2) {
                 addCount += 10;
             }
-            int mc = currentlevel.clearCondition.moveCount + addCount;
+            int totalMoves = currentlevel.clearCondition.moveCount + addCount;
             // The remaining moves minus one, as a percentage of the moves the player had. A first
             // or second retry adds 5 or 10 moves to that total and halves the score. For example,
             // with a 30-move level, tryCount 1 and 8 left: 7/35*100 = 20, halved to 10.
-            lpr = (float)(puzzleCtrl.RemainCount - 1) / (float)mc * 100f;
+            quality = (float)(puzzleCtrl.RemainCount - 1) / (float)totalMoves * 100f;
             if (addCount > 0) {
-                lpr *= 0.5f;
+                quality *= 0.5f;
             }
-            DWATTHelper.logEvent("LevelQuality", currentlevel.levelNumber + 1, 1, lpr, puzzleCtrl.tryCount);
+            DWATTHelper.logEvent("LevelQuality", currentlevel.levelNumber + 1, 1, quality, puzzleCtrl.tryCount);
         } else {
             // A loss is scored as a negative percentage of the goal still left. Only the first
             // matching goal type is used; if none match, 0 is logged.
             if (currentlevel.clearCondition.isGetBaby) {
-                int bc = currentlevel.clearCondition.getBabyCount;
-                lpr = (float)puzzleCtrl.grid.GetRemainBabyCount() / (float)bc * -100f;
+                int goalCount = currentlevel.clearCondition.getBabyCount;
+                quality = (float)puzzleCtrl.grid.GetRemainBabyCount() / (float)goalCount * -100f;
             } else if (currentlevel.clearCondition.isGetCarrot) {
-                int bc = currentlevel.clearCondition.carrotTotalCount;
-                lpr = (float)puzzleCtrl.grid.GetRemainCarrotCount() / (float)bc * -100f;
+                int goalCount = currentlevel.clearCondition.carrotTotalCount;
+                quality = (float)puzzleCtrl.grid.GetRemainCarrotCount() / (float)goalCount * -100f;
             } else if (currentlevel.clearCondition.isKillWolf) {
-                int bc = currentlevel.bubbles.Length;
-                lpr = (float)puzzleCtrl.grid.GetRemainBubbles().Count / (float)bc * -100f;
+                int goalCount = currentlevel.bubbles.Length;
+                quality = (float)puzzleCtrl.grid.GetRemainBubbles().Count / (float)goalCount * -100f;
             }
-            DWATTHelper.logEvent("LevelQuality", currentlevel.levelNumber + 1, 0, lpr, puzzleCtrl.tryCount);
+            DWATTHelper.logEvent("LevelQuality", currentlevel.levelNumber + 1, 0, quality, puzzleCtrl.tryCount);
         }
     }
 

@@ -120,10 +120,10 @@ public class TutorialInfo
 	/// </summary>
 	public static Tutorial GetTutorial(int _num)
 	{
-		int num = Array.FindIndex(tutorials, (Tutorial item) => item.num == _num);
-		if (num >= 0)
+		int index = Array.FindIndex(tutorials, (Tutorial item) => item.num == _num);
+		if (index >= 0)
 		{
-			return tutorials[num];
+			return tutorials[index];
 		}
 		return null;
 	}

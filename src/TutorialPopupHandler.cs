@@ -67,8 +67,8 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 	public void OnEnterPopup(object param)
 	{
 		Debug.Log("dbg--TutorialPopupHandler--OnEnterPopup");
-		object[] array = (object[])param;
-		tutorial = (TutorialInfo.Tutorial)array[0];
+		object[] args = (object[])param;
+		tutorial = (TutorialInfo.Tutorial)args[0];
 		// Every overlay is switched off first, so nothing left over from an earlier hint remains
 		// when this one does not use it.
 		arrow.gameObject.SetActive(value: false);
@@ -100,13 +100,13 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		}
 		// The target's world position is converted into the camera's local space so the overlays
 		// line up with it on screen.
-		Camera cam = (Camera)array[1];
-		GameObject gameObject = (GameObject)array[2];
+		Camera cam = (Camera)args[1];
+		GameObject target = (GameObject)args[2];
 		if (tutorial.isMask)
 		{
-			Vector3 vector = cam.transform.InverseTransformPoint(gameObject.transform.position);
+			Vector3 maskPosition = cam.transform.InverseTransformPoint(target.transform.position);
 			maskRoot.SetActive(value: true);
-			maskRoot.gameObject.transform.localPosition = new Vector3(vector.x, vector.y, 0f);
+			maskRoot.gameObject.transform.localPosition = new Vector3(maskPosition.x, maskPosition.y, 0f);
 		}
 		if (tutorial.isShowBg)
 		{
@@ -122,7 +122,7 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		curtainBg.SetActive(tutorial.isShowBg);
 		if (!tutorial.arrowType.Equals("none"))
 		{
-			Vector3 tutorialPosition = cam.transform.InverseTransformPoint(gameObject.transform.position);
+			Vector3 tutorialPosition = cam.transform.InverseTransformPoint(target.transform.position);
 			StartArrow(tutorialPosition, tutorial.arrowDirection);
 			// A "box" hint overrides the button setup above. It shrinks the hit area to 3×3 over
 			// the target, so only a tap on the target closes the popup.
@@ -141,8 +141,8 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		}
 		if (tutorial.isFinger)
 		{
-			Vector3 tutorialPosition2 = cam.transform.InverseTransformPoint(gameObject.transform.position);
-			StartFinger(tutorialPosition2);
+			Vector3 fingerPosition = cam.transform.InverseTransformPoint(target.transform.position);
+			StartFinger(fingerPosition);
 		}
 		else
 		{
@@ -151,8 +151,8 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		if (tutorial.isDirection)
 		{
 			direction.gameObject.SetActive(value: true);
-			Vector3 vector2 = cam.transform.InverseTransformPoint(gameObject.transform.position);
-			direction.transform.localPosition = new Vector3(vector2.x, vector2.y, -10f);
+			Vector3 directionPosition = cam.transform.InverseTransformPoint(target.transform.position);
+			direction.transform.localPosition = new Vector3(directionPosition.x, directionPosition.y, -10f);
 		}
 	}
 
