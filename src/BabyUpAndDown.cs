@@ -14,7 +14,7 @@ public class BabyUpAndDown : MonoBehaviour
     public float duration = 1f;
 
     Sequence seq;
-    Sequence seq2;
+    Sequence swaySeq;
     Vector3 orgPos;
 
     void Awake()
@@ -25,7 +25,7 @@ public class BabyUpAndDown : MonoBehaviour
     void OnEnable()
     {
         if (seq != null) { seq.Kill(); }
-        if (seq2 != null) { seq2.Kill(); }
+        if (swaySeq != null) { swaySeq.Kill(); }
 
         transform.localPosition = orgPos + Vector3.up * 8.5f;
         baby.transform.localRotation = Quaternion.identity;
@@ -36,7 +36,7 @@ public class BabyUpAndDown : MonoBehaviour
     void OnDisable()
     {
         if (seq != null) { seq.Kill(); }
-        if (seq2 != null) { seq2.Kill(); }
+        if (swaySeq != null) { swaySeq.Kill(); }
         HOTween.Kill(transform);
 
         StopCoroutine("CoAnimateUpAndDown");
@@ -51,15 +51,15 @@ public class BabyUpAndDown : MonoBehaviour
         // any tween exists.
         yield return new WaitForSeconds(tempDelay);
 
-        seq2 = new Sequence(new SequenceParms().Loops(-1, LoopType.Restart));
+        swaySeq = new Sequence(new SequenceParms().Loops(-1, LoopType.Restart));
         // Sways +3, -6, +3 degrees relative, netting zero per 4-second loop so no drift builds up.
-        seq2.Append(HOTween.To(baby.transform, 1f, new TweenParms().Prop("localRotation",
+        swaySeq.Append(HOTween.To(baby.transform, 1f, new TweenParms().Prop("localRotation",
             new PlugQuaternion(new Vector3(0, 0, 3f), EaseType.Linear, true).Beyond360())));
-        seq2.Append(HOTween.To(baby.transform, 2f, new TweenParms().Prop("localRotation",
+        swaySeq.Append(HOTween.To(baby.transform, 2f, new TweenParms().Prop("localRotation",
             new PlugQuaternion(new Vector3(0, 0, -6f), EaseType.Linear, true).Beyond360())));
-        seq2.Append(HOTween.To(baby.transform, 1f, new TweenParms().Prop("localRotation",
+        swaySeq.Append(HOTween.To(baby.transform, 1f, new TweenParms().Prop("localRotation",
             new PlugQuaternion(new Vector3(0, 0, 3f), EaseType.Linear, true).Beyond360())));
-        seq2.Play();
+        swaySeq.Play();
 
         TweenParms parms = new TweenParms()
             .Prop("localPosition", orgPos)

@@ -898,7 +898,7 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 		}
 	}
 
-	public IEnumerator CoAnimationDrop(float offsetTime, float animationTime, Vector3 position1, Vector3 position2, Point point, Action<BubbleHandler, int> returnPoint)
+	public IEnumerator CoAnimationDrop(float offsetTime, float animationTime, Vector3 startPosition, Vector3 endPosition, Point point, Action<BubbleHandler, int> returnPoint)
 	{
 		// Kill, not Complete, so a running tween does not jump the bubble to its end position
 		// before the fall path starts.
@@ -927,11 +927,11 @@ public class BubbleHandler : MonoBehaviour, IWidget, IHandlerBase
 			} else {
 				//fallen bubble to board
 				Vector3[] points = new Vector3[3];
-				points[0] = position1;
+				points[0] = startPosition;
 				// The middle point lies halfway across and 0.5 below the start, so the curved path
-				// dips before reaching position2.
-				points[1] = new Vector3((position1.x + position2.x) / 2, position1.y - .5f, position1.z);
-				points[2] = position2;
+				// dips before reaching endPosition.
+				points[1] = new Vector3((startPosition.x + endPosition.x) / 2, startPosition.y - .5f, startPosition.z);
+				points[2] = endPosition;
 
 				Sequence mySequence = new Sequence();
 

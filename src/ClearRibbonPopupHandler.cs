@@ -60,7 +60,7 @@ public class ClearRibbonPopupHandler : MonoBehaviour, IPopupWnd {
 
         // Both coroutines start together so fireworks play over the ribbon animation.
         StartCoroutine(CoClearRibbonPopupAnimation());
-        StartCoroutine(CoReadyRibbonParticleAnimation());
+        StartCoroutine(CoClearRibbonParticleAnimation());
     }
 
     public void OnLeavePopup()
@@ -68,7 +68,7 @@ public class ClearRibbonPopupHandler : MonoBehaviour, IPopupWnd {
     }
 
 
-   IEnumerator CoReadyRibbonParticleAnimation()
+   IEnumerator CoClearRibbonParticleAnimation()
     {
         for (int i = 0; i < stars.Length; i++)
         {

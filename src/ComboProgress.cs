@@ -22,7 +22,7 @@ public class ComboProgress : MonoBehaviour
 	/// <summary>
 	/// Fill percent per combo, indexed by popCombo - 1; only indexes 2–4 are used by the fill.
 	/// </summary>
-	private float[] progassFloats = new float[] {16.7f, 29.2f , 41.6f, 54.7f, 100};
+	private float[] fillPercents = new float[] {16.7f, 29.2f , 41.6f, 54.7f, 100};
 
 	private void OnEnable()
 	{
@@ -105,7 +105,7 @@ public class ComboProgress : MonoBehaviour
 			Vector3 pos = gaugeRoot.transform.localPosition;
 			pos.x = 0.7f;
 			HOTween.To(gaugeRoot.transform, 0.3f, new TweenParms().Prop("localPosition", pos));
-			HOTween.To(gaugeImg, 0.3f, new TweenParms().Prop("Percent", progassFloats[popCombo - 1]));
+			HOTween.To(gaugeImg, 0.3f, new TweenParms().Prop("Percent", fillPercents[popCombo - 1]));
 				
 			comboRoot.transform.localScale = Vector3.zero;
 			comboSprite.color = new Color(1, 1, 1, 0);
@@ -132,7 +132,7 @@ public class ComboProgress : MonoBehaviour
 
 			// The drop sound only plays when the gauge was above combo 2's fill (29.2) and not yet
 			// full.
-			if(progassFloats[1] < gaugeImg.Percent && gaugeImg.Percent < 100)
+			if(fillPercents[1] < gaugeImg.Percent && gaugeImg.Percent < 100)
 			{
 				BMSoundHelper.Play("combo_gaugedown");
 				comboDown.SetActive(true);

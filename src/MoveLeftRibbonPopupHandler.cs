@@ -30,14 +30,14 @@ public class MoveLeftRibbonPopupHandler : MonoBehaviour, IPopupWnd
 
         BMSoundHelper.Play("play_10move");
 
-        StartCoroutine(CoReadyRibbonPopupAnimation());
+        StartCoroutine(CoMoveLeftRibbonPopupAnimation());
     }
 
     public void OnLeavePopup()
     {
     }
 
-    private IEnumerator CoReadyRibbonPopupAnimation()
+    private IEnumerator CoMoveLeftRibbonPopupAnimation()
     {
         bubbleAnimator.state.SetAnimation(0, "animation", false);
 

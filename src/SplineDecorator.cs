@@ -13,7 +13,7 @@ public class SplineDecorator : MonoBehaviour {
 	public Transform[] items;
 	public Vector3 offset;
 
-	static System.Action<GameObject> cap = (GameObject child) => {
+	static System.Action<GameObject> destroyChild = (GameObject child) => {
 		DestroyImmediate (child);
 	};
 
@@ -26,7 +26,7 @@ public class SplineDecorator : MonoBehaviour {
 			children.Add (child.gameObject);
 		}
 
-		children.ForEach (cap);
+		children.ForEach (destroyChild);
 	}
 
 	public void Build () {

@@ -20,7 +20,7 @@ public class BubbleScoreHandler : BMRecycler
   {
     gameObject.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
     // The object may already be gone when the sequence ends, so the destroy is guarded.
-    Sequence testSeq = new Sequence(new SequenceParms().OnComplete(() => {
+    Sequence sequence = new Sequence(new SequenceParms().OnComplete(() => {
       Debugger.Assert(this != null, "BubbleScoreHandler  == null");
 
       if (this != null)
@@ -28,13 +28,13 @@ public class BubbleScoreHandler : BMRecycler
         Destroy(gameObject);
       }
     }));
-    testSeq.Insert(0, HOTween.To(gameObject.transform, 0.15f, new TweenParms().Prop("localScale", Vector3.one * 1.2f).Ease(EaseType.EaseOutBack)));
-    testSeq.Insert(0.15f, HOTween.To(gameObject.transform, 0.15f, new TweenParms().Prop("localScale", Vector3.one)));
+    sequence.Insert(0, HOTween.To(gameObject.transform, 0.15f, new TweenParms().Prop("localScale", Vector3.one * 1.2f).Ease(EaseType.EaseOutBack)));
+    sequence.Insert(0.15f, HOTween.To(gameObject.transform, 0.15f, new TweenParms().Prop("localScale", Vector3.one)));
 
     // Drift and fade start only once the pop (0.15 + 0.15) has finished.
-    testSeq.Insert(0.3f, HOTween.To(gameObject.transform, 0.3f, new TweenParms().Prop("position", gameObject.transform.position + Vector3.up * 0.5f)));
-    testSeq.Insert(0.3f, HOTween.To(text, 0.3f, new TweenParms().Prop("color", new Color(1, 1, 1, 0))));
+    sequence.Insert(0.3f, HOTween.To(gameObject.transform, 0.3f, new TweenParms().Prop("position", gameObject.transform.position + Vector3.up * 0.5f)));
+    sequence.Insert(0.3f, HOTween.To(text, 0.3f, new TweenParms().Prop("color", new Color(1, 1, 1, 0))));
 
-    testSeq.Play();
+    sequence.Play();
   }
 }

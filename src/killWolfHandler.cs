@@ -18,13 +18,13 @@ public class KillWolfHandler : BMRecycler
     BMSoundHelper.Play("mission_wolf");
     // sound
 
-    Vector3[] path1 = new Vector3[3];
+    Vector3[] path = new Vector3[3];
     // Three-point linear path: dips 2 left and 1 down, then flies to 5 left and 2 up.
-    path1[0] = transform.position;
-    path1[1] = transform.position + (Vector3.left * 2) + (Vector3.down * 1);
-    path1[2] = transform.position + (Vector3.left * 5) + (Vector3.up * 2);
+    path[0] = transform.position;
+    path[1] = transform.position + (Vector3.left * 2) + (Vector3.down * 1);
+    path[2] = transform.position + (Vector3.left * 5) + (Vector3.up * 2);
 
-    Sequence testSeq = new Sequence(new SequenceParms().OnComplete(() =>
+    Sequence sequence = new Sequence(new SequenceParms().OnComplete(() =>
     {
       Debugger.Assert(this != null, "KillWolfHandler  == null");
 
@@ -38,18 +38,18 @@ public class KillWolfHandler : BMRecycler
     // vanishes as the path ends.
     float tweenDuration = 1f;
 
-    testSeq.Insert(0, HOTween.To(gameObject.transform, tweenDuration / 2, new TweenParms().Prop("localScale", Vector3.one * 1.5f)));
-    testSeq.Insert(tweenDuration / 2, HOTween.To(gameObject.transform, tweenDuration / 2, new TweenParms().Prop("localScale", Vector3.zero)));
+    sequence.Insert(0, HOTween.To(gameObject.transform, tweenDuration / 2, new TweenParms().Prop("localScale", Vector3.one * 1.5f)));
+    sequence.Insert(tweenDuration / 2, HOTween.To(gameObject.transform, tweenDuration / 2, new TweenParms().Prop("localScale", Vector3.zero)));
 
     TweenDelegate.TweenCallback pathComplete = delegate () { };
-    TweenParms tParms = new TweenParms().Prop("position", new PlugVector3Path(path1, PathType.Linear))
+    TweenParms tParms = new TweenParms().Prop("position", new PlugVector3Path(path, PathType.Linear))
       .Ease(EaseType.EaseInSine)
       .OnComplete(pathComplete);
 
-    testSeq.Insert(0, HOTween.To(transform, tweenDuration, tParms));
+    sequence.Insert(0, HOTween.To(transform, tweenDuration, tParms));
     // Beyond360 keeps the full -720, two turns, instead of collapsing it to no rotation.
-    testSeq.Insert(0, HOTween.To(gameObject.transform, tweenDuration, new TweenParms().Prop("localRotation", new PlugQuaternion(new Vector3(0, 0, -720), EaseType.Linear, true).Beyond360())));
+    sequence.Insert(0, HOTween.To(gameObject.transform, tweenDuration, new TweenParms().Prop("localRotation", new PlugQuaternion(new Vector3(0, 0, -720), EaseType.Linear, true).Beyond360())));
 
-    testSeq.Play();
+    sequence.Play();
   }
 }

@@ -44,7 +44,7 @@ public class LandingBabyHandler : BMRecycler
 
   IEnumerator CoLandingAnimation()
   {
-    Sequence testSeq = new Sequence(new SequenceParms().OnComplete(() =>
+    Sequence sequence = new Sequence(new SequenceParms().OnComplete(() =>
     {
     }));
     Vector3 fixedPos = babyPosition.transform.position;
@@ -56,9 +56,9 @@ public class LandingBabyHandler : BMRecycler
     // Horizontal spread is from 2 left to 1.5 right of the anchor.
     var randPos = new Vector3(UnityEngine.Random.Range(fixedPos.x - 2, fixedPos.x + 1.5f), fixedPos.y, fixedPos.z);
 
-    testSeq.Insert(0, HOTween.To(gameObject.transform, 1.5f, new TweenParms().Prop("position", randPos).Ease(EaseType.EaseInQuad)));
+    sequence.Insert(0, HOTween.To(gameObject.transform, 1.5f, new TweenParms().Prop("position", randPos).Ease(EaseType.EaseInQuad)));
 
-    testSeq.Play();
+    sequence.Play();
 
     babyAnimator.state.Complete += EndLandingStart;
     babyAnimator.AnimationName = "landing_start";
