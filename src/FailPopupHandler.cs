@@ -38,9 +38,9 @@ public class FailPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		level = (Data.Level)param;
 		// All three mission figures are hidden first so that exactly one stays visible after the
 		// branch below.
-		baby.SetActive(value: false);
-		carrots.SetActive(value: false);
-		wolf.SetActive(value: false);
+		baby.SetActive(false);
+		carrots.SetActive(false);
+		wolf.SetActive(false);
 		OnChinesization();
 		// The baby condition is checked before the wolf one, so a level with both conditions shows
 		// the rabbit-rescue message.
@@ -48,21 +48,21 @@ public class FailPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		{
 			bg.spriteName = "bg_popup_normal-out";
 			bg_in.spriteName = "bg_cha-fail";
-			baby.SetActive(value: true);
+			baby.SetActive(true);
 			missionText.text = "你没能救下\n所有的\n小兔子…";
 		}
 		else if (level.clearCondition.isKillWolf)
 		{
 			bg.spriteName = "bg_popup_boss-out";
 			bg_in.spriteName = "bg_cha-wolf";
-			wolf.SetActive(value: true);
+			wolf.SetActive(true);
 			missionText.text = "你没能打败\n那只狼…";
 		}
 		else
 		{
 			bg.spriteName = "bg_popup_normal-out";
 			bg_in.spriteName = "bg_cha-fail";
-			carrots.SetActive(value: true);
+			carrots.SetActive(true);
 			missionText.text = "你没能把\n胡萝卜\n都收齐...";
 		}
 	}

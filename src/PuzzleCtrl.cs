@@ -737,7 +737,7 @@ public class PuzzleCtrl : MonoBehaviour
 			{
 				if (onUseItem != null)
 				{
-					onUseItem("SuperGuide", arg2: false);
+					onUseItem("SuperGuide", false);
 				}
 				useFullGuide = true;
 				if (onItemReset != null)
@@ -772,11 +772,11 @@ public class PuzzleCtrl : MonoBehaviour
 		moveShooter = shooter;
 		if ((IsSpecialBubble(moveShooter.bubbleInfo.t) || moveShooter.bubbleInfo.t == BubbleType.Rainbow) && !moveShooter.isComboBubble && onUseItem != null)
 		{
-			onUseItem(((BubbleType)moveShooter.bubbleInfo.t).ToString(), arg2: false);
+			onUseItem(((BubbleType)moveShooter.bubbleInfo.t).ToString(), false);
 		}
 		else if (moveShooter.isComboBubble && onUseItem != null)
 		{
-			onUseItem(((BubbleType)moveShooter.bubbleInfo.t).ToString(), arg2: true);
+			onUseItem(((BubbleType)moveShooter.bubbleInfo.t).ToString(), true);
 			comboShooter.SetActive(false);
 		}
 		// Flight time grows with path length at 60 steps per second. For example, 30 path points

@@ -71,16 +71,16 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		tutorial = (TutorialInfo.Tutorial)args[0];
 		// Every overlay is switched off first, so nothing left over from an earlier hint remains
 		// when this one does not use it.
-		arrow.gameObject.SetActive(value: false);
-		finger.gameObject.SetActive(value: false);
-		direction.gameObject.SetActive(value: false);
-		maskRoot.gameObject.SetActive(value: false);
+		arrow.gameObject.SetActive(false);
+		finger.gameObject.SetActive(false);
+		direction.gameObject.SetActive(false);
+		maskRoot.gameObject.SetActive(false);
 		transform.Find("Form/full/btn/ok/text").GetComponent<TextMeshPro>().text = "开始";
 		mask.transform.localScale = Vector3.one * 2f * tutorial.maskSize;
 		if (tutorial.popupType.Equals("small"))
 		{
-			full.SetActive(value: false);
-			small.SetActive(value: true);
+			full.SetActive(false);
+			small.SetActive(true);
 			smallMessage.text = tutorial.message;
 			// Restores the full-size button hit area and background position, because a previous
 			// "box" hint may have shrunk or moved them.
@@ -92,8 +92,8 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		}
 		else if (tutorial.popupType.Equals("full"))
 		{
-			full.SetActive(value: true);
-			small.SetActive(value: false);
+			full.SetActive(true);
+			small.SetActive(false);
 			fullTitle.text = tutorial.title;
 			fullMessage.text = tutorial.message;
 			fullSprite.spriteName = tutorial.spriteName;
@@ -105,7 +105,7 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		if (tutorial.isMask)
 		{
 			Vector3 maskPosition = cam.transform.InverseTransformPoint(target.transform.position);
-			maskRoot.SetActive(value: true);
+			maskRoot.SetActive(true);
 			maskRoot.gameObject.transform.localPosition = new Vector3(maskPosition.x, maskPosition.y, 0f);
 		}
 		if (tutorial.isShowBg)
@@ -128,8 +128,8 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 			// the target, so only a tap on the target closes the popup.
 			if (tutorial.arrowType.Equals("box"))
 			{
-				smallBtnDown.SetActive(value: true);
-				smallBtnClick.SetActive(value: false);
+				smallBtnDown.SetActive(true);
+				smallBtnClick.SetActive(false);
 				smallBtnBoxCollider.gameObject.transform.localPosition = new Vector3(tutorialPosition.x, tutorialPosition.y, 0f);
 				smallBtnBoxCollider.size = new Vector3(3f, 3f, 1f);
 				smallBg.transform.localPosition = new Vector3(0f, 0f, -1f);
@@ -150,7 +150,7 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		}
 		if (tutorial.isDirection)
 		{
-			direction.gameObject.SetActive(value: true);
+			direction.gameObject.SetActive(true);
 			Vector3 directionPosition = cam.transform.InverseTransformPoint(target.transform.position);
 			direction.transform.localPosition = new Vector3(directionPosition.x, directionPosition.y, -10f);
 		}
@@ -168,11 +168,11 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 	/// </summary>
 	private void StartArrow(Vector3 tutorialPosition, ArrowDirection direction = ArrowDirection.Up)
 	{
-		arrow.gameObject.SetActive(value: true);
+		arrow.gameObject.SetActive(true);
 		arrow.transform.localPosition = new Vector3(tutorialPosition.x, tutorialPosition.y, -10f);
 		if (direction == ArrowDirection.None)
 		{
-			arrow.gameObject.SetActive(value: false);
+			arrow.gameObject.SetActive(false);
 			return;
 		}
 		switch (direction)
@@ -203,13 +203,13 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
 	private void StopArrow()
 	{
-		arrow.gameObject.SetActive(value: false);
+		arrow.gameObject.SetActive(false);
 		HOTween.Kill("StartArrowAnimation");
 	}
 
 	private void StartFinger(Vector3 tutorialPosition)
 	{
-		finger.gameObject.SetActive(value: true);
+		finger.gameObject.SetActive(true);
 		finger.transform.localPosition = new Vector3(tutorialPosition.x, tutorialPosition.y, -10f);
 		fingerImg.transform.localScale = Vector3.one;
 		// Pulses the finger's scale between 1 and 0.8 every 0.5 s until StopFinger kills the loop
@@ -221,7 +221,7 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
 	private void StopFinger()
 	{
-		finger.gameObject.SetActive(value: false);
+		finger.gameObject.SetActive(false);
 		HOTween.Kill("StartFingerAnimation");
 	}
 
