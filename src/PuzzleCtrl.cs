@@ -1322,10 +1322,10 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pops every bubble in Cloud state. offestTime delays the animation so the second pass comes
+	/// Pops every bubble in Cloud state. offsetTime delays the animation so the second pass comes
 	/// after the earlier pops.
 	/// </summary>
-	private IEnumerator CoCloudBubble(float offestTime, Action<float> returnTime)
+	private IEnumerator CoCloudBubble(float offsetTime, Action<float> returnTime)
 	{
 		List<BubbleHandler> cloudBubbles = grid.GetCloudBubbles();
 		for (int i = 0; i < cloudBubbles.Count; i++)
@@ -1336,7 +1336,7 @@ public class PuzzleCtrl : MonoBehaviour
 			scoreInfo.popScore += cloudBubbles[i].GetPopScore();
 			scoreInfo.popComboPositions.Add(cloudBubbles[i].transform.position);
 			grid.Destroy(new Point(x, y));
-			StartCoroutine(cloudBubbles[i].CoAnimationCloud(offestTime, new Point(x, y), 1, delegate(BubbleHandler handler, int _score)
+			StartCoroutine(cloudBubbles[i].CoAnimationCloud(offsetTime, new Point(x, y), 1, delegate(BubbleHandler handler, int _score)
 			{
 				if (handler.bubbleInfo.t == BubbleType.Baby || handler.bubbleInfo.t == BubbleType.Wolf || handler.bubbleInfo.t == BubbleType.Carrot)
 				{
@@ -1355,7 +1355,7 @@ public class PuzzleCtrl : MonoBehaviour
 		}
 		if (returnTime != null && cloudBubbles.Count > 0)
 		{
-			returnTime(offestTime + 0.5f);
+			returnTime(offsetTime + 0.5f);
 		}
 		yield break;
 	}
@@ -1936,7 +1936,7 @@ public class PuzzleCtrl : MonoBehaviour
 		}
 	}
 
-	private IEnumerator CoChangeMorphBubble(float offestTime, Action<float> returnTime)
+	private IEnumerator CoChangeMorphBubble(float offsetTime, Action<float> returnTime)
 	{
 		List<BubbleHandler> morphBubbles = grid.GetMorphBubbles();
 		if (morphBubbles.Count <= 0)
@@ -1947,17 +1947,17 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			for (int i = 0; i < morphBubbles.Count; i++)
 			{
-				StartCoroutine(morphBubbles[i].CoChangeMorphBubble(offestTime, currentLevel.boardCondition.color[UnityEngine.Random.Range(0, currentLevel.boardCondition.color.Length)]));
+				StartCoroutine(morphBubbles[i].CoChangeMorphBubble(offsetTime, currentLevel.boardCondition.color[UnityEngine.Random.Range(0, currentLevel.boardCondition.color.Length)]));
 			}
 			if (returnTime != null)
 			{
-				returnTime(offestTime + 0.3f);
+				returnTime(offsetTime + 0.3f);
 			}
 		}
 		yield break;
 	}
 
-	private IEnumerator CoChangeSpikeBubble(float offestTime, Action<float> returnTime)
+	private IEnumerator CoChangeSpikeBubble(float offsetTime, Action<float> returnTime)
 	{
 		List<BubbleHandler> list = grid.GetChangeSpikeBubbles();
 		if (list.Count <= 0)
@@ -1968,17 +1968,17 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			for (int i = 0; i < list.Count; i++)
 			{
-				StartCoroutine(list[i].CoChangeSpikeBubble(offestTime));
+				StartCoroutine(list[i].CoChangeSpikeBubble(offsetTime));
 			}
 			if (returnTime != null)
 			{
-				returnTime(offestTime + 0.3f);
+				returnTime(offsetTime + 0.3f);
 			}
 		}
 		yield break;
 	}
 
-	private IEnumerator CoChangeGhostBubble(float offestTime, Action<float> returnTime)
+	private IEnumerator CoChangeGhostBubble(float offsetTime, Action<float> returnTime)
 	{
 		List<BubbleHandler> ghostBubbles = grid.GetGhostBubbles();
 		if (ghostBubbles.Count <= 0)
@@ -1989,11 +1989,11 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			for (int i = 0; i < ghostBubbles.Count; i++)
 			{
-				StartCoroutine(ghostBubbles[i].CoChangeGhostBubble(offestTime));
+				StartCoroutine(ghostBubbles[i].CoChangeGhostBubble(offsetTime));
 			}
 			if (returnTime != null)
 			{
-				returnTime(offestTime + 0.3f);
+				returnTime(offsetTime + 0.3f);
 			}
 		}
 		yield break;
