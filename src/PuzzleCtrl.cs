@@ -1039,20 +1039,19 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	private List<BubbleHandler> SetSpecialState(List<BubbleHandler> _specialBubbles)
 	{
-		List<BubbleHandler> list = _specialBubbles;
 		List<BubbleHandler> sources = new List<BubbleHandler>();
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < _specialBubbles.Count; i++)
 		{
-			sources.Add(list[i]);
+			sources.Add(_specialBubbles[i]);
 		}
 		List<BubbleHandler> nextSpecialBubbles = new List<BubbleHandler>();
-		for (int j = 0; j < list.Count; j++)
+		for (int j = 0; j < _specialBubbles.Count; j++)
 		{
-			if (list[j].bubbleInfo.t == BubbleType.Fire)
+			if (_specialBubbles[j].bubbleInfo.t == BubbleType.Fire)
 			{
-				list[j].state = BubbleState.Fire;
-				List<Point> neighbor2Points = Coordinate.GetNeighbor2Points(new Point(list[j].bubbleInfo.x, list[j].bubbleInfo.y), 2);
-				neighbor2Points.Add(new Point(list[j].bubbleInfo.x, list[j].bubbleInfo.y));
+				_specialBubbles[j].state = BubbleState.Fire;
+				List<Point> neighbor2Points = Coordinate.GetNeighbor2Points(new Point(_specialBubbles[j].bubbleInfo.x, _specialBubbles[j].bubbleInfo.y), 2);
+				neighbor2Points.Add(new Point(_specialBubbles[j].bubbleInfo.x, _specialBubbles[j].bubbleInfo.y));
 				for (int k = 0; k < neighbor2Points.Count; k++)
 				{
 					BubbleHandler targetBubble = grid.Get(neighbor2Points[k]);
@@ -1071,18 +1070,18 @@ public class PuzzleCtrl : MonoBehaviour
 					}
 				}
 			}
-			if (list[j].bubbleInfo.t == BubbleType.Firecracker)
+			if (_specialBubbles[j].bubbleInfo.t == BubbleType.Firecracker)
 			{
-				list[j].state = BubbleState.Firecracker;
+				_specialBubbles[j].state = BubbleState.Firecracker;
 				// Delays for each step of the six-cell path, so targets higher up the column pop
 				// later.
 				float[] delays = new float[6] { 0f, 0.267f, 0.533f, 0.733f, 0.933f, 1.55f };
 				for (int l = 0; l < 6; l++)
 				{
-					int y = list[j].bubbleInfo.y - l;
+					int y = _specialBubbles[j].bubbleInfo.y - l;
 					// The column zigzags on odd rows because alternate rows are offset: x shifts
 					// by 1 on every other step.
-					int x = ((list[j].bubbleInfo.y % 2 != 0) ? ((l % 2 != 0) ? (list[j].bubbleInfo.x + 1) : list[j].bubbleInfo.x) : list[j].bubbleInfo.x);
+					int x = ((_specialBubbles[j].bubbleInfo.y % 2 != 0) ? ((l % 2 != 0) ? (_specialBubbles[j].bubbleInfo.x + 1) : _specialBubbles[j].bubbleInfo.x) : _specialBubbles[j].bubbleInfo.x);
 					BubbleHandler targetBubble = grid.Get(new Point(x, y));
 					if (!(targetBubble == null) && sources.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
 					{
@@ -1098,15 +1097,15 @@ public class PuzzleCtrl : MonoBehaviour
 					}
 				}
 			}
-			if (list[j].bubbleInfo.t != BubbleType.Lightning)
+			if (_specialBubbles[j].bubbleInfo.t != BubbleType.Lightning)
 			{
 				continue;
 			}
-			list[j].state = BubbleState.Lightning;
+			_specialBubbles[j].state = BubbleState.Lightning;
 			// Sweeps the whole row of the lightning bubble, from x = 0 to width - 1.
 			for (int m = 0; m < Coordinate.width; m++)
 			{
-				BubbleHandler targetBubble = grid.Get(new Point(m, list[j].bubbleInfo.y));
+				BubbleHandler targetBubble = grid.Get(new Point(m, _specialBubbles[j].bubbleInfo.y));
 				if (!(targetBubble == null) && sources.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
 				{
 					if (IsSpecialBubble(targetBubble.bubbleInfo.t))
