@@ -570,7 +570,7 @@ public class BubbleGrid : MonoBehaviour
         }
         // A two-colour bubble picks two different colours from the given list and packs them
         // larger first, e.g. 3 and 5 give 53; the list needs at least two entries or the second
-        // pick fails. The type then becomes 0.
+        // pick fails. The type then becomes kDefault.
         if (d.t == BubbleType.kDefaultTwoColor) 
         {
             var templist = new List<int>(color);
@@ -586,7 +586,7 @@ public class BubbleGrid : MonoBehaviour
             {
                 d.c = second * 10 + first;
             }
-            d.t = 0; 
+            d.t = BubbleType.kDefault; 
         }
         #region 실수로 color -> c -> Color로 바꾸는 바람에, 색이 변경됨.. 이렇게 해결.
         else if (d.t == BubbleType.kMorph || d.c == BubbleType.kChange_imoticonCarrot)
