@@ -155,7 +155,7 @@ public class ContinuePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
             if (tryCount > 0)
                 Wallet.Gain("rainbow", 1, "continuePopup");
             
-            Scene.ClosePopup("ContinuePopup", (object)CONTINUEPOPUP_RESULT.ADDTENMOVE);
+            Scene.ClosePopup("ContinuePopup", CONTINUEPOPUP_RESULT.ADDTENMOVE);
         }
         else
         {
@@ -187,7 +187,7 @@ public class ContinuePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
             if (result)
             {
                 DWATTHelper.logEvent("RewardAds", "Continue", "Complete");
-                Scene.ClosePopup("ContinuePopup", (object)CONTINUEPOPUP_RESULT.ADDFIVEMOVE);
+                Scene.ClosePopup("ContinuePopup", CONTINUEPOPUP_RESULT.ADDFIVEMOVE);
             }
             else
             {
@@ -201,7 +201,7 @@ public class ContinuePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
     void OnClickNo()
     {
         BMSoundHelper.Play("common_button", false, 1f);
-        Scene.ClosePopup("ContinuePopup", (object)CONTINUEPOPUP_RESULT.STOP);
+        Scene.ClosePopup("ContinuePopup", CONTINUEPOPUP_RESULT.STOP);
     }
 
     void OnClickStore()
@@ -223,7 +223,7 @@ public class ContinuePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
     
     private void OnEscape()
     {
-        Scene.ClosePopup("ContinuePopup", (object)CONTINUEPOPUP_RESULT.STOP);
+        Scene.ClosePopup("ContinuePopup", CONTINUEPOPUP_RESULT.STOP);
     }
     
     private void OnChinesization()
@@ -243,7 +243,7 @@ public class ContinuePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
         if (result)
         {
             DWATTHelper.logEvent("RewardAds", "Continue", "Complete");   
-            Scene.ClosePopup("ContinuePopup", (object)CONTINUEPOPUP_RESULT.ADDFIVEMOVE);
+            Scene.ClosePopup("ContinuePopup", CONTINUEPOPUP_RESULT.ADDFIVEMOVE);
         }
         else
         {
