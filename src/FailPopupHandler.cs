@@ -4,7 +4,7 @@ using UnityEngine;
 public class FailPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 {
 	[SerializeField]
-	private UnityEngine.Camera cam;
+	private Camera cam;
 	[SerializeField]
 	private GameObject curtain;
 

@@ -2074,7 +2074,7 @@ public class PuzzleCtrl : MonoBehaviour
 		if (!(angle < 0f))
 		{
 			shooterDirection = new Vector3(Mathf.Cos(Mathf.Deg2Rad * angle), Mathf.Sin(Mathf.Deg2Rad * angle), 0f);
-			shooterObj.transform.transform.localRotation = Quaternion.Euler(0f, 0f, angle - 90f);
+			shooterObj.transform.localRotation = Quaternion.Euler(0f, 0f, angle - 90f);
 		}
 	}
 

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 
 /// <summary>
 /// Static table of per-level tutorial hints, looked up by level number through GetTutorial.

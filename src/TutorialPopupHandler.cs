@@ -1,6 +1,5 @@
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using System.CodeDom.Compiler;
 using TMPro;
 using UnityEngine;
 
