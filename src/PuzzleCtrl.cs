@@ -456,7 +456,7 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			if (clearBubbles[i] != null)
 			{
-				UnityEngine.Object.Destroy(clearBubbles[i].gameObject);
+				Destroy(clearBubbles[i].gameObject);
 			}
 		}
 		clearBubbles.Clear();
@@ -466,17 +466,17 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		if (shooter != null)
 		{
-			UnityEngine.Object.Destroy(shooter.gameObject);
+			Destroy(shooter.gameObject);
 			shooter = null;
 		}
 		if (nextShooter != null)
 		{
-			UnityEngine.Object.Destroy(nextShooter.gameObject);
+			Destroy(nextShooter.gameObject);
 			nextShooter = null;
 		}
 		if (moveShooter != null)
 		{
-			UnityEngine.Object.Destroy(moveShooter.gameObject);
+			Destroy(moveShooter.gameObject);
 			moveShooter = null;
 		}
 		shootEffect.SetActive(false);
@@ -1285,7 +1285,7 @@ public class PuzzleCtrl : MonoBehaviour
 						Debugger.Assert(handler != null, "CoWoodBubble handler == null");
 						if (handler != null)
 						{
-							UnityEngine.Object.Destroy(handler.gameObject);
+							Destroy(handler.gameObject);
 						}
 					}));
 				}
@@ -1314,7 +1314,7 @@ public class PuzzleCtrl : MonoBehaviour
 			Debugger.Assert(handler != null, "CoSpikeBubble handler == null");
 			if (handler != null)
 			{
-				UnityEngine.Object.Destroy(handler.gameObject);
+				Destroy(handler.gameObject);
 			}
 		}));
 		yield break;
@@ -1348,7 +1348,7 @@ public class PuzzleCtrl : MonoBehaviour
 				Debugger.Assert(handler != null, "CoCloudBubble handler == null");
 				if (handler != null)
 				{
-					UnityEngine.Object.Destroy(handler.gameObject);
+					Destroy(handler.gameObject);
 				}
 			}));
 		}
@@ -1483,7 +1483,7 @@ public class PuzzleCtrl : MonoBehaviour
 						Debugger.Assert(handler != null, "CoMatchBubble handler == null");
 						if (handler != null)
 						{
-							UnityEngine.Object.Destroy(handler.gameObject);
+							Destroy(handler.gameObject);
 						}
 					}));
 				}
@@ -1515,7 +1515,7 @@ public class PuzzleCtrl : MonoBehaviour
 			if (specialBubbles[i].state == BubbleState.Lightning)
 			{
 				BMSoundHelper.Play("bubble_lightning");
-				LightningFullHandler lightningEffect = BMPool.GetItem<LightningFullHandler>("LightningFull", base.transform);
+				LightningFullHandler lightningEffect = BMPool.GetItem<LightningFullHandler>("LightningFull", transform);
 				Vector3 lightningPos = specialBubbles[i].transform.position;
 				lightningPos.z = -20f;
 				lightningEffect.transform.position = lightningPos;
@@ -1542,7 +1542,7 @@ public class PuzzleCtrl : MonoBehaviour
 			else if (specialBubbles[i].state == BubbleState.Fire)
 			{
 				BMSoundHelper.Play("bubble_fire");
-				BurningBigHandler burningEffect = BMPool.GetItem<BurningBigHandler>("BurningBig", base.transform);
+				BurningBigHandler burningEffect = BMPool.GetItem<BurningBigHandler>("BurningBig", transform);
 				Vector3 burningPos = specialBubbles[i].transform.position;
 				burningPos.z -= 5f;
 				burningEffect.transform.position = burningPos;
@@ -1594,7 +1594,7 @@ public class PuzzleCtrl : MonoBehaviour
 				Debugger.Assert(handler != null, "CoSpecialMatchBubble handler == null");
 				if (handler != null)
 				{
-					UnityEngine.Object.Destroy(handler.gameObject);
+					Destroy(handler.gameObject);
 				}
 			}));
 		}
@@ -1638,7 +1638,7 @@ public class PuzzleCtrl : MonoBehaviour
 		string[] sounds = new string[3] { "score_bonus1", "score_bonus2", "score_bonus3" };
 		BMSoundHelper.Play(sounds[UnityEngine.Random.Range(0, sounds.Length)]);
 		Vector3 comboPosition = GetComboPosition(scoreInfo.popComboPositions);
-		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", base.transform.parent);
+		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", transform.parent);
 		bubbleComboScore.transform.position = comboPosition + Vector3.back * 50f;
 		// popCombo runs 0..6 here. The caller only starts this when popCombo > 0.
 		int comboScore = scoreInfo.popScore * scoreInfo.popComboMultiple[scoreInfo.popCombo];
@@ -1704,7 +1704,7 @@ public class PuzzleCtrl : MonoBehaviour
 				Debugger.Assert(handler != null, "CoDropBubble handler == null");
 				if (handler != null)
 				{
-					UnityEngine.Object.Destroy(handler.gameObject);
+					Destroy(handler.gameObject);
 				}
 			}));
 			// Each drop starts 0.01s after the previous one, so bubbles fall one by one.
@@ -1717,7 +1717,7 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		yield return new WaitForSeconds(returnTime);
 		Vector3 comboPosition = GetComboPosition(scoreInfo.dropComboPositions);
-		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", base.transform.parent);
+		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", transform.parent);
 		bubbleComboScore.transform.position = comboPosition + Vector3.back * 50f;
 		int comboScore = scoreInfo.dropScore * scoreInfo.dropComboMultiple[scoreInfo.dropCombo];
 		string[] praises = new string[6] { "好!", "很好!", "太酷了!", "非常好!", "极好!", "不可思议!" };
@@ -1780,12 +1780,12 @@ public class PuzzleCtrl : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 		if (shooter != null)
 		{
-			UnityEngine.Object.Destroy(shooter.gameObject);
+			Destroy(shooter.gameObject);
 			shooter = null;
 		}
 		if (nextShooter != null)
 		{
-			UnityEngine.Object.Destroy(nextShooter.gameObject);
+			Destroy(nextShooter.gameObject);
 			nextShooter = null;
 		}
 		yield return new WaitForSeconds(0.011f);
@@ -1802,7 +1802,7 @@ public class PuzzleCtrl : MonoBehaviour
 			clearBubbleData.c = currentLevel.boardCondition.color[UnityEngine.Random.Range(0, currentLevel.boardCondition.color.Length)];
 			clearBubbleData.t = BubbleType.Normal;
 			BubbleHandler clearBubble = Widget.Create<BubbleHandler>();
-			clearBubble.transform.parent = base.transform;
+			clearBubble.transform.parent = transform;
 			clearBubble.transform.position = nextPosition.transform.position;
 			clearBubble.name = "clearbubble";
 			clearBubble.SetData(clearBubbleData, BubbleState.Stay);
@@ -1822,7 +1822,7 @@ public class PuzzleCtrl : MonoBehaviour
 					Debugger.Assert(handler != null, "CoClearAnimation handler == null");
 					if (handler != null)
 					{
-						UnityEngine.Object.Destroy(handler.gameObject);
+						Destroy(handler.gameObject);
 					}
 				}));
 			}
@@ -1836,7 +1836,7 @@ public class PuzzleCtrl : MonoBehaviour
 					Debugger.Assert(handler != null, "CoClearAnimation handler == null");
 					if (handler != null)
 					{
-						UnityEngine.Object.Destroy(handler.gameObject);
+						Destroy(handler.gameObject);
 					}
 				}));
 			}
@@ -2347,7 +2347,7 @@ public class PuzzleCtrl : MonoBehaviour
 		// Extra guide markers left from the last aim are destroyed. The rest are reused in order.
 		for (int n = points.Count, guideAreaCount = guideAreas.Count; n < guideAreaCount; n++)
 		{
-			UnityEngine.Object.Destroy(guideAreas[0].gameObject);
+			Destroy(guideAreas[0].gameObject);
 			guideAreas.RemoveAt(0);
 		}
 		for (int index = 0; index < points.Count; index++)
