@@ -1737,11 +1737,11 @@ public class PuzzleCtrl : MonoBehaviour
 			int index;
 			// Random.Range with int bounds excludes the upper bound, so any empty point can be
 			// picked. An empty list throws an error here.
-			Point item = emptyPoints[index = UnityEngine.Random.Range(0, emptyPoints.Count)];
-			aniPoints.Add(item);
+			Point point = emptyPoints[index = UnityEngine.Random.Range(0, emptyPoints.Count)];
+			aniPoints.Add(point);
 			Data.Bubble bubble = new Data.Bubble();
-			bubble.x = item.x;
-			bubble.y = item.y;
+			bubble.x = point.x;
+			bubble.y = point.y;
 			bubble.t = BubbleType.Normal;
 			// Places bubbles of color 99 created by the wolf.
 			bubble.c = 99;
