@@ -148,15 +148,15 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
             }
             else {
                 GameObject item = null;
-                if(currentlevel.boardCondition.item[i] == 4)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Lightning)
                     item = lightning.gameObject;
-                if(currentlevel.boardCondition.item[i] == 5)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Firecracker)
                     item = firecracker.gameObject;
-                if(currentlevel.boardCondition.item[i] == 3)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Fire)
                     item = fire.gameObject;
-                if(currentlevel.boardCondition.item[i] == 2)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Superguide)
                     item = superguide.gameObject;
-                if(currentlevel.boardCondition.item[i] == 1)
+                if(currentlevel.boardCondition.item[i] == (int)BubbleItems.Rainbow)
                     item = rainbow.gameObject;
                 
                 item.SetActive(true);
@@ -391,7 +391,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         // Pressing the button again while this booster is loaded cancels it and gives the item
         // back to the wallet. Otherwise the item is spent only when the wallet holds at least one,
         // and an empty wallet opens the store instead.
-        if (puzzleCtrl.CurrentBubbleType() == (int)BubbleType.Lightning) {
+        if (puzzleCtrl.CurrentBubbleType() == BubbleType.Lightning) {
             BallNormal();
             PriveLio.Wallet.Gain("lightning", 1, "playscene_itemCancel");
         } else {
@@ -416,7 +416,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
 
         BMSoundHelper.Play("item_firecracker");
 
-        if (puzzleCtrl.CurrentBubbleType() == (int)BubbleType.Firecracker) {
+        if (puzzleCtrl.CurrentBubbleType() == BubbleType.Firecracker) {
             BallNormal();
             PriveLio.Wallet.Gain("firecracker", 1, "playscene_itemCancel");
         } else {
@@ -441,7 +441,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
 
         BMSoundHelper.Play("item_fire");
 
-        if (puzzleCtrl.CurrentBubbleType() == (int)BubbleType.Fire) {
+        if (puzzleCtrl.CurrentBubbleType() == BubbleType.Fire) {
             BallNormal();
             PriveLio.Wallet.Gain("fire", 1, "playscene_itemCancel");
         } else {
@@ -466,7 +466,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
 
         BMSoundHelper.Play("item_rainbow");
 
-        if (puzzleCtrl.CurrentBubbleType() == (int)BubbleType.Rainbow) {
+        if (puzzleCtrl.CurrentBubbleType() == BubbleType.Rainbow) {
             BallNormal();
             PriveLio.Wallet.Gain("rainbow", 1, "playscene_itemCancel");
         } else {
@@ -545,10 +545,10 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
     /// and not even that while the bubble is a combo.
     /// </summary>
     bool IsActive(BubbleType type) {
-        if (puzzleCtrl.CurrentBubbleType() != (int)BubbleType.Lightning &&
-            puzzleCtrl.CurrentBubbleType() != (int)BubbleType.Firecracker &&
-            puzzleCtrl.CurrentBubbleType() != (int)BubbleType.Fire &&
-            puzzleCtrl.CurrentBubbleType() != (int)BubbleType.Rainbow) {
+        if (puzzleCtrl.CurrentBubbleType() != BubbleType.Lightning &&
+            puzzleCtrl.CurrentBubbleType() != BubbleType.Firecracker &&
+            puzzleCtrl.CurrentBubbleType() != BubbleType.Fire &&
+            puzzleCtrl.CurrentBubbleType() != BubbleType.Rainbow) {
 
             return true;
         }
@@ -720,7 +720,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
     }
 
     void SendLevelQualityLog(bool isWin) {
-        float lpr = 0f;
+        float quality = 0f;
 
         if (isWin) {
             int addCount = 0;
@@ -729,29 +729,29 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
             } else if (puzzleCtrl.tryCount == 2) {
                 addCount += 10;
             }
-            int mc = currentlevel.clearCondition.moveCount + addCount;
+            int totalMoves = currentlevel.clearCondition.moveCount + addCount;
             // The remaining moves minus one, as a percentage of the moves the player had. A first
             // or second retry adds 5 or 10 moves to that total and halves the score. For example,
             // with a 30-move level, tryCount 1 and 8 left: 7/35*100 = 20, halved to 10.
-            lpr = (float)(puzzleCtrl.RemainCount - 1) / (float)mc * 100f;
+            quality = (float)(puzzleCtrl.RemainCount - 1) / (float)totalMoves * 100f;
             if (addCount > 0) {
-                lpr *= 0.5f;
+                quality *= 0.5f;
             }
-            DWATTHelper.logEvent("LevelQuality", currentlevel.levelNumber + 1, 1, lpr, puzzleCtrl.tryCount);
+            DWATTHelper.logEvent("LevelQuality", currentlevel.levelNumber + 1, 1, quality, puzzleCtrl.tryCount);
         } else {
             // A loss is scored as a negative percentage of the goal still left. Only the first
             // matching goal type is used; if none match, 0 is logged.
             if (currentlevel.clearCondition.isGetBaby) {
-                int bc = currentlevel.clearCondition.getBabyCount;
-                lpr = (float)puzzleCtrl.grid.GetRemainBabyCount() / (float)bc * -100f;
+                int goalCount = currentlevel.clearCondition.getBabyCount;
+                quality = (float)puzzleCtrl.grid.GetRemainBabyCount() / (float)goalCount * -100f;
             } else if (currentlevel.clearCondition.isGetCarrot) {
-                int bc = currentlevel.clearCondition.carrotTotalCount;
-                lpr = (float)puzzleCtrl.grid.GetRemainCarrotCount() / (float)bc * -100f;
+                int goalCount = currentlevel.clearCondition.carrotTotalCount;
+                quality = (float)puzzleCtrl.grid.GetRemainCarrotCount() / (float)goalCount * -100f;
             } else if (currentlevel.clearCondition.isKillWolf) {
-                int bc = currentlevel.bubbles.Length;
-                lpr = (float)puzzleCtrl.grid.GetRemainBubbles().Count / (float)bc * -100f;
+                int goalCount = currentlevel.bubbles.Length;
+                quality = (float)puzzleCtrl.grid.GetRemainBubbles().Count / (float)goalCount * -100f;
             }
-            DWATTHelper.logEvent("LevelQuality", currentlevel.levelNumber + 1, 0, lpr, puzzleCtrl.tryCount);
+            DWATTHelper.logEvent("LevelQuality", currentlevel.levelNumber + 1, 0, quality, puzzleCtrl.tryCount);
         }
     }
 

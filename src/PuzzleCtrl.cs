@@ -149,7 +149,7 @@ public class PuzzleCtrl : MonoBehaviour
 
 	private void Update()
 	{
-		if (grid.GetRemainCount() <= 0 || playCurtain.activeSelf || ballChangeState != 0)
+		if (grid.GetRemainCount() <= 0 || playCurtain.activeSelf || ballChangeState != BallChangeState.None)
 		{
 			return;
 		}
@@ -427,8 +427,8 @@ public class PuzzleCtrl : MonoBehaviour
 		SetShooterDirection(new Vector3(0f, 1f, 0f), new Vector3(0f, 0f, 0f));
 		// Walls run through the centers of the outer columns. For example, with sizeX 1 and width
 		// 10 the range is -4.5..4.5.
-		minX = -(Coordinate.sizeX * (float)Coordinate.width / 2f - Coordinate.sizeX / 2f);
-		maxX = Coordinate.sizeX * (float)Coordinate.width / 2f - Coordinate.sizeX / 2f;
+		minX = -(Coordinate.sizeX * Coordinate.width / 2f - Coordinate.sizeX / 2f);
+		maxX = Coordinate.sizeX * Coordinate.width / 2f - Coordinate.sizeX / 2f;
 		GenerateBoard();
 		InitShooter();
 		GenerateShooter(startGame: true);
@@ -456,7 +456,7 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			if (clearBubbles[i] != null)
 			{
-				UnityEngine.Object.Destroy(clearBubbles[i].gameObject);
+				Destroy(clearBubbles[i].gameObject);
 			}
 		}
 		clearBubbles.Clear();
@@ -466,17 +466,17 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		if (shooter != null)
 		{
-			UnityEngine.Object.Destroy(shooter.gameObject);
+			Destroy(shooter.gameObject);
 			shooter = null;
 		}
 		if (nextShooter != null)
 		{
-			UnityEngine.Object.Destroy(nextShooter.gameObject);
+			Destroy(nextShooter.gameObject);
 			nextShooter = null;
 		}
 		if (moveShooter != null)
 		{
-			UnityEngine.Object.Destroy(moveShooter.gameObject);
+			Destroy(moveShooter.gameObject);
 			moveShooter = null;
 		}
 		shootEffect.SetActive(false);
@@ -506,12 +506,12 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			while (true)
 			{
-				int num = remainColor.FindIndex((int item) => item == colorList[0]);
-				if (num < 0 || remainColor.Count <= 1)
+				int index = remainColor.FindIndex((int item) => item == colorList[0]);
+				if (index < 0 || remainColor.Count <= 1)
 				{
 					break;
 				}
-				remainColor.RemoveAt(num);
+				remainColor.RemoveAt(index);
 			}
 		}
 		if (startGame)
@@ -559,15 +559,15 @@ public class PuzzleCtrl : MonoBehaviour
 			sequence.Insert(0f, HOTween.To(shooter.gameObject.transform, 0.3f, new TweenParms().Prop("position", new PlugVector3Path(wayPoints, PathType.Curved))));
 			sequence.Play();
 		}
-		Data.Bubble bubble2 = new Data.Bubble();
+		Data.Bubble nextBubble = new Data.Bubble();
 		if (currentLevel.boardCondition.startColor != null && shooterBubbleCreateCount < currentLevel.boardCondition.startColor.Length)
 		{
-			bubble2.c = currentLevel.boardCondition.startColor[shooterBubbleCreateCount++];
+			nextBubble.c = currentLevel.boardCondition.startColor[shooterBubbleCreateCount++];
 		}
 		else
 		{
-			bubble2.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
-			colorList.Add(bubble2.c);
+			nextBubble.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
+			colorList.Add(nextBubble.c);
 			if (colorList.Count > 2)
 			{
 				colorList.RemoveAt(0);
@@ -587,7 +587,7 @@ public class PuzzleCtrl : MonoBehaviour
 			HOTween.To(nextShooter.gameObject.transform, 0.15f, new TweenParms().Prop("localScale", Vector3.one * Coordinate.sizeX));
 		}
 		nextShooter.name = "shooter";
-		nextShooter.SetData(bubble2, BubbleState.Stay);
+		nextShooter.SetData(nextBubble, BubbleState.Stay);
 		// Hides the shooters the player has no moves for: the shooter at 0 moves left, and the
 		// next bubble at 1 or fewer.
 		if (remainCount <= 0)
@@ -609,7 +609,7 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Recolors only plain (t == 0) shooters whose color has left the board. Special and item
+	/// Recolors only plain (Normal) shooters whose color has left the board. Special and item
 	/// bubbles keep their type.
 	/// </summary>
 	private void CheckRemainShooter()
@@ -626,7 +626,7 @@ public class PuzzleCtrl : MonoBehaviour
 				remainColor.Add(currentLevel.boardCondition.color[i]);
 			}
 		}
-		if (shooter.bubbleInfo.t == 0 && remainColor.FindIndex((int c) => c == shooter.bubbleInfo.c) < 0)
+		if (shooter.bubbleInfo.t == BubbleType.Normal && remainColor.FindIndex((int c) => c == shooter.bubbleInfo.c) < 0)
 		{
 			Data.Bubble bubble = new Data.Bubble();
 			bubble.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
@@ -637,38 +637,39 @@ public class PuzzleCtrl : MonoBehaviour
 			}
 			shooter.SetData(bubble, BubbleState.Stay);
 		}
-		if (nextShooter.bubbleInfo.t == 0 && remainColor.FindIndex((int c) => c == nextShooter.bubbleInfo.c) < 0)
+		if (nextShooter.bubbleInfo.t == BubbleType.Normal && remainColor.FindIndex((int c) => c == nextShooter.bubbleInfo.c) < 0)
 		{
-			Data.Bubble bubble2 = new Data.Bubble();
-			bubble2.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
-			colorList.Add(bubble2.c);
+			Data.Bubble nextBubble = new Data.Bubble();
+			nextBubble.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
+			colorList.Add(nextBubble.c);
 			if (colorList.Count > 2)
 			{
 				colorList.RemoveAt(0);
 			}
-			nextShooter.SetData(bubble2, BubbleState.Stay);
+			nextShooter.SetData(nextBubble, BubbleState.Stay);
 		}
 	}
 
 	private void CheckComboShooter()
 	{
 		// Grants a special bubble when the pop streak reaches 5, only from level minComboLevel - 1
-		// upward. Random.Range(0, 99) gives 0..98: 0-42 gives 7, 43-86 gives 6, and 87-98 gives 5.
+		// upward. Random.Range(0, 99) gives 0..98: 0-42 gives Fire, 43-86 Firecracker, and 87-98
+		// Lightning.
 		if (grid.GetRemainCount() > 0 && scoreInfo.popCombo == 5 && currentLevel.levelNumber >= minComboLevel - 1)
 		{
 			Data.Bubble bubble = new Data.Bubble();
-			int num = UnityEngine.Random.Range(0, 99);
-			if (num < 43)
+			int roll = UnityEngine.Random.Range(0, 99);
+			if (roll < 43)
 			{
-				bubble.t = 7;
+				bubble.t = BubbleType.Fire;
 			}
-			else if (num < 87)
+			else if (roll < 87)
 			{
-				bubble.t = 6;
+				bubble.t = BubbleType.Firecracker;
 			}
 			else
 			{
-				bubble.t = 5;
+				bubble.t = BubbleType.Lightning;
 			}
 			shooter.SetData(bubble, BubbleState.Stay);
 			shooter.isComboBubble = true;
@@ -678,14 +679,14 @@ public class PuzzleCtrl : MonoBehaviour
 
 	private void MouseTouch()
 	{
-		// ShooterState 0 is Stay. Input is read only while waiting to aim.
-		if (shooterState != 0)
+		// Input is read only while waiting to aim.
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
-		RaycastHit[] array = Physics.RaycastAll(viewCamera.ScreenPointToRay(Input.mousePosition), 200f);
+		RaycastHit[] hits = Physics.RaycastAll(viewCamera.ScreenPointToRay(Input.mousePosition), 200f);
 		// Only the first hit is checked. Dragging outside the touch area cancels the aim.
-		if (array.Length > 0 && array[0].collider.gameObject.CompareTag("_PlayTouchArea"))
+		if (hits.Length > 0 && hits[0].collider.gameObject.CompareTag("_PlayTouchArea"))
 		{
 			if (!directions[0].activeSelf && Input.GetMouseButton(0))
 			{
@@ -714,7 +715,7 @@ public class PuzzleCtrl : MonoBehaviour
 			shooterState = ShooterState.Move;
 			// Special shooters already had their path set by DirectionMove's SetDestPosition. Only
 			// plain bubbles set it here.
-			if (shooter.bubbleInfo.t == 0)
+			if (shooter.bubbleInfo.t == BubbleType.Normal)
 			{
 				SetDestPosition();
 			}
@@ -730,14 +731,13 @@ public class PuzzleCtrl : MonoBehaviour
 				return;
 			}
 			Vector3 touchPos = viewCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
-			Vector3 position = shooter.gameObject.transform.position;
-			SetShooterDirection(touchPos, position);
+			SetShooterDirection(touchPos, shooter.gameObject.transform.position);
 			// The super guide item is charged on the first drag that uses it, once per activation.
 			if (isFullGuide && !useFullGuide)
 			{
 				if (onUseItem != null)
 				{
-					onUseItem("SuperGuide", arg2: false);
+					onUseItem("SuperGuide", false);
 				}
 				useFullGuide = true;
 				if (onItemReset != null)
@@ -770,20 +770,20 @@ public class PuzzleCtrl : MonoBehaviour
 		BMSoundHelper.Play("bubble_shoot");
 		changeShine.StopAnimation();
 		moveShooter = shooter;
-		if ((IsSpecialBubble(moveShooter.bubbleInfo.t) || moveShooter.bubbleInfo.t == 8) && !moveShooter.isComboBubble && onUseItem != null)
+		if ((IsSpecialBubble(moveShooter.bubbleInfo.t) || moveShooter.bubbleInfo.t == BubbleType.Rainbow) && !moveShooter.isComboBubble && onUseItem != null)
 		{
-			onUseItem(((BubbleType)moveShooter.bubbleInfo.t).ToString(), arg2: false);
+			onUseItem(((BubbleType)moveShooter.bubbleInfo.t).ToString(), false);
 		}
 		else if (moveShooter.isComboBubble && onUseItem != null)
 		{
-			onUseItem(((BubbleType)moveShooter.bubbleInfo.t).ToString(), arg2: true);
+			onUseItem(((BubbleType)moveShooter.bubbleInfo.t).ToString(), true);
 			comboShooter.SetActive(false);
 		}
 		// Flight time grows with path length at 60 steps per second. For example, 30 path points
 		// take 0.5s.
-		float num = (float)movePaths.Count / 60f;
+		float duration = movePaths.Count / 60f;
 		shooterState = ShooterState.None;
-		HOTween.To(moveShooter.transform, num, new TweenParms().Prop("position", new PlugVector3Path(movePaths.ToArray(), PathType.Curved)).Ease(EaseType.Linear).OnComplete(delegate
+		HOTween.To(moveShooter.transform, duration, new TweenParms().Prop("position", new PlugVector3Path(movePaths.ToArray(), PathType.Curved)).Ease(EaseType.Linear).OnComplete(delegate
 		{
 			BMSoundHelper.Play("bubble_join");
 			moveShooter.StopTail();
@@ -862,8 +862,8 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			return;
 		}
-		// Type 8 matches every color group touching it and also takes adjacent type 2 bubbles.
-		if (moveShooter.bubbleInfo.t == 8)
+		// A rainbow matches every color group touching it and also takes adjacent ice bubbles.
+		if (moveShooter.bubbleInfo.t == BubbleType.Rainbow)
 		{
 			List<BubbleHandler> list = new List<BubbleHandler>();
 			list.Add(moveShooter);
@@ -875,28 +875,28 @@ public class PuzzleCtrl : MonoBehaviour
 				{
 					continue;
 				}
-				if (bubbleHandler.bubbleInfo.t == 2)
+				if (bubbleHandler.bubbleInfo.t == BubbleType.Ice)
 				{
 					list.Add(bubbleHandler);
 					continue;
 				}
 				if (IsMatchType(bubbleHandler.bubbleInfo.t))
 				{
-					List<int> list2 = new List<int>();
+					List<int> colors = new List<int>();
 					// Plain bubbles with c > 9 hold two colors, tens and units. For example, c =
 					// 35 matches colors 3 and 5.
-					if (bubbleHandler.bubbleInfo.t == 0 && bubbleHandler.bubbleInfo.c > 9)
+					if (bubbleHandler.bubbleInfo.t == BubbleType.Normal && bubbleHandler.bubbleInfo.c > 9)
 					{
-						list2.Add(bubbleHandler.bubbleInfo.c / 10);
-						list2.Add(bubbleHandler.bubbleInfo.c % 10);
+						colors.Add(bubbleHandler.bubbleInfo.c / 10);
+						colors.Add(bubbleHandler.bubbleInfo.c % 10);
 					}
 					else
 					{
-						list2.Add(bubbleHandler.bubbleInfo.c);
+						colors.Add(bubbleHandler.bubbleInfo.c);
 					}
-					for (int j = 0; j < list2.Count; j++)
+					for (int j = 0; j < colors.Count; j++)
 					{
-						List<BubbleHandler> matchBubble = GetMatchBubble(bubbleHandler, list2[j]);
+						List<BubbleHandler> matchBubble = GetMatchBubble(bubbleHandler, colors[j]);
 						for (int k = 0; k < matchBubble.Count; k++)
 						{
 							if (!list.Contains(matchBubble[k]))
@@ -914,12 +914,12 @@ public class PuzzleCtrl : MonoBehaviour
 			return;
 		}
 		// A normal shot needs a connected group of at least 3, including the shot itself.
-		List<BubbleHandler> matchBubble2 = GetMatchBubble(moveShooter, moveShooter.bubbleInfo.c);
-		if (matchBubble2.Count >= 3)
+		List<BubbleHandler> matchGroup = GetMatchBubble(moveShooter, moveShooter.bubbleInfo.c);
+		if (matchGroup.Count >= 3)
 		{
-			for (int m = 0; m < matchBubble2.Count; m++)
+			for (int m = 0; m < matchGroup.Count; m++)
 			{
-				matchBubble2[m].state = BubbleState.Match;
+				matchGroup[m].state = BubbleState.Match;
 			}
 		}
 	}
@@ -928,7 +928,7 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		Data.Bubble bubbleInfo = targetBubble.bubbleInfo;
 		bool result = false;
-		if (bubbleInfo.t == 0)
+		if (bubbleInfo.t == BubbleType.Normal)
 		{
 			if (bubbleInfo.c > 9)
 			{
@@ -973,7 +973,7 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A type 1200 neighbor is matched along with the shot. A special shot removes itself here
+	/// A carrot neighbor is matched along with the shot. A special shot removes itself here
 	/// because its blast handles it.
 	/// </summary>
 	private void SetCarrotState()
@@ -984,7 +984,7 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int i = 0; i < neighborPoints.Count; i++)
 		{
 			BubbleHandler targetBubble = grid.Get(neighborPoints[i]);
-			if (!(targetBubble == null) && list.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t == 1200)
+			if (!(targetBubble == null) && list.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t == BubbleType.Carrot)
 			{
 				list.Add(targetBubble);
 			}
@@ -993,7 +993,7 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			list.RemoveAt(0);
 		}
-		if (list.FindIndex((BubbleHandler item) => item.bubbleInfo.t == 1200) >= 0)
+		if (list.FindIndex((BubbleHandler item) => item.bubbleInfo.t == BubbleType.Carrot) >= 0)
 		{
 			for (int j = 0; j < list.Count; j++)
 			{
@@ -1009,12 +1009,12 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int i = 0; i < neighborPoints.Count; i++)
 		{
 			BubbleHandler targetBubble = grid.Get(neighborPoints[i]);
-			if (!(targetBubble == null) && list.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t == 9)
+			if (!(targetBubble == null) && list.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t == BubbleType.Cloud)
 			{
 				list.Add(targetBubble);
 			}
 		}
-		if (list.FindIndex((BubbleHandler item) => item.bubbleInfo.t == 9) >= 0)
+		if (list.FindIndex((BubbleHandler item) => item.bubbleInfo.t == BubbleType.Cloud) >= 0)
 		{
 			for (int j = 0; j < list.Count; j++)
 			{
@@ -1039,29 +1039,29 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	private List<BubbleHandler> SetSpecialState(List<BubbleHandler> _specialBubbles)
 	{
-		List<BubbleHandler> list = _specialBubbles;
-		List<BubbleHandler> list2 = new List<BubbleHandler>();
-		for (int i = 0; i < list.Count; i++)
+		List<BubbleHandler> sources = new List<BubbleHandler>();
+		for (int i = 0; i < _specialBubbles.Count; i++)
 		{
-			list2.Add(list[i]);
+			sources.Add(_specialBubbles[i]);
 		}
-		List<BubbleHandler> list3 = new List<BubbleHandler>();
-		for (int j = 0; j < list.Count; j++)
+		List<BubbleHandler> nextSpecialBubbles = new List<BubbleHandler>();
+		for (int j = 0; j < _specialBubbles.Count; j++)
 		{
-			if (list[j].bubbleInfo.t == 7)
+			if (_specialBubbles[j].bubbleInfo.t == BubbleType.Fire)
 			{
-				list[j].state = BubbleState.Fire;
-				List<Point> neighbor2Points = Coordinate.GetNeighbor2Points(new Point(list[j].bubbleInfo.x, list[j].bubbleInfo.y), 2);
-				neighbor2Points.Add(new Point(list[j].bubbleInfo.x, list[j].bubbleInfo.y));
+				_specialBubbles[j].state = BubbleState.Fire;
+				List<Point> neighbor2Points = Coordinate.GetNeighbor2Points(new Point(_specialBubbles[j].bubbleInfo.x, _specialBubbles[j].bubbleInfo.y), 2);
+				neighbor2Points.Add(new Point(_specialBubbles[j].bubbleInfo.x, _specialBubbles[j].bubbleInfo.y));
 				for (int k = 0; k < neighbor2Points.Count; k++)
 				{
 					BubbleHandler targetBubble = grid.Get(neighbor2Points[k]);
-					// Types 1, 3, 30, 31, 1100, 1101 and 21 are never hit by a blast.
-					if (!(targetBubble == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != 1 && targetBubble.bubbleInfo.t != 3 && targetBubble.bubbleInfo.t != 30 && targetBubble.bubbleInfo.t != 31 && targetBubble.bubbleInfo.t != 1100 && targetBubble.bubbleInfo.t != 1101 && targetBubble.bubbleInfo.t != 21)
+					// Metal, Spike, SpikeEnable, SpikeDisable, Wolf, WolfNeighbor and Ghost are never hit
+					// by a blast.
+					if (!(targetBubble == null) && sources.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
 					{
 						if (IsSpecialBubble(targetBubble.bubbleInfo.t))
 						{
-							list3.Add(targetBubble);
+							nextSpecialBubbles.Add(targetBubble);
 						}
 						else
 						{
@@ -1070,56 +1070,56 @@ public class PuzzleCtrl : MonoBehaviour
 					}
 				}
 			}
-			if (list[j].bubbleInfo.t == 6)
+			if (_specialBubbles[j].bubbleInfo.t == BubbleType.Firecracker)
 			{
-				list[j].state = BubbleState.Firecracker;
+				_specialBubbles[j].state = BubbleState.Firecracker;
 				// Delays for each step of the six-cell path, so targets higher up the column pop
 				// later.
-				float[] array = new float[6] { 0f, 0.267f, 0.533f, 0.733f, 0.933f, 1.55f };
+				float[] delays = new float[6] { 0f, 0.267f, 0.533f, 0.733f, 0.933f, 1.55f };
 				for (int l = 0; l < 6; l++)
 				{
-					int y = list[j].bubbleInfo.y - l;
+					int y = _specialBubbles[j].bubbleInfo.y - l;
 					// The column zigzags on odd rows because alternate rows are offset: x shifts
 					// by 1 on every other step.
-					int x = ((list[j].bubbleInfo.y % 2 != 0) ? ((l % 2 != 0) ? (list[j].bubbleInfo.x + 1) : list[j].bubbleInfo.x) : list[j].bubbleInfo.x);
-					BubbleHandler targetBubble2 = grid.Get(new Point(x, y));
-					if (!(targetBubble2 == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble2.gameObject) < 0 && targetBubble2.bubbleInfo.t != 1 && targetBubble2.bubbleInfo.t != 3 && targetBubble2.bubbleInfo.t != 30 && targetBubble2.bubbleInfo.t != 31 && targetBubble2.bubbleInfo.t != 1100 && targetBubble2.bubbleInfo.t != 1101 && targetBubble2.bubbleInfo.t != 21)
+					int x = ((_specialBubbles[j].bubbleInfo.y % 2 != 0) ? ((l % 2 != 0) ? (_specialBubbles[j].bubbleInfo.x + 1) : _specialBubbles[j].bubbleInfo.x) : _specialBubbles[j].bubbleInfo.x);
+					BubbleHandler targetBubble = grid.Get(new Point(x, y));
+					if (!(targetBubble == null) && sources.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
 					{
-						if (IsSpecialBubble(targetBubble2.bubbleInfo.t))
+						if (IsSpecialBubble(targetBubble.bubbleInfo.t))
 						{
-							list3.Add(targetBubble2);
+							nextSpecialBubbles.Add(targetBubble);
 						}
 						else
 						{
-							targetBubble2.state = BubbleState.FirecrackerMatch;
-							targetBubble2.effectTime = array[l];
+							targetBubble.state = BubbleState.FirecrackerMatch;
+							targetBubble.effectTime = delays[l];
 						}
 					}
 				}
 			}
-			if (list[j].bubbleInfo.t != 5)
+			if (_specialBubbles[j].bubbleInfo.t != BubbleType.Lightning)
 			{
 				continue;
 			}
-			list[j].state = BubbleState.Lightning;
+			_specialBubbles[j].state = BubbleState.Lightning;
 			// Sweeps the whole row of the lightning bubble, from x = 0 to width - 1.
 			for (int m = 0; m < Coordinate.width; m++)
 			{
-				BubbleHandler targetBubble3 = grid.Get(new Point(m, list[j].bubbleInfo.y));
-				if (!(targetBubble3 == null) && list2.FindIndex((BubbleHandler item) => item.gameObject == targetBubble3.gameObject) < 0 && targetBubble3.bubbleInfo.t != 1 && targetBubble3.bubbleInfo.t != 3 && targetBubble3.bubbleInfo.t != 30 && targetBubble3.bubbleInfo.t != 31 && targetBubble3.bubbleInfo.t != 1100 && targetBubble3.bubbleInfo.t != 1101 && targetBubble3.bubbleInfo.t != 21)
+				BubbleHandler targetBubble = grid.Get(new Point(m, _specialBubbles[j].bubbleInfo.y));
+				if (!(targetBubble == null) && sources.FindIndex((BubbleHandler item) => item.gameObject == targetBubble.gameObject) < 0 && targetBubble.bubbleInfo.t != BubbleType.Metal && targetBubble.bubbleInfo.t != BubbleType.Spike && targetBubble.bubbleInfo.t != BubbleType.SpikeEnable && targetBubble.bubbleInfo.t != BubbleType.SpikeDisable && targetBubble.bubbleInfo.t != BubbleType.Wolf && targetBubble.bubbleInfo.t != BubbleType.WolfNeighbor && targetBubble.bubbleInfo.t != BubbleType.Ghost)
 				{
-					if (IsSpecialBubble(targetBubble3.bubbleInfo.t))
+					if (IsSpecialBubble(targetBubble.bubbleInfo.t))
 					{
-						list3.Add(targetBubble3);
+						nextSpecialBubbles.Add(targetBubble);
 					}
 					else
 					{
-						targetBubble3.state = BubbleState.LightningMatch;
+						targetBubble.state = BubbleState.LightningMatch;
 					}
 				}
 			}
 		}
-		return list3;
+		return nextSpecialBubbles;
 	}
 
 	private void SetRemainGhost()
@@ -1154,18 +1154,18 @@ public class PuzzleCtrl : MonoBehaviour
 			{
 				continue;
 			}
-			Vector3 a = Vector3.Normalize(bubbleHandler.transform.position - parkingStateInfo.destPosition);
-			float num = Mathf.Abs(Vector3.Distance(bubbleHandler.transform.position, parkingStateInfo.destPosition));
-			a = a * (Coordinate.sizeX / num) / 1.5f;
+			Vector3 push = Vector3.Normalize(bubbleHandler.transform.position - parkingStateInfo.destPosition);
+			float distance = Mathf.Abs(Vector3.Distance(bubbleHandler.transform.position, parkingStateInfo.destPosition));
+			push = push * (Coordinate.sizeX / distance) / 1.5f;
 			if (bubbleHandler == moveShooter)
 			{
-				a = -a;
+				push = -push;
 			}
 			// A distance of zero means the bubble is at the landing spot itself, so it is skipped.
 			// Otherwise the division above would give an infinite push.
-			if (num > 0f)
+			if (distance > 0f)
 			{
-				Bounce(bubbleHandler.gameObject, a, 1, 0.1f, num);
+				Bounce(bubbleHandler.gameObject, push, 1, 0.1f, distance);
 			}
 		}
 	}
@@ -1174,10 +1174,9 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		if (!(go == null))
 		{
-			int instanceID = go.GetInstanceID();
 			// A bubble's earlier bounce is completed before a new one starts, so bounces never
 			// pile up or drift from the base position.
-			HOTween.Complete(instanceID.ToString());
+			HOTween.Complete(go.GetInstanceID().ToString());
 			Vector3 localPosition = go.transform.localPosition;
 			Vector3[] wayPoints = new Vector3[5]
 			{
@@ -1187,12 +1186,12 @@ public class PuzzleCtrl : MonoBehaviour
 				new Vector3(localPosition.x + offset.x * offsetFloat / 2.1f, localPosition.y + offset.y * offsetFloat / 2.1f, localPosition.z),
 				localPosition
 			};
-			TweenParms p2 = new TweenParms().Prop("localPosition", new PlugVector3Path(wayPoints, PathType.Curved)).Ease(EaseType.EaseOutQuad);
+			TweenParms settleParms = new TweenParms().Prop("localPosition", new PlugVector3Path(wayPoints, PathType.Curved)).Ease(EaseType.EaseOutQuad);
 			Sequence sequence = new Sequence(new SequenceParms().Id(go.GetInstanceID().ToString()));
 			// The start delay is distance / 20, so farther bubbles react a bit later, like a wave.
 			sequence.AppendInterval(distance / 20f);
 			sequence.Append(HOTween.To(go.transform, 0.1f, new TweenParms().Prop("localPosition", new Vector3(localPosition.x + offset.x * offsetFloat, localPosition.y + offset.y * offsetFloat, localPosition.z)).Ease(EaseType.EaseOutQuad)));
-			sequence.Append(HOTween.To(go.transform, 2.5f, p2));
+			sequence.Append(HOTween.To(go.transform, 2.5f, settleParms));
 			sequence.Play();
 		}
 	}
@@ -1211,7 +1210,7 @@ public class PuzzleCtrl : MonoBehaviour
 		Vector3 pos = Vector3.zero;
 		if (highY >= 7)
 		{
-			pos = Vector3.zero + Vector3.up * (Coordinate.sizeY * (float)(highY - 7));
+			pos = Vector3.zero + Vector3.up * (Coordinate.sizeY * (highY - 7));
 		}
 		grid.SetIceShine(highY);
 		if (isStart)
@@ -1221,11 +1220,11 @@ public class PuzzleCtrl : MonoBehaviour
 		float boardMoveTime = Vector3.Distance(grid.transform.localPosition, pos) / 10f;
 		if (isStart)
 		{
-			Vector3 pos2 = shooterBoard.transform.position;
+			Vector3 shooterBoardPos = shooterBoard.transform.position;
 			Vector3 position = grid.transform.position;
-			position.y -= Coordinate.sizeY * (float)(highY + 8);
+			position.y -= Coordinate.sizeY * (highY + 8);
 			shooterBoard.transform.position = new Vector3(shooterBoard.transform.position.x, position.y, shooterBoard.transform.position.z);
-			HOTween.To(shooterBoard.transform, boardMoveTime, new TweenParms().Prop("position", pos2));
+			HOTween.To(shooterBoard.transform, boardMoveTime, new TweenParms().Prop("position", shooterBoardPos));
 		}
 		HOTween.To(grid.transform, boardMoveTime, new TweenParms().Prop("localPosition", pos));
 		// Long moves trigger onPuzzleReady 0.5s before the end. Short moves trigger it at once.
@@ -1263,7 +1262,7 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int n = 0; n < neighborPoints.Count; n++)
 		{
 			BubbleHandler bubbleHandler = grid.Get(neighborPoints[n]);
-			if (bubbleHandler != null && bubbleHandler.bubbleInfo.t == 10 && bubbleHandler.state == BubbleState.Stay)
+			if (bubbleHandler != null && bubbleHandler.bubbleInfo.t == BubbleType.Wood && bubbleHandler.state == BubbleState.Stay)
 			{
 				if (bubbleHandler.bubbleInfo.c > 0)
 				{
@@ -1286,7 +1285,7 @@ public class PuzzleCtrl : MonoBehaviour
 						Debugger.Assert(handler != null, "CoWoodBubble handler == null");
 						if (handler != null)
 						{
-							UnityEngine.Object.Destroy(handler.gameObject);
+							Destroy(handler.gameObject);
 						}
 					}));
 				}
@@ -1315,17 +1314,17 @@ public class PuzzleCtrl : MonoBehaviour
 			Debugger.Assert(handler != null, "CoSpikeBubble handler == null");
 			if (handler != null)
 			{
-				UnityEngine.Object.Destroy(handler.gameObject);
+				Destroy(handler.gameObject);
 			}
 		}));
 		yield break;
 	}
 
 	/// <summary>
-	/// Pops every bubble in Cloud state. offestTime delays the animation so the second pass comes
+	/// Pops every bubble in Cloud state. offsetTime delays the animation so the second pass comes
 	/// after the earlier pops.
 	/// </summary>
-	private IEnumerator CoCloudBubble(float offestTime, Action<float> returnTime)
+	private IEnumerator CoCloudBubble(float offsetTime, Action<float> returnTime)
 	{
 		List<BubbleHandler> cloudBubbles = grid.GetCloudBubbles();
 		for (int i = 0; i < cloudBubbles.Count; i++)
@@ -1336,9 +1335,9 @@ public class PuzzleCtrl : MonoBehaviour
 			scoreInfo.popScore += cloudBubbles[i].GetPopScore();
 			scoreInfo.popComboPositions.Add(cloudBubbles[i].transform.position);
 			grid.Destroy(new Point(x, y));
-			StartCoroutine(cloudBubbles[i].CoAnimationCloud(offestTime, new Point(x, y), 1, delegate(BubbleHandler handler, int _score)
+			StartCoroutine(cloudBubbles[i].CoAnimationCloud(offsetTime, new Point(x, y), 1, delegate(BubbleHandler handler, int _score)
 			{
-				if (handler.bubbleInfo.t == 1000 || handler.bubbleInfo.t == 1100 || handler.bubbleInfo.t == 1200)
+				if (handler.bubbleInfo.t == BubbleType.Baby || handler.bubbleInfo.t == BubbleType.Wolf || handler.bubbleInfo.t == BubbleType.Carrot)
 				{
 					missionCtrl.SetMission(handler);
 					bunnyAnimator.AnimationName = "happy";
@@ -1349,13 +1348,13 @@ public class PuzzleCtrl : MonoBehaviour
 				Debugger.Assert(handler != null, "CoCloudBubble handler == null");
 				if (handler != null)
 				{
-					UnityEngine.Object.Destroy(handler.gameObject);
+					Destroy(handler.gameObject);
 				}
 			}));
 		}
 		if (returnTime != null && cloudBubbles.Count > 0)
 		{
-			returnTime(offestTime + 0.5f);
+			returnTime(offsetTime + 0.5f);
 		}
 		yield break;
 	}
@@ -1374,23 +1373,23 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			prevBubbles.Add(moveShooter);
 		}
-		int count2 = 0;
+		int ring = 0;
 		float effectTime = 0f;
 		float returnPopTime = 0f;
 		while (prevBubbles.Count > 0)
 		{
-			count2++;
-			List<BubbleHandler> list = new List<BubbleHandler>();
+			ring++;
+			List<BubbleHandler> nextRing = new List<BubbleHandler>();
 			for (int i = 0; i < prevBubbles.Count; i++)
 			{
 				List<BubbleHandler> neighborBubbles = grid.GetNeighborBubbles(prevBubbles[i]);
 				for (int k = 0; k < neighborBubbles.Count; k++)
 				{
-					if (prevBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || list.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || popBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || matchBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) < 0)
+					if (prevBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || nextRing.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || popBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) >= 0 || matchBubbles.FindIndex((BubbleHandler item) => item == neighborBubbles[k]) < 0)
 					{
 						continue;
 					}
-					list.Add(neighborBubbles[k]);
+					nextRing.Add(neighborBubbles[k]);
 				}
 			}
 			// Pops the bubbles of the current ring. Only bubbles still in Match state pop.
@@ -1401,24 +1400,24 @@ public class PuzzleCtrl : MonoBehaviour
 				{
 					continue;
 				}
-				bool flag = false;
+				bool isDuo = false;
 				prevBubbles[j].effectTime = effectTime;
 				popBubbles.Add(prevBubbles[j]);
 				int x = prevBubbles[j].bubbleInfo.x;
 				int y = prevBubbles[j].bubbleInfo.y;
-				if (prevBubbles[j].bubbleInfo.t == 1000)
+				if (prevBubbles[j].bubbleInfo.t == BubbleType.Baby)
 				{
 					missionCtrl.LandingBaby(prevBubbles[j], babyPosition);
 				}
 				scoreInfo.popScore += prevBubbles[j].GetPopScore();
 				scoreInfo.popComboPositions.Add(prevBubbles[j].transform.position);
-				if (prevBubbles[j].bubbleInfo.t == 0)
+				if (prevBubbles[j].bubbleInfo.t == BubbleType.Normal)
 				{
 					if (prevBubbles[j].bubbleInfo.c > 9)
 					{
 						// A two-color bubble loses the matched color and stays on the board
 						// instead of being removed.
-						flag = true;
+						isDuo = true;
 						prevBubbles[j].state = BubbleState.Stay;
 					}
 					else
@@ -1431,38 +1430,38 @@ public class PuzzleCtrl : MonoBehaviour
 					grid.Destroy(new Point(x, y));
 				}
 				// The finish time is set when the last bubble of the last ring pops.
-				if (list.Count == 0 && j == prevBubbles.Count - 1)
+				if (nextRing.Count == 0 && j == prevBubbles.Count - 1)
 				{
 					returnPopTime = effectTime + 0.5f;
 				}
-				if (prevBubbles[j].bubbleInfo.t == 61)
+				if (prevBubbles[j].bubbleInfo.t == BubbleType.Minus)
 				{
-					// Type 61 takes away 2 moves and type 60 gives 2.
+					// Minus takes away 2 moves and Plus gives 2.
 					remainCount -= 2;
 				}
-				else if (prevBubbles[j].bubbleInfo.t == 60)
+				else if (prevBubbles[j].bubbleInfo.t == BubbleType.Plus)
 				{
 					remainCount += 2;
 				}
-				else if (prevBubbles[j].bubbleInfo.t == 62)
+				else if (prevBubbles[j].bubbleInfo.t == BubbleType.Paint)
 				{
 					List<Point> neighborPoints = Coordinate.GetNeighborPoints(new Point(x, y));
-					List<int> remainColor = grid.GetRemainColor(10);
-					// Type 62 repaints the plain neighbors that are not popping, using colors from
+					List<int> remainColor = grid.GetRemainColor(calculateColorLineCount);
+					// Paint repaints the plain neighbors that are not popping, using colors from
 					// the remaining bubbles.
 					for (int l = 0; l < neighborPoints.Count; l++)
 					{
 						BubbleHandler bubbleHandler = grid.Get(neighborPoints[l]);
-						if (bubbleHandler == null || bubbleHandler.bubbleInfo.t != 0 || bubbleHandler.state == BubbleState.Match)
+						if (bubbleHandler == null || bubbleHandler.bubbleInfo.t != BubbleType.Normal || bubbleHandler.state == BubbleState.Match)
 						{
 							continue;
 						}
 						StartCoroutine(bubbleHandler.CoChangePaintBubble(effectTime, remainColor));
 					}
 				}
-				if (flag)
+				if (isDuo)
 				{
-					StartCoroutine(prevBubbles[j].CoAnimationDuoMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), count2, isScore: true, moveShooter.bubbleInfo.c, delegate(BubbleHandler handler, int _score)
+					StartCoroutine(prevBubbles[j].CoAnimationDuoMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), ring, isScore: true, moveShooter.bubbleInfo.c, delegate(BubbleHandler handler, int _score)
 					{
 						scoreInfo.score += _score;
 						scoreText.text = ((scoreInfo.score != 0) ? $"{scoreInfo.score:#,###}" : "0");
@@ -1471,9 +1470,9 @@ public class PuzzleCtrl : MonoBehaviour
 				}
 				else
 				{
-					StartCoroutine(prevBubbles[j].CoAnimationMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), count2, isScore: true, delegate(BubbleHandler handler, int _score)
+					StartCoroutine(prevBubbles[j].CoAnimationMatch((BubbleType)moveShooter.bubbleInfo.t, effectTime, new Point(x, y), ring, isScore: true, delegate(BubbleHandler handler, int _score)
 					{
-						if (handler.bubbleInfo.t == 1000 || handler.bubbleInfo.t == 1100 || handler.bubbleInfo.t == 1200)
+						if (handler.bubbleInfo.t == BubbleType.Baby || handler.bubbleInfo.t == BubbleType.Wolf || handler.bubbleInfo.t == BubbleType.Carrot)
 						{
 							missionCtrl.SetMission(handler);
 							bunnyAnimator.AnimationName = "happy";
@@ -1484,21 +1483,21 @@ public class PuzzleCtrl : MonoBehaviour
 						Debugger.Assert(handler != null, "CoMatchBubble handler == null");
 						if (handler != null)
 						{
-							UnityEngine.Object.Destroy(handler.gameObject);
+							Destroy(handler.gameObject);
 						}
 					}));
 				}
 			}
-			if (list.Count == 0)
+			if (nextRing.Count == 0)
 			{
 				break;
 			}
 			prevBubbles.Clear();
-			for (int m = 0; m < list.Count; m++)
+			for (int m = 0; m < nextRing.Count; m++)
 			{
-				prevBubbles.Add(list[m]);
+				prevBubbles.Add(nextRing[m]);
 			}
-			list.Clear();
+			nextRing.Clear();
 			effectTime += 0.1f;
 		}
 		if (returnTime != null)
@@ -1516,10 +1515,10 @@ public class PuzzleCtrl : MonoBehaviour
 			if (specialBubbles[i].state == BubbleState.Lightning)
 			{
 				BMSoundHelper.Play("bubble_lightning");
-				LightningFullHandler lightningEffect = BMPool.GetItem<LightningFullHandler>("LightningFull", base.transform);
-				Vector3 mypos = specialBubbles[i].transform.position;
-				mypos.z = -20f;
-				lightningEffect.transform.position = mypos;
+				LightningFullHandler lightningEffect = BMPool.GetItem<LightningFullHandler>("LightningFull", transform);
+				Vector3 lightningPos = specialBubbles[i].transform.position;
+				lightningPos.z = -20f;
+				lightningEffect.transform.position = lightningPos;
 				lightningEffect.transform.localPosition = new Vector3(0f, lightningEffect.transform.localPosition.y, lightningEffect.transform.localPosition.z);
 				lightningEffect.Play();
 				// Lightning effects play one after another, 0.3s apart. Firecracker and fire
@@ -1537,18 +1536,16 @@ public class PuzzleCtrl : MonoBehaviour
 					positions.Add(Coordinate.PuzzleToWorld(x, y));
 				}
 				RocketHandler rocketEffect = BMPool.GetItem<RocketHandler>("Rocket", grid.transform);
-				Vector3 mypos2 = specialBubbles[i].transform.position;
-				mypos2.z = -20f;
 				rocketEffect.transform.localPosition = positions[0] + Vector3.back * 20f;
 				rocketEffect.Play();
 			}
 			else if (specialBubbles[i].state == BubbleState.Fire)
 			{
 				BMSoundHelper.Play("bubble_fire");
-				BurningBigHandler burningEffect = BMPool.GetItem<BurningBigHandler>("BurningBig", base.transform);
-				Vector3 mypos3 = specialBubbles[i].transform.position;
-				mypos3.z -= 5f;
-				burningEffect.transform.position = mypos3;
+				BurningBigHandler burningEffect = BMPool.GetItem<BurningBigHandler>("BurningBig", transform);
+				Vector3 burningPos = specialBubbles[i].transform.position;
+				burningPos.z -= 5f;
+				burningEffect.transform.position = burningPos;
 				burningEffect.Play();
 			}
 		}
@@ -1565,7 +1562,7 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			int x = specialBubbles[i].bubbleInfo.x;
 			int y = specialBubbles[i].bubbleInfo.y;
-			if (specialBubbles[i].bubbleInfo.t == 1000)
+			if (specialBubbles[i].bubbleInfo.t == BubbleType.Baby)
 			{
 				missionCtrl.LandingBaby(specialBubbles[i], babyPosition);
 			}
@@ -1576,17 +1573,17 @@ public class PuzzleCtrl : MonoBehaviour
 			}
 			scoreInfo.popScore += specialBubbles[i].GetPopScore();
 			scoreInfo.popComboPositions.Add(specialBubbles[i].transform.position);
-			if (specialBubbles[i].bubbleInfo.t == 61)
+			if (specialBubbles[i].bubbleInfo.t == BubbleType.Minus)
 			{
 				remainCount -= 2;
 			}
-			else if (specialBubbles[i].bubbleInfo.t == 60)
+			else if (specialBubbles[i].bubbleInfo.t == BubbleType.Plus)
 			{
 				remainCount += 2;
 			}
 			StartCoroutine(specialBubbles[i].CoAnimationSpecialMatch(specialBubbles[i].effectTime, new Point(x, y), delegate(BubbleHandler handler, int _score)
 			{
-				if (handler.bubbleInfo.t == 1000 || handler.bubbleInfo.t == 1100 || handler.bubbleInfo.t == 1200)
+				if (handler.bubbleInfo.t == BubbleType.Baby || handler.bubbleInfo.t == BubbleType.Wolf || handler.bubbleInfo.t == BubbleType.Carrot)
 				{
 					missionCtrl.SetMission(handler);
 					bunnyAnimator.AnimationName = "happy";
@@ -1597,7 +1594,7 @@ public class PuzzleCtrl : MonoBehaviour
 				Debugger.Assert(handler != null, "CoSpecialMatchBubble handler == null");
 				if (handler != null)
 				{
-					UnityEngine.Object.Destroy(handler.gameObject);
+					Destroy(handler.gameObject);
 				}
 			}));
 		}
@@ -1614,41 +1611,41 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	private Vector3 GetComboPosition(List<Vector3> positions)
 	{
-		float num = -999f;
-		float num2 = 999f;
-		float item = 999f;
+		float right = -999f;
+		float left = 999f;
+		float bottom = 999f;
 		for (int i = 0; i < positions.Count; i++)
 		{
-			if (positions[i].x > num)
+			if (positions[i].x > right)
 			{
-				num = positions[i].x;
+				right = positions[i].x;
 			}
-			if (positions[i].x < num2)
+			if (positions[i].x < left)
 			{
-				num2 = positions[i].x;
+				left = positions[i].x;
 			}
-			if (positions[i].y < item)
+			if (positions[i].y < bottom)
 			{
-				item = positions[i].y;
+				bottom = positions[i].y;
 			}
 		}
-		return new Vector3((num + num2) / 2f, item - 1.5f, 0f);
+		return new Vector3((right + left) / 2f, bottom - 1.5f, 0f);
 	}
 
 	private IEnumerator CoPopComboAnimation(float returnTime)
 	{
 		yield return new WaitForSeconds(returnTime);
-		string[] array = new string[3] { "score_bonus1", "score_bonus2", "score_bonus3" };
-		BMSoundHelper.Play(array[UnityEngine.Random.Range(0, array.Length)]);
+		string[] sounds = new string[3] { "score_bonus1", "score_bonus2", "score_bonus3" };
+		BMSoundHelper.Play(sounds[UnityEngine.Random.Range(0, sounds.Length)]);
 		Vector3 comboPosition = GetComboPosition(scoreInfo.popComboPositions);
-		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", base.transform.parent);
+		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", transform.parent);
 		bubbleComboScore.transform.position = comboPosition + Vector3.back * 50f;
 		// popCombo runs 0..6 here. The caller only starts this when popCombo > 0.
-		int num = scoreInfo.popScore * scoreInfo.popComboMultiple[scoreInfo.popCombo];
-		string[] array2 = new string[6] { "好!", "很好!", "太酷了!", "非常好!", "极好!", "不可思议!" };
-		string data = $"{num}\n{array2[UnityEngine.Random.Range(0, array2.Length)]}";
+		int comboScore = scoreInfo.popScore * scoreInfo.popComboMultiple[scoreInfo.popCombo];
+		string[] praises = new string[6] { "好!", "很好!", "太酷了!", "非常好!", "极好!", "不可思议!" };
+		string data = $"{comboScore}\n{praises[UnityEngine.Random.Range(0, praises.Length)]}";
 		bubbleComboScore.SetData(data);
-		scoreInfo.score += num;
+		scoreInfo.score += comboScore;
 		scoreProgress.SetProgress(scoreInfo);
 		scoreText.text = ((scoreInfo.score != 0) ? $"{scoreInfo.score:#,###}" : "0");
 	}
@@ -1670,15 +1667,14 @@ public class PuzzleCtrl : MonoBehaviour
 			Vector3 position = dropBubbles[i].transform.position;
 			// Each drop lands at a random x within ±3 of its start, kept between the walls, at the
 			// drop line raised by up to 0.5.
-			Vector3 vector = new Vector3(Mathf.Clamp(UnityEngine.Random.Range(position.x - 3f, position.x + 3f), minX, maxX), this.dropPosition.transform.position.y, 0f);
-			float value = UnityEngine.Random.Range(0f, 0.5f);
-			vector.y += value;
-			if (dropBubbles[i].bubbleInfo.t == 1000)
+			Vector3 dropPoint = new Vector3(Mathf.Clamp(UnityEngine.Random.Range(position.x - 3f, position.x + 3f), minX, maxX), this.dropPosition.transform.position.y, 0f);
+			dropPoint.y += UnityEngine.Random.Range(0f, 0.5f);
+			if (dropBubbles[i].bubbleInfo.t == BubbleType.Baby)
 			{
 				missionCtrl.LandingBaby(dropBubbles[i], babyPosition);
 			}
 			// During the clear sequence, mission bubbles that drop are not counted again.
-			if ((dropBubbles[i].bubbleInfo.t == 1000 || dropBubbles[i].bubbleInfo.t == 1100 || dropBubbles[i].bubbleInfo.t == 1200) && !isClear)
+			if ((dropBubbles[i].bubbleInfo.t == BubbleType.Baby || dropBubbles[i].bubbleInfo.t == BubbleType.Wolf || dropBubbles[i].bubbleInfo.t == BubbleType.Carrot) && !isClear)
 			{
 				if (dropBubbles[i].spineAnimator != null)
 				{
@@ -1691,16 +1687,16 @@ public class PuzzleCtrl : MonoBehaviour
 			// Fall time = height / 6.5, kept between 0 and 1, with 0.7 when the bubble falls
 			// upward or not at all. Then ±0.05 of jitter is added. For example, a fall of 3.25
 			// takes about 0.5s.
-			float num = (position.y - vector.y) / 6.5f;
-			num = ((!(num <= 0f)) ? ((!(num > 1f)) ? num : 1f) : 0.7f);
-			num += UnityEngine.Random.Range(-0.05f, 0.05f);
-			if (returnDropTime < num + 0.3f + effectTime)
+			float fallTime = (position.y - dropPoint.y) / 6.5f;
+			fallTime = ((!(fallTime <= 0f)) ? ((!(fallTime > 1f)) ? fallTime : 1f) : 0.7f);
+			fallTime += UnityEngine.Random.Range(-0.05f, 0.05f);
+			if (returnDropTime < fallTime + 0.3f + effectTime)
 			{
-				returnDropTime = num + 0.3f + effectTime;
+				returnDropTime = fallTime + 0.3f + effectTime;
 			}
 			scoreInfo.dropScore += dropBubbles[i].GetDropScore();
-			scoreInfo.dropComboPositions.Add(vector);
-			StartCoroutine(dropBubbles[i].CoAnimationDrop(effectTime, num, position, vector, new Point(x, y), delegate(BubbleHandler handler, int _score)
+			scoreInfo.dropComboPositions.Add(dropPoint);
+			StartCoroutine(dropBubbles[i].CoAnimationDrop(effectTime, fallTime, position, dropPoint, new Point(x, y), delegate(BubbleHandler handler, int _score)
 			{
 				scoreInfo.score += _score;
 				scoreText.text = ((scoreInfo.score != 0) ? $"{scoreInfo.score:#,###}" : "0");
@@ -1708,7 +1704,7 @@ public class PuzzleCtrl : MonoBehaviour
 				Debugger.Assert(handler != null, "CoDropBubble handler == null");
 				if (handler != null)
 				{
-					UnityEngine.Object.Destroy(handler.gameObject);
+					Destroy(handler.gameObject);
 				}
 			}));
 			// Each drop starts 0.01s after the previous one, so bubbles fall one by one.
@@ -1721,13 +1717,13 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		yield return new WaitForSeconds(returnTime);
 		Vector3 comboPosition = GetComboPosition(scoreInfo.dropComboPositions);
-		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", base.transform.parent);
+		BubbleComboScoreHandler bubbleComboScore = BMPool.GetItem<BubbleComboScoreHandler>("BubbleComboScore", transform.parent);
 		bubbleComboScore.transform.position = comboPosition + Vector3.back * 50f;
-		int num = scoreInfo.dropScore * scoreInfo.dropComboMultiple[scoreInfo.dropCombo];
-		string[] array = new string[6] { "好!", "很好!", "太酷了!", "非常好!", "极好!", "不可思议!" };
-		string data = $"{num}\n{array[UnityEngine.Random.Range(0, array.Length)]}";
+		int comboScore = scoreInfo.dropScore * scoreInfo.dropComboMultiple[scoreInfo.dropCombo];
+		string[] praises = new string[6] { "好!", "很好!", "太酷了!", "非常好!", "极好!", "不可思议!" };
+		string data = $"{comboScore}\n{praises[UnityEngine.Random.Range(0, praises.Length)]}";
 		bubbleComboScore.SetData(data);
-		scoreInfo.score += num;
+		scoreInfo.score += comboScore;
 		scoreProgress.SetProgress(scoreInfo);
 		scoreText.text = ((scoreInfo.score != 0) ? $"{scoreInfo.score:#,###}" : "0");
 	}
@@ -1741,12 +1737,12 @@ public class PuzzleCtrl : MonoBehaviour
 			int index;
 			// Random.Range with int bounds excludes the upper bound, so any empty point can be
 			// picked. An empty list throws an error here.
-			Point item = emptyPoints[index = UnityEngine.Random.Range(0, emptyPoints.Count)];
-			aniPoints.Add(item);
+			Point point = emptyPoints[index = UnityEngine.Random.Range(0, emptyPoints.Count)];
+			aniPoints.Add(point);
 			Data.Bubble bubble = new Data.Bubble();
-			bubble.x = item.x;
-			bubble.y = item.y;
-			bubble.t = 0;
+			bubble.x = point.x;
+			bubble.y = point.y;
+			bubble.t = BubbleType.Normal;
 			// Places bubbles of color 99 created by the wolf.
 			bubble.c = 99;
 			emptyPoints.RemoveAt(index);
@@ -1756,8 +1752,8 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			for (int i = 0; i < aniPoints.Count; i++)
 			{
-				BubbleHandler bubbleHandler2 = grid.Get(aniPoints[i]);
-				bubbleHandler2.PlaySmoke();
+				BubbleHandler droppedBubble = grid.Get(aniPoints[i]);
+				droppedBubble.PlaySmoke();
 			}
 		}));
 		BMSoundHelper.Play("bubble_wolf");
@@ -1784,12 +1780,12 @@ public class PuzzleCtrl : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 		if (shooter != null)
 		{
-			UnityEngine.Object.Destroy(shooter.gameObject);
+			Destroy(shooter.gameObject);
 			shooter = null;
 		}
 		if (nextShooter != null)
 		{
-			UnityEngine.Object.Destroy(nextShooter.gameObject);
+			Destroy(nextShooter.gameObject);
 			nextShooter = null;
 		}
 		yield return new WaitForSeconds(0.011f);
@@ -1804,9 +1800,9 @@ public class PuzzleCtrl : MonoBehaviour
 			clearBubbleData.x = 0;
 			clearBubbleData.y = 0;
 			clearBubbleData.c = currentLevel.boardCondition.color[UnityEngine.Random.Range(0, currentLevel.boardCondition.color.Length)];
-			clearBubbleData.t = 0;
+			clearBubbleData.t = BubbleType.Normal;
 			BubbleHandler clearBubble = Widget.Create<BubbleHandler>();
-			clearBubble.transform.parent = base.transform;
+			clearBubble.transform.parent = transform;
 			clearBubble.transform.position = nextPosition.transform.position;
 			clearBubble.name = "clearbubble";
 			clearBubble.SetData(clearBubbleData, BubbleState.Stay);
@@ -1826,7 +1822,7 @@ public class PuzzleCtrl : MonoBehaviour
 					Debugger.Assert(handler != null, "CoClearAnimation handler == null");
 					if (handler != null)
 					{
-						UnityEngine.Object.Destroy(handler.gameObject);
+						Destroy(handler.gameObject);
 					}
 				}));
 			}
@@ -1840,7 +1836,7 @@ public class PuzzleCtrl : MonoBehaviour
 					Debugger.Assert(handler != null, "CoClearAnimation handler == null");
 					if (handler != null)
 					{
-						UnityEngine.Object.Destroy(handler.gameObject);
+						Destroy(handler.gameObject);
 					}
 				}));
 			}
@@ -1850,13 +1846,13 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Types 5, 6 and 7 are the special bubbles: lightning, firecracker and fire.
+	/// Lightning, Firecracker and Fire are the special bubbles.
 	/// </summary>
 	private bool IsSpecialBubble(int type)
 	{
-		if (type != 5 && type != 6)
+		if (type != BubbleType.Lightning && type != BubbleType.Firecracker)
 		{
-			return type == 7;
+			return type == BubbleType.Fire;
 		}
 		return true;
 	}
@@ -1881,12 +1877,12 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns true and marks the shot as Spike when the shot touches a type 3 or 30 bubble. This
-	/// changes moveShooter's state as a side effect.
+	/// Returns true and marks the shot as Spike when the shot touches a Spike or SpikeEnable bubble.
+	/// This changes moveShooter's state as a side effect.
 	/// </summary>
 	private bool IsSpikeBubble()
 	{
-		if (moveShooter == null || moveShooter.state != 0)
+		if (moveShooter == null || moveShooter.state != BubbleState.Stay)
 		{
 			return false;
 		}
@@ -1894,7 +1890,7 @@ public class PuzzleCtrl : MonoBehaviour
 		for (int i = 0; i < neighborPoints.Count; i++)
 		{
 			BubbleHandler bubbleHandler = grid.Get(neighborPoints[i]);
-			if (bubbleHandler != null && (bubbleHandler.bubbleInfo.t == 3 || bubbleHandler.bubbleInfo.t == 30))
+			if (bubbleHandler != null && (bubbleHandler.bubbleInfo.t == BubbleType.Spike || bubbleHandler.bubbleInfo.t == BubbleType.SpikeEnable))
 			{
 				moveShooter.state = BubbleState.Spike;
 				return true;
@@ -1904,13 +1900,13 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Turns an adjacent type 2 bubble into a plain bubble of the matched color. A type 1200 match
+	/// Turns an adjacent ice bubble into a plain bubble of the matched color. A carrot match
 	/// gives a random remaining color instead. Only the first thaw plays the sound.
 	/// </summary>
 	private void SetIceBubble(List<BubbleHandler> matchBubbles)
 	{
 		Debugger.Assert(matchBubbles != null, "SetIceBubble matchBubbles != null");
-		bool flag = false;
+		bool isSoundPlayed = false;
 		List<int> remainColor = grid.GetRemainColor(calculateColorLineCount);
 		for (int i = 0; i < matchBubbles.Count; i++)
 		{
@@ -1918,19 +1914,19 @@ public class PuzzleCtrl : MonoBehaviour
 			for (int j = 0; j < neighborPoints.Count; j++)
 			{
 				BubbleHandler bubbleHandler = grid.Get(neighborPoints[j]);
-				if (!(bubbleHandler != null) || bubbleHandler.bubbleInfo.t != 2 || bubbleHandler.state == BubbleState.Match)
+				if (!(bubbleHandler != null) || bubbleHandler.bubbleInfo.t != BubbleType.Ice || bubbleHandler.state == BubbleState.Match)
 				{
 					continue;
 				}
-				if (!flag)
+				if (!isSoundPlayed)
 				{
 					BMSoundHelper.Play("bubble_ice");
-					flag = true;
+					isSoundPlayed = true;
 				}
 				Data.Bubble bubble = bubbleHandler.bubbleInfo;
-				bubble.t = 0;
+				bubble.t = BubbleType.Normal;
 				bubble.c = matchBubbles[i].bubbleInfo.c;
-				if (matchBubbles[i].bubbleInfo.t == 1200)
+				if (matchBubbles[i].bubbleInfo.t == BubbleType.Carrot)
 				{
 					bubble.c = remainColor[UnityEngine.Random.Range(0, remainColor.Count)];
 				}
@@ -1939,7 +1935,7 @@ public class PuzzleCtrl : MonoBehaviour
 		}
 	}
 
-	private IEnumerator CoChangeMorphBubble(float offestTime, Action<float> returnTime)
+	private IEnumerator CoChangeMorphBubble(float offsetTime, Action<float> returnTime)
 	{
 		List<BubbleHandler> morphBubbles = grid.GetMorphBubbles();
 		if (morphBubbles.Count <= 0)
@@ -1950,17 +1946,17 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			for (int i = 0; i < morphBubbles.Count; i++)
 			{
-				StartCoroutine(morphBubbles[i].CoChangeMorphBubble(offestTime, currentLevel.boardCondition.color[UnityEngine.Random.Range(0, currentLevel.boardCondition.color.Length)]));
+				StartCoroutine(morphBubbles[i].CoChangeMorphBubble(offsetTime, currentLevel.boardCondition.color[UnityEngine.Random.Range(0, currentLevel.boardCondition.color.Length)]));
 			}
 			if (returnTime != null)
 			{
-				returnTime(offestTime + 0.3f);
+				returnTime(offsetTime + 0.3f);
 			}
 		}
 		yield break;
 	}
 
-	private IEnumerator CoChangeSpikeBubble(float offestTime, Action<float> returnTime)
+	private IEnumerator CoChangeSpikeBubble(float offsetTime, Action<float> returnTime)
 	{
 		List<BubbleHandler> list = grid.GetChangeSpikeBubbles();
 		if (list.Count <= 0)
@@ -1971,17 +1967,17 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			for (int i = 0; i < list.Count; i++)
 			{
-				StartCoroutine(list[i].CoChangeSpikeBubble(offestTime));
+				StartCoroutine(list[i].CoChangeSpikeBubble(offsetTime));
 			}
 			if (returnTime != null)
 			{
-				returnTime(offestTime + 0.3f);
+				returnTime(offsetTime + 0.3f);
 			}
 		}
 		yield break;
 	}
 
-	private IEnumerator CoChangeGhostBubble(float offestTime, Action<float> returnTime)
+	private IEnumerator CoChangeGhostBubble(float offsetTime, Action<float> returnTime)
 	{
 		List<BubbleHandler> ghostBubbles = grid.GetGhostBubbles();
 		if (ghostBubbles.Count <= 0)
@@ -1992,11 +1988,11 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			for (int i = 0; i < ghostBubbles.Count; i++)
 			{
-				StartCoroutine(ghostBubbles[i].CoChangeGhostBubble(offestTime));
+				StartCoroutine(ghostBubbles[i].CoChangeGhostBubble(offsetTime));
 			}
 			if (returnTime != null)
 			{
-				returnTime(offestTime + 0.3f);
+				returnTime(offsetTime + 0.3f);
 			}
 		}
 		yield break;
@@ -2018,19 +2014,19 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		for (int i = 0; i < directionCount; i++)
 		{
-			if (shooter.bubbleInfo.t == 5)
+			if (shooter.bubbleInfo.t == BubbleType.Lightning)
 			{
 				directions[i].GetComponent<tk2dSprite>().spriteName = "dots_guide-thunder";
 			}
-			else if (shooter.bubbleInfo.t == 6)
+			else if (shooter.bubbleInfo.t == BubbleType.Firecracker)
 			{
 				directions[i].GetComponent<tk2dSprite>().spriteName = "dots_guide-fire-cracker";
 			}
-			else if (shooter.bubbleInfo.t == 7)
+			else if (shooter.bubbleInfo.t == BubbleType.Fire)
 			{
 				directions[i].GetComponent<tk2dSprite>().spriteName = "dots_guide-fire";
 			}
-			else if (shooter.bubbleInfo.t == 8)
+			else if (shooter.bubbleInfo.t == BubbleType.Rainbow)
 			{
 				if (isFullGuide)
 				{
@@ -2045,11 +2041,11 @@ public class PuzzleCtrl : MonoBehaviour
 			{
 				// Assumes c is 0..5 for plain shooters. Other values are out of range for the
 				// sprite name arrays.
-				directions[i].GetComponent<tk2dSprite>().spriteName = ((shooter.bubbleInfo.t == 0) ? superGuideSpriteNames[shooter.bubbleInfo.c] : "guide");
+				directions[i].GetComponent<tk2dSprite>().spriteName = ((shooter.bubbleInfo.t == BubbleType.Normal) ? superGuideSpriteNames[shooter.bubbleInfo.c] : "guide");
 			}
 			else
 			{
-				directions[i].GetComponent<tk2dSprite>().spriteName = ((shooter.bubbleInfo.t == 0) ? normalSpriteNames[shooter.bubbleInfo.c] : "guide");
+				directions[i].GetComponent<tk2dSprite>().spriteName = ((shooter.bubbleInfo.t == BubbleType.Normal) ? normalSpriteNames[shooter.bubbleInfo.c] : "guide");
 			}
 			directions[i].gameObject.SetActive(isActive);
 		}
@@ -2066,26 +2062,26 @@ public class PuzzleCtrl : MonoBehaviour
 	private void SetShooterDirection(Vector3 touchPos, Vector3 startPos)
 	{
 		// 57.29578 converts radians to degrees.
-		float num = 57.29578f * Mathf.Atan2(touchPos.y - startPos.y, touchPos.x - startPos.x);
-		if (Mathf.Abs(num) < 10f)
+		float angle = 57.29578f * Mathf.Atan2(touchPos.y - startPos.y, touchPos.x - startPos.x);
+		if (Mathf.Abs(angle) < 10f)
 		{
-			num = 10f;
+			angle = 10f;
 		}
-		if (Mathf.Abs(num) > 170f)
+		if (Mathf.Abs(angle) > 170f)
 		{
-			num = 170f;
+			angle = 170f;
 		}
-		if (!(num < 0f))
+		if (!(angle < 0f))
 		{
-			shooterDirection = new Vector3(Mathf.Cos(Mathf.Deg2Rad * num), Mathf.Sin(Mathf.Deg2Rad * num), 0f);
-			shooterObj.transform.transform.localRotation = Quaternion.Euler(0f, 0f, num - 90f);
+			shooterDirection = new Vector3(Mathf.Cos(Mathf.Deg2Rad * angle), Mathf.Sin(Mathf.Deg2Rad * angle), 0f);
+			shooterObj.transform.localRotation = Quaternion.Euler(0f, 0f, angle - 90f);
 		}
 	}
 
 	/// <summary>
 	/// Traces the shot in half-cell steps and bounces off the side walls. The trace stops at the
 	/// top, at a bubble, or after 20 bounces. The landing cell is the last traced cell that is
-	/// empty or type 21, and the path is cut back to end there.
+	/// empty or a see-through Ghost, and the path is cut back to end there.
 	/// </summary>
 	private void SetDestPosition()
 	{
@@ -2093,79 +2089,79 @@ public class PuzzleCtrl : MonoBehaviour
 		movePaths.Clear();
 		moveDirections.Clear();
 		Vector3 startPoint = shooter.transform.position;
-		Vector3 vector = shooterDirection;
-		List<Point> list = new List<Point>();
+		Vector3 direction = shooterDirection;
+		List<Point> cells = new List<Point>();
 		while (true)
 		{
-			Vector3 vector2 = startPoint + vector * (Coordinate.sizeY / 2f);
-			bool flag = false;
+			Vector3 nextPoint = startPoint + direction * (Coordinate.sizeY / 2f);
+			bool isStop = false;
 			if (grid.gameObject.transform.position.y - Coordinate.sizeY / 2f <= startPoint.y)
 			{
-				flag = true;
+				isStop = true;
 			}
 			else
 			{
-				Vector3 intersectPoint = Coordinate.GetIntersectPoint(startPoint, vector2, new Vector3(minX, -10f, 0f), new Vector3(minX, 200f, 0f));
-				Vector3 intersectPoint2 = Coordinate.GetIntersectPoint(startPoint, vector2, new Vector3(maxX, -10f, 0f), new Vector3(maxX, 200f, 0f));
+				Vector3 intersectPoint = Coordinate.GetIntersectPoint(startPoint, nextPoint, new Vector3(minX, -10f, 0f), new Vector3(minX, 200f, 0f));
+				Vector3 intersectPoint2 = Coordinate.GetIntersectPoint(startPoint, nextPoint, new Vector3(maxX, -10f, 0f), new Vector3(maxX, 200f, 0f));
 				if (startPoint != intersectPoint && intersectPoint != Vector3.zero)
 				{
-					if (IsCollidingBubble(startPoint, vector2))
+					if (IsCollidingBubble(startPoint, nextPoint))
 					{
-						flag = true;
+						isStop = true;
 					}
-					vector2 = intersectPoint;
-					vector = Vector3.Reflect(vector, Vector3.right.normalized);
+					nextPoint = intersectPoint;
+					direction = Vector3.Reflect(direction, Vector3.right.normalized);
 					reflectCount++;
 				}
 				else if (startPoint != intersectPoint2 && intersectPoint2 != Vector3.zero)
 				{
-					if (IsCollidingBubble(startPoint, vector2))
+					if (IsCollidingBubble(startPoint, nextPoint))
 					{
-						flag = true;
+						isStop = true;
 					}
-					vector2 = intersectPoint2;
-					vector = Vector3.Reflect(vector, Vector3.right.normalized);
+					nextPoint = intersectPoint2;
+					direction = Vector3.Reflect(direction, Vector3.right.normalized);
 					reflectCount++;
 				}
-				if (IsCollidingBubble(startPoint, vector2))
+				if (IsCollidingBubble(startPoint, nextPoint))
 				{
-					flag = true;
+					isStop = true;
 				}
 			}
-			if (flag || reflectCount > 20)
+			if (isStop || reflectCount > 20)
 			{
-				for (int num = list.Count - 1; num >= 0; num--)
+				for (int index = cells.Count - 1; index >= 0; index--)
 				{
-					if (grid.Get(list[num]) == null || grid.Get(list[num]).bubbleInfo.t == 21)
+					if (grid.Get(cells[index]) == null || grid.Get(cells[index]).bubbleInfo.t == BubbleType.Ghost)
 					{
-						parkingStateInfo.destPoint = list[num];
+						parkingStateInfo.destPoint = cells[index];
 						break;
 					}
-					moveDirections.RemoveAt(num);
-					movePaths.RemoveAt(num);
+					moveDirections.RemoveAt(index);
+					movePaths.RemoveAt(index);
 				}
-				parkingStateInfo.destPosition = grid.transform.position + Coordinate.PuzzleToWorld(parkingStateInfo.destPoint) + vector * (Coordinate.sizeY / 2f);
+				parkingStateInfo.destPosition = grid.transform.position + Coordinate.PuzzleToWorld(parkingStateInfo.destPoint) + direction * (Coordinate.sizeY / 2f);
 				break;
 			}
-			startPoint = vector2;
+			startPoint = nextPoint;
 			movePaths.Add(startPoint);
-			moveDirections.Add(vector);
-			Point item = Coordinate.WorldToPuzzle(grid.transform.InverseTransformPoint(startPoint));
+			moveDirections.Add(direction);
+			Point cell = Coordinate.WorldToPuzzle(grid.transform.InverseTransformPoint(startPoint));
 			// Clamps the x cell into the row. Odd rows are one cell shorter, so their largest x is
 			// width - 2.
-			if (item.x < 0)
+			if (cell.x < 0)
 			{
-				item.x = 0;
+				cell.x = 0;
 			}
-			if (item.y % 2 == 0 && item.x > Coordinate.width - 1)
+			if (cell.y % 2 == 0 && cell.x > Coordinate.width - 1)
 			{
-				item.x = Coordinate.width - 1;
+				cell.x = Coordinate.width - 1;
 			}
-			if (item.y % 2 != 0 && item.x > Coordinate.width - 2)
+			if (cell.y % 2 != 0 && cell.x > Coordinate.width - 2)
 			{
-				item.x = Coordinate.width - 2;
+				cell.x = Coordinate.width - 2;
 			}
-			list.Add(item);
+			cells.Add(cell);
 		}
 	}
 
@@ -2179,7 +2175,7 @@ public class PuzzleCtrl : MonoBehaviour
 		if (offset > 1f)
 		{
 			offset = 0f;
-			if (shooter.bubbleInfo.t == 8)
+			if (shooter.bubbleInfo.t == BubbleType.Rainbow)
 			{
 				directionCount++;
 			}
@@ -2188,69 +2184,69 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			offset += 0.04f;
 		}
-		Vector3 vector = Vector3.Normalize(shooterDirection);
-		vector *= 2f / 3f;
-		Vector3 vector2 = shooter.gameObject.transform.position + vector * offset + Vector3.forward * 5f;
-		bool flag = false;
-		int num = 0;
-		bool flag2 = false;
-		float item = 1f;
-		bool flag3 = shooter.bubbleInfo.t != 0;
+		Vector3 step = Vector3.Normalize(shooterDirection);
+		step *= 2f / 3f;
+		Vector3 dotPoint = shooter.gameObject.transform.position + step * offset + Vector3.forward * 5f;
+		bool isBounced = false;
+		int dotsAfterBounce = 0;
+		bool isAboveBoard = false;
+		float stepScale = 1f;
+		bool isItemShooter = shooter.bubbleInfo.t != BubbleType.Normal;
 		int i = 0;
 		for (; i < directions.Count; i++)
 		{
-			Vector3 vector3 = vector2 + vector * item;
-			Vector3 vector4 = vector2;
-			Vector3 vector5 = vector3;
-			bool flag4 = false;
-			if (grid.gameObject.transform.position.y + Coordinate.sizeY < vector3.y)
+			Vector3 nextDot = dotPoint + step * stepScale;
+			Vector3 segmentStart = dotPoint;
+			Vector3 segmentEnd = nextDot;
+			bool isWallHit = false;
+			if (grid.gameObject.transform.position.y + Coordinate.sizeY < nextDot.y)
 			{
-				flag2 = true;
+				isAboveBoard = true;
 				break;
 			}
-			Vector3 intersectPoint = Coordinate.GetIntersectPoint(vector2, vector3, new Vector3(minX, -100f, 0f), new Vector3(minX, 200f, 0f));
-			Vector3 intersectPoint2 = Coordinate.GetIntersectPoint(vector2, vector3, new Vector3(maxX, -100f, 0f), new Vector3(maxX, 200f, 0f));
-			if (vector2 != intersectPoint && intersectPoint != Vector3.zero)
+			Vector3 intersectPoint = Coordinate.GetIntersectPoint(dotPoint, nextDot, new Vector3(minX, -100f, 0f), new Vector3(minX, 200f, 0f));
+			Vector3 intersectPoint2 = Coordinate.GetIntersectPoint(dotPoint, nextDot, new Vector3(maxX, -100f, 0f), new Vector3(maxX, 200f, 0f));
+			if (dotPoint != intersectPoint && intersectPoint != Vector3.zero)
 			{
-				if (IsCollidingBubble(vector2, vector3))
+				if (IsCollidingBubble(dotPoint, nextDot))
 				{
 					break;
 				}
-				vector2 = intersectPoint;
-				vector = Vector3.Reflect(vector, Vector3.right.normalized);
-				flag4 = true;
-				flag = true;
+				dotPoint = intersectPoint;
+				step = Vector3.Reflect(step, Vector3.right.normalized);
+				isWallHit = true;
+				isBounced = true;
 			}
-			else if (vector2 != intersectPoint2 && intersectPoint2 != Vector3.zero)
+			else if (dotPoint != intersectPoint2 && intersectPoint2 != Vector3.zero)
 			{
-				if (IsCollidingBubble(vector2, vector3))
+				if (IsCollidingBubble(dotPoint, nextDot))
 				{
 					break;
 				}
-				vector2 = intersectPoint2;
-				vector = Vector3.Reflect(vector, Vector3.right.normalized);
-				flag4 = true;
-				flag = true;
+				dotPoint = intersectPoint2;
+				step = Vector3.Reflect(step, Vector3.right.normalized);
+				isWallHit = true;
+				isBounced = true;
 			}
-			if (flag && !flag4)
+			if (isBounced && !isWallHit)
 			{
-				num++;
+				dotsAfterBounce++;
 			}
-			if (IsCollidingBubble(vector2, vector3) || (!flag3 && !isFullGuide && num > 3) || flag2)
+			if (IsCollidingBubble(dotPoint, nextDot) || (!isItemShooter && !isFullGuide && dotsAfterBounce > 3) || isAboveBoard)
 			{
 				break;
 			}
 			// At a bounce the same dot index is tried again with a shortened step, so the dot
 			// spacing stays the same across the wall.
-			if (flag4)
+			if (isWallHit)
 			{
-				item *= Vector2.Distance(vector5, vector2) / Vector2.Distance(vector5, vector4);
+				stepScale *= Vector2.Distance(segmentEnd, dotPoint) / Vector2.Distance(segmentEnd, segmentStart);
 				i--;
 				continue;
 			}
-			item = 1f;
-			directions[i].transform.position = vector3;
-			vector2 = vector3;
+			stepScale = 1f;
+			directions[i].transform.position = nextDot;
+			dotPoint = nextDot;
 		}
 		// The landing cell and guide area are worked out only when the aim changes, not every
 		// frame.
@@ -2258,7 +2254,7 @@ public class PuzzleCtrl : MonoBehaviour
 		{
 			prevShooterDirection = shooterDirection;
 			directionCount = i - 1;
-			if (flag3)
+			if (isItemShooter)
 			{
 				SetDestPosition();
 				ShowGuideArea(parkingStateInfo.destPoint);
@@ -2280,30 +2276,30 @@ public class PuzzleCtrl : MonoBehaviour
 	private void ShowGuideArea(Point point)
 	{
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		List<Point> list = new List<Point>();
-		if (bubbleInfo.t == 5)
+		List<Point> points = new List<Point>();
+		if (bubbleInfo.t == BubbleType.Lightning)
 		{
 			for (int i = 0; i < Coordinate.width; i++)
 			{
-				list.Add(new Point(i, point.y));
+				points.Add(new Point(i, point.y));
 			}
 		}
-		else if (bubbleInfo.t == 6)
+		else if (bubbleInfo.t == BubbleType.Firecracker)
 		{
 			for (int j = 0; j < 6; j++)
 			{
 				int y = point.y - j;
 				int x = ((point.y % 2 != 0) ? ((j % 2 != 0) ? (point.x + 1) : point.x) : point.x);
-				list.Add(new Point(x, y));
+				points.Add(new Point(x, y));
 			}
 		}
-		else if (bubbleInfo.t == 7)
+		else if (bubbleInfo.t == BubbleType.Fire)
 		{
-			list = Coordinate.GetNeighbor2Points(point, 2);
+			points = Coordinate.GetNeighbor2Points(point, 2);
 		}
-		else if (bubbleInfo.t == 8)
+		else if (bubbleInfo.t == BubbleType.Rainbow)
 		{
-			List<BubbleHandler> list2 = new List<BubbleHandler>();
+			List<BubbleHandler> matched = new List<BubbleHandler>();
 			List<Point> neighborPoints = Coordinate.GetNeighborPoints(point);
 			for (int k = 0; k < neighborPoints.Count; k++)
 			{
@@ -2312,10 +2308,10 @@ public class PuzzleCtrl : MonoBehaviour
 				{
 					continue;
 				}
-				if (bubbleHandler.bubbleInfo.t == 2)
+				if (bubbleHandler.bubbleInfo.t == BubbleType.Ice)
 				{
-					list2.Add(bubbleHandler);
-					list.Add(neighborPoints[k]);
+					matched.Add(bubbleHandler);
+					points.Add(neighborPoints[k]);
 				}
 				else
 				{
@@ -2323,25 +2319,25 @@ public class PuzzleCtrl : MonoBehaviour
 					{
 						continue;
 					}
-					List<int> list3 = new List<int>();
-					if (bubbleHandler.bubbleInfo.t == 0 && bubbleHandler.bubbleInfo.c > 9)
+					List<int> colors = new List<int>();
+					if (bubbleHandler.bubbleInfo.t == BubbleType.Normal && bubbleHandler.bubbleInfo.c > 9)
 					{
-						list3.Add(bubbleHandler.bubbleInfo.c / 10);
-						list3.Add(bubbleHandler.bubbleInfo.c % 10);
+						colors.Add(bubbleHandler.bubbleInfo.c / 10);
+						colors.Add(bubbleHandler.bubbleInfo.c % 10);
 					}
 					else
 					{
-						list3.Add(bubbleHandler.bubbleInfo.c);
+						colors.Add(bubbleHandler.bubbleInfo.c);
 					}
-					for (int l = 0; l < list3.Count; l++)
+					for (int l = 0; l < colors.Count; l++)
 					{
-						List<BubbleHandler> matchBubble = GetMatchBubble(bubbleHandler, list3[l]);
+						List<BubbleHandler> matchBubble = GetMatchBubble(bubbleHandler, colors[l]);
 						for (int m = 0; m < matchBubble.Count; m++)
 						{
-							if (!list2.Contains(matchBubble[m]))
+							if (!matched.Contains(matchBubble[m]))
 							{
-								list2.Add(matchBubble[m]);
-								list.Add(new Point(matchBubble[m].bubbleInfo.x, matchBubble[m].bubbleInfo.y));
+								matched.Add(matchBubble[m]);
+								points.Add(new Point(matchBubble[m].bubbleInfo.x, matchBubble[m].bubbleInfo.y));
 							}
 						}
 					}
@@ -2349,27 +2345,27 @@ public class PuzzleCtrl : MonoBehaviour
 			}
 		}
 		// Extra guide markers left from the last aim are destroyed. The rest are reused in order.
-		for (int n = list.Count, guideAreaCount = guideAreas.Count; n < guideAreaCount; n++)
+		for (int n = points.Count, guideAreaCount = guideAreas.Count; n < guideAreaCount; n++)
 		{
-			UnityEngine.Object.Destroy(guideAreas[0].gameObject);
+			Destroy(guideAreas[0].gameObject);
 			guideAreas.RemoveAt(0);
 		}
-		for (int num = 0; num < list.Count; num++)
+		for (int index = 0; index < points.Count; index++)
 		{
-			BubbleHandler bubbleHandler2 = grid.Get(list[num]);
-			Vector3 pos = Coordinate.PuzzleToWorld(list[num]);
+			BubbleHandler target = grid.Get(points[index]);
+			Vector3 pos = Coordinate.PuzzleToWorld(points[index]);
 			GuideArea guideArea;
-			if (guideAreas.Count <= num)
+			if (guideAreas.Count <= index)
 			{
 				guideArea = BMPool.GetItem<GuideArea>("GuideArea", grid.transform);
 				guideAreas.Add(guideArea);
 			}
 			else
 			{
-				guideArea = guideAreas[num];
+				guideArea = guideAreas[index];
 			}
 			guideArea.transform.localPosition = pos;
-			if (bubbleHandler2 != null)
+			if (target != null)
 			{
 				guideArea.ShowGuideArea();
 			}
@@ -2382,11 +2378,11 @@ public class PuzzleCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Colors match for bubble types 0, 4, 20, 50, 60, 61, 62 and 1000 only.
+	/// Colors match for Normal, Morph, GhostNormal, Event, Plus, Minus, Paint and Baby bubbles only.
 	/// </summary>
 	private bool IsMatchType(int type)
 	{
-		if (type == 0 || type == 4 || type == 20 || type == 50 || type == 60 || type == 61 || type == 62 || type == 1000)
+		if (type == BubbleType.Normal || type == BubbleType.Morph || type == BubbleType.GhostNormal || type == BubbleType.Event || type == BubbleType.Plus || type == BubbleType.Minus || type == BubbleType.Paint || type == BubbleType.Baby)
 		{
 			return true;
 		}
@@ -2421,7 +2417,7 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	public void AddMove(int addMoveCount)
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
@@ -2442,13 +2438,13 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	public void BallChange()
 	{
-		if (shooterState != 0 || ballChangeState != 0 || remainCount < 2)
+		if (shooterState != ShooterState.Stay || ballChangeState != BallChangeState.None || remainCount < 2)
 		{
 			return;
 		}
 		BMSoundHelper.Play("bubble_switch");
 		int t = shooter.bubbleInfo.t;
-		shooter.bubbleInfo.t = 0;
+		shooter.bubbleInfo.t = BubbleType.Normal;
 		bool isComboBubble = shooter.isComboBubble;
 		shooter.isComboBubble = false;
 		shooter.SetData(shooter.bubbleInfo, BubbleState.Stay);
@@ -2484,72 +2480,72 @@ public class PuzzleCtrl : MonoBehaviour
 	/// </summary>
 	public void BallNormal()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 0;
+		bubbleInfo.t = BubbleType.Normal;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void BallHorizontal()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 5;
+		bubbleInfo.t = BubbleType.Lightning;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void BallVertical()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 6;
+		bubbleInfo.t = BubbleType.Firecracker;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void BallFire()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 7;
+		bubbleInfo.t = BubbleType.Fire;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void BallRainbow()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
 		shooterState = ShooterState.None;
 		Data.Bubble bubbleInfo = shooter.bubbleInfo;
-		bubbleInfo.t = 8;
+		bubbleInfo.t = BubbleType.Rainbow;
 		shooter.SetData(bubbleInfo, BubbleState.Stay);
 		shooterState = ShooterState.Stay;
 	}
 
 	public void FullGuide()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
@@ -2559,7 +2555,7 @@ public class PuzzleCtrl : MonoBehaviour
 
 	public void DisableFullGuide()
 	{
-		if (shooterState != 0)
+		if (shooterState != ShooterState.Stay)
 		{
 			return;
 		}
@@ -2571,7 +2567,7 @@ public class PuzzleCtrl : MonoBehaviour
 	{
 		if (shooter == null)
 		{
-			return 0;
+			return BubbleType.Normal;
 		}
 		return shooter.bubbleInfo.t;
 	}

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 
 /// <summary>
 /// Static table of per-level tutorial hints, looked up by level number through GetTutorial.
@@ -120,10 +119,10 @@ public class TutorialInfo
 	/// </summary>
 	public static Tutorial GetTutorial(int _num)
 	{
-		int num = Array.FindIndex(tutorials, (Tutorial item) => item.num == _num);
-		if (num >= 0)
+		int index = Array.FindIndex(tutorials, (Tutorial item) => item.num == _num);
+		if (index >= 0)
 		{
-			return tutorials[num];
+			return tutorials[index];
 		}
 		return null;
 	}

@@ -1,6 +1,5 @@
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using System.CodeDom.Compiler;
 using TMPro;
 using UnityEngine;
 
@@ -67,20 +66,20 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 	public void OnEnterPopup(object param)
 	{
 		Debug.Log("dbg--TutorialPopupHandler--OnEnterPopup");
-		object[] array = (object[])param;
-		tutorial = (TutorialInfo.Tutorial)array[0];
+		object[] args = (object[])param;
+		tutorial = (TutorialInfo.Tutorial)args[0];
 		// Every overlay is switched off first, so nothing left over from an earlier hint remains
 		// when this one does not use it.
-		arrow.gameObject.SetActive(value: false);
-		finger.gameObject.SetActive(value: false);
-		direction.gameObject.SetActive(value: false);
-		maskRoot.gameObject.SetActive(value: false);
+		arrow.gameObject.SetActive(false);
+		finger.gameObject.SetActive(false);
+		direction.gameObject.SetActive(false);
+		maskRoot.gameObject.SetActive(false);
 		transform.Find("Form/full/btn/ok/text").GetComponent<TextMeshPro>().text = "开始";
 		mask.transform.localScale = Vector3.one * 2f * tutorial.maskSize;
 		if (tutorial.popupType.Equals("small"))
 		{
-			full.SetActive(value: false);
-			small.SetActive(value: true);
+			full.SetActive(false);
+			small.SetActive(true);
 			smallMessage.text = tutorial.message;
 			// Restores the full-size button hit area and background position, because a previous
 			// "box" hint may have shrunk or moved them.
@@ -92,21 +91,21 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		}
 		else if (tutorial.popupType.Equals("full"))
 		{
-			full.SetActive(value: true);
-			small.SetActive(value: false);
+			full.SetActive(true);
+			small.SetActive(false);
 			fullTitle.text = tutorial.title;
 			fullMessage.text = tutorial.message;
 			fullSprite.spriteName = tutorial.spriteName;
 		}
 		// The target's world position is converted into the camera's local space so the overlays
 		// line up with it on screen.
-		Camera cam = (Camera)array[1];
-		GameObject gameObject = (GameObject)array[2];
+		Camera cam = (Camera)args[1];
+		GameObject target = (GameObject)args[2];
 		if (tutorial.isMask)
 		{
-			Vector3 vector = cam.transform.InverseTransformPoint(gameObject.transform.position);
-			maskRoot.SetActive(value: true);
-			maskRoot.gameObject.transform.localPosition = new Vector3(vector.x, vector.y, 0f);
+			Vector3 maskPosition = cam.transform.InverseTransformPoint(target.transform.position);
+			maskRoot.SetActive(true);
+			maskRoot.gameObject.transform.localPosition = new Vector3(maskPosition.x, maskPosition.y, 0f);
 		}
 		if (tutorial.isShowBg)
 		{
@@ -122,14 +121,14 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		curtainBg.SetActive(tutorial.isShowBg);
 		if (!tutorial.arrowType.Equals("none"))
 		{
-			Vector3 tutorialPosition = cam.transform.InverseTransformPoint(gameObject.transform.position);
+			Vector3 tutorialPosition = cam.transform.InverseTransformPoint(target.transform.position);
 			StartArrow(tutorialPosition, tutorial.arrowDirection);
 			// A "box" hint overrides the button setup above. It shrinks the hit area to 3×3 over
 			// the target, so only a tap on the target closes the popup.
 			if (tutorial.arrowType.Equals("box"))
 			{
-				smallBtnDown.SetActive(value: true);
-				smallBtnClick.SetActive(value: false);
+				smallBtnDown.SetActive(true);
+				smallBtnClick.SetActive(false);
 				smallBtnBoxCollider.gameObject.transform.localPosition = new Vector3(tutorialPosition.x, tutorialPosition.y, 0f);
 				smallBtnBoxCollider.size = new Vector3(3f, 3f, 1f);
 				smallBg.transform.localPosition = new Vector3(0f, 0f, -1f);
@@ -141,8 +140,8 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		}
 		if (tutorial.isFinger)
 		{
-			Vector3 tutorialPosition2 = cam.transform.InverseTransformPoint(gameObject.transform.position);
-			StartFinger(tutorialPosition2);
+			Vector3 fingerPosition = cam.transform.InverseTransformPoint(target.transform.position);
+			StartFinger(fingerPosition);
 		}
 		else
 		{
@@ -150,9 +149,9 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		}
 		if (tutorial.isDirection)
 		{
-			direction.gameObject.SetActive(value: true);
-			Vector3 vector2 = cam.transform.InverseTransformPoint(gameObject.transform.position);
-			direction.transform.localPosition = new Vector3(vector2.x, vector2.y, -10f);
+			direction.gameObject.SetActive(true);
+			Vector3 directionPosition = cam.transform.InverseTransformPoint(target.transform.position);
+			direction.transform.localPosition = new Vector3(directionPosition.x, directionPosition.y, -10f);
 		}
 	}
 
@@ -168,11 +167,11 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 	/// </summary>
 	private void StartArrow(Vector3 tutorialPosition, ArrowDirection direction = ArrowDirection.Up)
 	{
-		arrow.gameObject.SetActive(value: true);
+		arrow.gameObject.SetActive(true);
 		arrow.transform.localPosition = new Vector3(tutorialPosition.x, tutorialPosition.y, -10f);
 		if (direction == ArrowDirection.None)
 		{
-			arrow.gameObject.SetActive(value: false);
+			arrow.gameObject.SetActive(false);
 			return;
 		}
 		switch (direction)
@@ -203,13 +202,13 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
 	private void StopArrow()
 	{
-		arrow.gameObject.SetActive(value: false);
+		arrow.gameObject.SetActive(false);
 		HOTween.Kill("StartArrowAnimation");
 	}
 
 	private void StartFinger(Vector3 tutorialPosition)
 	{
-		finger.gameObject.SetActive(value: true);
+		finger.gameObject.SetActive(true);
 		finger.transform.localPosition = new Vector3(tutorialPosition.x, tutorialPosition.y, -10f);
 		fingerImg.transform.localScale = Vector3.one;
 		// Pulses the finger's scale between 1 and 0.8 every 0.5 s until StopFinger kills the loop
@@ -221,7 +220,7 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
 	private void StopFinger()
 	{
-		finger.gameObject.SetActive(value: false);
+		finger.gameObject.SetActive(false);
 		HOTween.Kill("StartFingerAnimation");
 	}
 
