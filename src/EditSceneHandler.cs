@@ -661,7 +661,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                         int carrotCount = 0;
                         for (int i = 0; i < level.bubbles.Length; i++)
                         {
-                                if (level.bubbles[i].t == (int) BubbleType.Carrot) carrotCount += 1;
+                                if (level.bubbles[i].t == BubbleType.Carrot) carrotCount += 1;
                         }
 
                         level.clearCondition.carrotTotalCount = carrotCount;
@@ -684,22 +684,22 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 List<int> colors = new List<int>();
                 for (int i = 0; i < saveLevel.bubbles.Length; i++)
                 {
-                        if (saveLevel.bubbles[i].t == (int) BubbleType.Baby)
+                        if (saveLevel.bubbles[i].t == BubbleType.Baby)
                         {
                                 babyCount += 1;
                         }
 
-                        if (saveLevel.bubbles[i].t == (int) BubbleType.Wolf)
+                        if (saveLevel.bubbles[i].t == BubbleType.Wolf)
                         {
                                 wolfCount += 1;
                         }
 
-                        if (saveLevel.bubbles[i].t == (int) BubbleType.Carrot)
+                        if (saveLevel.bubbles[i].t == BubbleType.Carrot)
                         {
                                 carrotCount += 1;
                         }
 
-                        if (saveLevel.bubbles[i].t == (int) BubbleType.None && saveLevel.bubbles[i].c != (int) BubbleColor.Random)
+                        if (saveLevel.bubbles[i].t == BubbleType.None && saveLevel.bubbles[i].c != (int) BubbleColor.Random)
                         {
                                 // A colour value above 9 is two colours, its tens and units
                                 // digits, so 23 counts as colours 2 and 3 and 4 counts as colour 4.
@@ -720,7 +720,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                                 }
                         }
 
-                        if (saveLevel.bubbles[i].t == (int) BubbleType.Baby || saveLevel.bubbles[i].t == (int) BubbleType.GhostEnable || saveLevel.bubbles[i].t == (int) BubbleType.GhostDisable)
+                        if (saveLevel.bubbles[i].t == BubbleType.Baby || saveLevel.bubbles[i].t == BubbleType.GhostEnable || saveLevel.bubbles[i].t == BubbleType.GhostDisable)
                         {
                                 // Baby and ghost bubbles add their raw colour value, with no digit
                                 // split, so they share the same set as plain bubbles.
@@ -931,56 +931,56 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         private void OnClickRamdomColor()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Random;
-                editCtrl.currentBubble.t = (int) BubbleType.None;
+                editCtrl.currentBubble.t = BubbleType.None;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickRed()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.None;
+                editCtrl.currentBubble.t = BubbleType.None;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickGreen()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Green;
-                editCtrl.currentBubble.t = (int) BubbleType.None;
+                editCtrl.currentBubble.t = BubbleType.None;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickBlue()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Blue;
-                editCtrl.currentBubble.t = (int) BubbleType.None;
+                editCtrl.currentBubble.t = BubbleType.None;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickYellow()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Yellow;
-                editCtrl.currentBubble.t = (int) BubbleType.None;
+                editCtrl.currentBubble.t = BubbleType.None;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickPurple()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Purple;
-                editCtrl.currentBubble.t = (int) BubbleType.None;
+                editCtrl.currentBubble.t = BubbleType.None;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickOrange()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Orange;
-                editCtrl.currentBubble.t = (int) BubbleType.None;
+                editCtrl.currentBubble.t = BubbleType.None;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickRandomDuo()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Random;
-                editCtrl.currentBubble.t = (int) BubbleType.RandomTwoColor;
+                editCtrl.currentBubble.t = BubbleType.RandomTwoColor;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
@@ -990,19 +990,19 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         /// </summary>
         private void OnClickGhostEnable()
         {
-                editCtrl.currentBubble.t = (int) BubbleType.GhostEnable;
+                editCtrl.currentBubble.t = BubbleType.GhostEnable;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickGhostDisable()
         {
-                editCtrl.currentBubble.t = (int) BubbleType.GhostDisable;
+                editCtrl.currentBubble.t = BubbleType.GhostDisable;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickBaby()
         {
-                editCtrl.currentBubble.t = (int) BubbleType.Baby;
+                editCtrl.currentBubble.t = BubbleType.Baby;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
@@ -1011,98 +1011,98 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 // Special bubble types are given a fixed colour, so they never carry the last
                 // chosen colour.
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.Carrot;
+                editCtrl.currentBubble.t = BubbleType.Carrot;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickFire()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.Fire;
+                editCtrl.currentBubble.t = BubbleType.Fire;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickLightning()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.LightningHorizontal;
+                editCtrl.currentBubble.t = BubbleType.LightningHorizontal;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickFirecracker()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.FireCracker;
+                editCtrl.currentBubble.t = BubbleType.FireCracker;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickMetal()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.Nail;
+                editCtrl.currentBubble.t = BubbleType.Nail;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickIce()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.Ice;
+                editCtrl.currentBubble.t = BubbleType.Ice;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickSpike()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.Spike;
+                editCtrl.currentBubble.t = BubbleType.Spike;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickMorph()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.Morph;
+                editCtrl.currentBubble.t = BubbleType.Morph;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickRainbow()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.Rainbow;
+                editCtrl.currentBubble.t = BubbleType.Rainbow;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickWolf()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.Wolf;
+                editCtrl.currentBubble.t = BubbleType.Wolf;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickCloud()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.Cloud;
+                editCtrl.currentBubble.t = BubbleType.Cloud;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickSpikeEnable()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.SignalObstacleEnable;
+                editCtrl.currentBubble.t = BubbleType.SignalObstacleEnable;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickSpikeDisable()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.SignalObstacleDisable;
+                editCtrl.currentBubble.t = BubbleType.SignalObstacleDisable;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickWood1()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Red;
-                editCtrl.currentBubble.t = (int) BubbleType.WoodenBlock;
+                editCtrl.currentBubble.t = BubbleType.WoodenBlock;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
@@ -1112,32 +1112,32 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         private void OnClickWood2()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Green;
-                editCtrl.currentBubble.t = (int) BubbleType.WoodenBlock;
+                editCtrl.currentBubble.t = BubbleType.WoodenBlock;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickWood3()
         {
                 editCtrl.currentBubble.c = (int) BubbleColor.Blue;
-                editCtrl.currentBubble.t = (int) BubbleType.WoodenBlock;
+                editCtrl.currentBubble.t = BubbleType.WoodenBlock;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickPlus()
         {
-                editCtrl.currentBubble.t = (int) BubbleType.Plus;
+                editCtrl.currentBubble.t = BubbleType.Plus;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickMinus()
         {
-                editCtrl.currentBubble.t = (int) BubbleType.Minus;
+                editCtrl.currentBubble.t = BubbleType.Minus;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
         private void OnClickPaint()
         {
-                editCtrl.currentBubble.t = (int) BubbleType.Paint;
+                editCtrl.currentBubble.t = BubbleType.Paint;
                 currentBubble.SetData(editCtrl.currentBubble, BubbleState.Stay);
         }
 
