@@ -115,7 +115,7 @@ public class DailySubPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		// Only day 6 (the seventh day) plays the treasure-chest opening sequence.
 		StartCoroutine(coDailySubPopupAnimation(day == 6));
 		// Hides the coin root so the OK button's activeSelf guard lets the first tap through.
-		coinRoot.SetActive(value: false);
+		coinRoot.SetActive(false);
 		// The reward time and the wallet gain are saved on entry, so closing without pressing OK
 		// still counts as claimed; the time is in the one fixed format that BunnyPopAlarm reads first.
 		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.ToString("s", System.Globalization.CultureInfo.InvariantCulture));
@@ -162,10 +162,10 @@ public class DailySubPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		// Vector3.back moves the coin one unit toward the camera so it draws in front of the icon.
 		coinRoot.transform.position = icon.transform.position + Vector3.back;
 		coinEnd.transform.position = coinIcon.transform.position + Vector3.back;
-		coinEnd.SetActive(value: false);
-		coinStart.SetActive(value: true);
-		coinRoot.SetActive(value: true);
-		coin.SetActive(value: false);
+		coinEnd.SetActive(false);
+		coinStart.SetActive(true);
+		coinRoot.SetActive(true);
+		coin.SetActive(false);
 		coin.transform.localPosition = Vector3.zero;
 		Sequence sequence = new Sequence();
 		Vector3[] path = new Vector3[3]
@@ -180,15 +180,15 @@ public class DailySubPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		TweenParms prop = new TweenParms().Prop("position", new Holoville.HOTween.Plugins.PlugVector3Path(path, PathType.Linear));
 		sequence.InsertCallback(0.6f, delegate
 		{
-			coin.SetActive(value: true);
+			coin.SetActive(true);
 		});
 		// The coin appears at 0.6 s and the tween runs 0.9 s, so the end callback at 1.5 s fires
 		// exactly when it arrives.
 		sequence.Insert(0.6f, HOTween.To(coin.transform, 0.9f, prop));
 		sequence.InsertCallback(1.5f, delegate
 		{
-			coin.SetActive(value: false);
-			coinEnd.SetActive(value: true);
+			coin.SetActive(false);
+			coinEnd.SetActive(true);
 			UpdateSetText();
 		});
 		sequence.Play();
@@ -206,19 +206,19 @@ public class DailySubPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		message.transform.localScale = Vector3.zero;
 		message2.transform.localScale = Vector3.zero;
 		icon.gameObject.transform.localScale = Vector3.zero;
-		icon2.gameObject.SetActive(value: false);
+		icon2.gameObject.SetActive(false);
 		// icon2 starts at full scale because it replaces the chest at once and then shrinks to
 		// zero.
 		icon2.gameObject.transform.localScale = Vector3.one;
-		icon3.gameObject.SetActive(value: false);
+		icon3.gameObject.SetActive(false);
 		icon3.gameObject.transform.localScale = Vector3.zero;
 		shine.gameObject.transform.localScale = Vector3.zero;
 		btn.gameObject.transform.localScale = Vector3.zero;
-		dropParticle.SetActive(value: false);
-		coloredPaper.SetActive(value: false);
+		dropParticle.SetActive(false);
+		coloredPaper.SetActive(false);
 		title.gameObject.Popup(0.5f);
 		yield return new WaitForSeconds(0.1f);
-		icon.gameObject.SetActive(value: true);
+		icon.gameObject.SetActive(true);
 		icon.gameObject.Popup(0.5f);
 		yield return new WaitForSeconds(0.1f);
 		shine.gameObject.Popup(0.5f);
@@ -236,20 +236,20 @@ public class DailySubPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 			yield return new WaitForSeconds(0.4f);
 			HOTween.To(icon.transform, 0.2f, new TweenParms().Prop("localScale", new Vector3(1.2f, 1.2f, 1.2f)).Ease(EaseType.EaseInBack));
 			yield return new WaitForSeconds(0.2f);
-			dropParticle.SetActive(value: true);
+			dropParticle.SetActive(true);
 			BMSoundHelper.Play("common_treasure");
-			icon.gameObject.SetActive(value: false);
-			icon2.gameObject.SetActive(value: true);
+			icon.gameObject.SetActive(false);
+			icon2.gameObject.SetActive(true);
 			yield return new WaitForSeconds(0.2f);
 			HOTween.To(icon2.transform, 0.4f, new TweenParms().Prop("localScale", Vector3.zero));
 			yield return new WaitForSeconds(0.4f);
-			icon3.gameObject.SetActive(value: true);
+			icon3.gameObject.SetActive(true);
 			HOTween.To(icon3.transform, 0.4f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack));
-			coloredPaper.SetActive(value: true);
+			coloredPaper.SetActive(true);
 		}
 		else
 		{
-			coloredPaper.SetActive(value: true);
+			coloredPaper.SetActive(true);
 		}
 		HOTween.To(message.transform, 0.3f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack));
 		HOTween.To(message2.transform, 0.3f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack));

@@ -32,13 +32,13 @@ public class ExitPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		BMSoundHelper.Play("popup_in");
 		if (Scene.CurrentScene().name == "MainScene")
 		{
-			stay.SetActive(value: true);
-			retry.SetActive(value: false);
+			stay.SetActive(true);
+			retry.SetActive(false);
 		}
 		else
 		{
-			stay.SetActive(value: false);
-			retry.SetActive(value: true);
+			stay.SetActive(false);
+			retry.SetActive(true);
 		}
 		OnChinesization();
 	}

@@ -142,21 +142,21 @@ public class GooglePlayPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
         // agree on the signed-in state.
         if (Application.internetReachability != NetworkReachability.NotReachable && UnityEngine.Social.localUser.authenticated)
 		{
-			achievement.SetActive(value: true);
-			achievementOff.gameObject.SetActive(value: false);
-			leaderboard.SetActive(value: true);
-			leaderboardOff.SetActive(value: false);
-			signIn.SetActive(value: false);
-			signOut.SetActive(value: true);
+			achievement.SetActive(true);
+			achievementOff.gameObject.SetActive(false);
+			leaderboard.SetActive(true);
+			leaderboardOff.SetActive(false);
+			signIn.SetActive(false);
+			signOut.SetActive(true);
 		}
 		else
 		{
-			achievement.SetActive(value: false);
-			achievementOff.SetActive(value: true);
-			leaderboard.SetActive(value: false);
-			leaderboardOff.SetActive(value: true);
-			signIn.SetActive(value: true);
-			signOut.SetActive(value: false);
+			achievement.SetActive(false);
+			achievementOff.SetActive(true);
+			leaderboard.SetActive(false);
+			leaderboardOff.SetActive(true);
+			signIn.SetActive(true);
+			signOut.SetActive(false);
 		}
 	}
 
